@@ -39,7 +39,7 @@ namespace MWLib
                     if (!EventLog.SourceExists(logName))
                     {
                         //No Need that will set the source to the variable should be unique.
-                        EventLog.CreateEventSource(objException.Message, logName);
+                        EventLog.CreateEventSource(logName, logName);
                     }
 
                     EventLog eve = new EventLog();

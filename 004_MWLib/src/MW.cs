@@ -21,6 +21,8 @@ namespace MWLib
 				public const char UpArrow = '\u2191';
 				public const char DownArrow = '\u2193';
 				public enum ScriptBackup { Converted, Updated, None };
+				// command bytes written to the device to convert it back: conv = change PID/endpoints, hwbet = MW II hardware mode
+				public enum HWDataID : byte { conv = 0xCC, hwbet = 0xBE };
 				public const string SCRPLT_PARAM_NAME = "lbl_";
 				public const string SCRPLT_VALUE = "lbl_data_";
 				public const string SCRPLT_TXTINPUT = "txt_data_";
@@ -834,7 +836,7 @@ namespace MWLib
 						return reportType;
 				}
 
-				public static void ScriptFileWrite(string path, bool append, Encoding encoding, string newScr, string origScr, ScriptBackup createBackup)
+				public static void ScriptFileWrite(string path, bool append, Encoding encoding, string newScr, string origScr = null, ScriptBackup createBackup = ScriptBackup.None)
 				{
 						string filename = Path.GetFileNameWithoutExtension(path);
 						if (!Directory.Exists(Directory.GetParent(path).ToString()))
@@ -1740,11 +1742,11 @@ namespace MWLib
 				}
 				//This is needed for connected devices, some devices are connected to same computer, they may have device ids
 				//same but product ids different, therefore get xkd canot be based on device id alone
-				public static XKDevice GetXKDevice(List<XKDevice> XKdevices, int DevPID, int DevUID, bool connected)
+				public static XKDevice GetXKDevice(List<XKDevice> XKdevices, int DevPID, int DevUID, bool isndis)
 				{
 						XKDevice xkd = null;
 						if (XKdevices == null || XKdevices.Count() == 0) return xkd;
-						if (connected)
+						if (isndis)
 						{
 								foreach (XKDevice t in XKdevices)
 								{
@@ -1770,7 +1772,7 @@ namespace MWLib
 						return xkd;
 				}
 
-				public static XKDevice GetXKDevice(List<XKDevice> XKdevices, int DevPID, int DevUID, int DevID)
+				public static XKDevice GetXKDevice(this List<XKDevice> XKdevices, int DevPID, int DevUID, int DevID)
 				{
 						XKDevice xkd = null;
 						if (XKdevices == null || XKdevices.Count() == 0) return xkd;
@@ -2067,14 +2069,14 @@ namespace MWLib
 						return xkbt;
 				}
 
-				public static XKDevice GetXKDevice2(List<XKDevice> XKdevices, int DevPID, int DevUID, bool online)
+				public static XKDevice GetXKDevice2(List<XKDevice> XKdevices, int DevPID, int DevUID, bool isndis)
 				{
 						XKDevice xkd = null;
 						if (XKdevices == null || XKdevices.Count() == 0) return xkd;
 
 						foreach (XKDevice t in XKdevices)
 						{
-								if (t.PID == DevPID && t.UID == DevUID && t.Online == online)
+								if (t.PID == DevPID && t.UID == DevUID && t.Online == isndis)
 								{
 										xkd = t;
 										break;
