@@ -11,7 +11,6 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using MWLib;
-using Shell32;
 using System.Text.RegularExpressions;
 
 namespace ControlLib
@@ -299,7 +298,7 @@ namespace ControlLib
                 pictureBox.Cursor = System.Windows.Forms.Cursors.Hand;
                 if (activeIndex != index)
                 {
-                    RegionMouseMove.Invoke(bdata.CID, ref MoveMsg);
+                    RegionMouseMove?.Invoke(bdata.CID, ref MoveMsg);
 
                     if (!string.IsNullOrEmpty(MoveMsg))
                     {
@@ -611,7 +610,7 @@ namespace ControlLib
                 bool Selected = false, Restricted = false, Blocked = false, BlockedHW = false;
                 int rotate = 0;
 
-                RegionPaint.Invoke(bdata.CID, ref controlType, ref imageLib, ref macroSW, ref macroHW_scr, ref macroHW_dev, ref multikeys, ref multikeysHW
+                RegionPaint?.Invoke(bdata.CID, ref controlType, ref imageLib, ref macroSW, ref macroHW_scr, ref macroHW_dev, ref multikeys, ref multikeysHW
                     , ref ProgWndOpen, ref Pressed, ref Virtualbutton, ref Selected, ref Restricted, ref Blocked, ref BlockedHW
                     , ref selectedLayer, ref selectedApp, ref rotate, ref legendinfo);
 
@@ -1941,7 +1940,7 @@ namespace ControlLib
             }
             #endregion
 
-            RegionDragDrop.Invoke(DragToCID, -1, false, dragImgFiles);
+            RegionDragDrop?.Invoke(DragToCID, -1, false, dragImgFiles);
         }
         private void timerMouseDown_Tick(object sender, EventArgs e)
         {

@@ -8,11 +8,6 @@ using System.Threading;
 using System.Text.RegularExpressions;
 using Microsoft.Win32;
 
-using Shell32;
-
-using System.Windows.Automation;
-using AutomationElement = System.Windows.Automation.AutomationElement;
-
 using System.Windows.Forms;
 
 using MWLib;
@@ -24,7 +19,6 @@ using DataGridViewColumn = System.Windows.Forms.DataGridViewColumn;
 using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using Timer = System.Windows.Forms.Timer;
-using EminentSoftware.KeyboardHook;
 using Util = MWLib.Util;
 
 namespace ControlLib.ProgramInterfaces

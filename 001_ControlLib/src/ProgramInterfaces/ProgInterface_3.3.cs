@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Media;
 using System.Windows.Forms;
+using EminentSoftware.KeyboardHook;
 using MWLib;
 
 namespace ControlLib.ProgramInterfaces
@@ -487,6 +488,7 @@ namespace ControlLib.ProgramInterfaces
         /// </summary>
         private void rbRecord_CheckedChanged(object sender, EventArgs e)
         {
+            RecordTimeDelays = rbRecordDelays.Checked;
         }
 
         //raised by key hook
