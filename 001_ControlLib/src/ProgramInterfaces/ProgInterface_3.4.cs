@@ -70,8 +70,9 @@ namespace ControlLib.ProgramInterfaces
             P_Layer = layer;
             P_App = app;
             Mac_button = macroList;
-            mac_press = macPress;
-            mac_release = macRelease;
+            // the window edits copies: the key keeps its macros until they are saved (as RefreshProgWndInfo passes them)
+            mac_press = ObjectCopier.Clone(macPress);
+            mac_release = ObjectCopier.Clone(macRelease);
             GuiMode = guimode;
             RecordMode = lastRecMode;
             startRecordMode = lastRecMode;
