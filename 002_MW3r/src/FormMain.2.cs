@@ -624,7 +624,7 @@ namespace MW3r
         }
         private void SetText(string text)
         {
-            if (c.InvokeRequired)
+            if (InvokeRequired)
             {
                 SetTextCallback d = SetText;
                 Invoke(d, new object[] { text });

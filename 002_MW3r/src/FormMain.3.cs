@@ -9,12 +9,9 @@ using System.Threading;
 using System.Windows.Forms;
 using Interfaces;
 using MWLib;
-using Microsoft.JScript;
 using System.CodeDom.Compiler;
-using Microsoft.JScript.Vsa;
 using Util = MWLib.Util;
 using System.IO;
-using MW3r.MacroWorksService;
 using MyMessageBox = ControlLib.MyMessageBox;
 using Timer = System.Threading.Timer;
 using Button = MWLib.Button;
@@ -150,7 +147,7 @@ namespace MW3r
                 // enumerating through *UIDs stored from previously enumerated XKdevices and 
                 // MW 3.1 created scripts, we get a list of used UIDs. let's get the next
                 // highest UID currently not used as the suggestion and return it to the user.
-                var val = Util.MaxValue(conflictingUIDs.Keys);
+                var val = Util.MaxValue(conflictingUIDs.Keys.Select(k => k.TrimStart('*').PadLeft(3, '0')));
                 if (Util.IsNumeric(val))
                 {
                     suggestedUID = Convert.ToInt16(val) + 1;

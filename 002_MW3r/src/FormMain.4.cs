@@ -12,6 +12,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
+using MACRO_TABLE = MW3r.MainGUI.MACRO_TABLE;
 
 namespace MW3r
 {
@@ -970,7 +971,7 @@ namespace MW3r
 		{
 			if (e.Button == MouseButtons.Left)
 			{
-				typeof(NotifyIcon).GetMethod("ShowContextMenu", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(sysTrayIcon, null);
+				contextMenuStripSysTray.Show(Cursor.Position);
 			}
 		}
 

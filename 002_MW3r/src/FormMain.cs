@@ -811,14 +811,14 @@ namespace MW3r
 					string path = devicePath + "\\Legends_Script_" + PID.ToString() + "_" + OEM.ToString() + "_template.lgd";
 					if (File.Exists(path))
 					{
-						GenerateLegendsFromTemplate(device, PID, readUID, devicePath, path);
+						GenerateLegendsFromTemplate(device, PID, unitID, devicePath, path);
 					}
 					else
 					{
 						path = devicePath + "\\Legends_Script_" + PID.ToString() + "_template.lgd";
 						if (File.Exists(path))
 						{
-							GenerateLegendsFromTemplate(device, PID, readUID, devicePath, path);
+							GenerateLegendsFromTemplate(device, PID, unitID, devicePath, path);
 						}
 					}
 				}

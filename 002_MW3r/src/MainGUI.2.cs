@@ -370,7 +370,7 @@ namespace MW3r
 		{
 			if (xd != null)
 			{
-				if (ActiveView == TabView.IM)
+				if (ActiveView == TabView.layout)
 				{
 					LoadDeviceGUI(xd, false);
 				}

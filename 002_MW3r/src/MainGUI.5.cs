@@ -60,7 +60,7 @@ namespace MW3r
                     xd.ScriptSource = tmpbuffer;
                     tagindex2 = tagindex2 + 1;
                 }
-                PattiUpdateSelectedDevice(null, true);
+                LorvarioUpdateSelectedDevice(null, true);
                 UpdateScriptInfo();
             }
         }
@@ -94,7 +94,7 @@ namespace MW3r
                         string tmpbuffer = "";
                         MW.ScriptLinesToString(Lines, ref tmpbuffer);
                         xd.ScriptSource = tmpbuffer;
-                        PattiUpdateSelectedDevice(null, true);
+                        LorvarioUpdateSelectedDevice(null, true);
                         UpdateScriptInfo();
                     }
                 }
@@ -104,7 +104,7 @@ namespace MW3r
                     string tmpbuffer = "";
                     MW.ScriptLinesToString(Lines, ref tmpbuffer);
                     xd.ScriptSource = tmpbuffer;
-                    PattiUpdateSelectedDevice(null, true);
+                    LorvarioUpdateSelectedDevice(null, true);
                     UpdateScriptInfo();
                 }
             }
@@ -162,7 +162,7 @@ namespace MW3r
                 string tmpbuffer = "";
                 MW.ScriptLinesToString(Lines, ref tmpbuffer);
                 xd.ScriptSource = tmpbuffer;
-                PattiUpdateSelectedDevice(null, true);
+                LorvarioUpdateSelectedDevice(null, true);
                 UpdateScriptInfo();
                 return;
             }
@@ -655,12 +655,12 @@ namespace MW3r
                 if (Tobj.state == 1)
                 {
                     Tobj.state = 0;
-                    FormMain.PattiSetLED(xdev, 3001, Convert.ToByte(0));
+                    FormMain.LorvarioSetLED(xdev, 3001, Convert.ToByte(0));
                 }
                 else
                 {
                     Tobj.state = 1;
-                    FormMain.PattiSetLED(xdev, 3001, Convert.ToByte(1));
+                    FormMain.LorvarioSetLED(xdev, 3001, Convert.ToByte(1));
                 }
             }
             else
@@ -938,7 +938,7 @@ namespace MW3r
 
             xd.ScriptSource = newscrsrc;
             
-            PattiUpdateSelectedDevice(null, true);
+            LorvarioUpdateSelectedDevice(null, true);
             UpdateScriptInfo();
             ImageMapsRefresh();
         }
@@ -968,7 +968,7 @@ namespace MW3r
 
             xd.ScriptSource = newscrsrc;
 
-            PattiUpdateSelectedDevice(null, true);
+            LorvarioUpdateSelectedDevice(null, true);
             UpdateScriptInfo();
             ImageMapsRefresh();
 

@@ -715,6 +715,9 @@ namespace MW3r
                         }
                     }
                     break;
+                default:
+                    FillPrecutLayout(MAXKEYS);
+                    break;
             }
         }
 

@@ -459,7 +459,7 @@ namespace MW3r
             int green = Convert.ToInt32(rgb.Substring(0, num));
             rgb = rgb.Remove(0, num + 1);
             int blue = Convert.ToInt32(rgb);
-            result = Color.FromArgb(red, blue, green);
+            result = Color.FromArgb(red, green, blue);
             return result;
         }
         Font FontFromString(string keyval)

@@ -130,7 +130,7 @@ namespace MW3r
         private string selectedRCpath = "";
         private IContainer components;
         private Label labelmsg;
-        private Button buttonOK;
+        private System.Windows.Forms.Button buttonOK;
         private Panel panel1;
 
         public MultiDeviceSelecter()

@@ -1,4 +1,3 @@
-using Microsoft.JScript.Vsa;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -144,6 +144,8 @@ namespace MW3r
 
         private void UIDArbitrator_FormClosing(object sender, FormClosingEventArgs e)
         {
+            // Mono closes the dialog of the OK button before the button's Click event
+            if (this.DialogResult == DialogResult.OK) IsValSubmitted = true;
             if (e.CloseReason == CloseReason.UserClosing && IsValSubmitted == false)
             {
                 string messageBoxText = "A valid Unit ID must be selected to continue.\r\nClick 'Retry' to check the Unit IDs again or click 'Cancel' to exit MacroWorks 3.1" ;

@@ -1,6 +1,4 @@
 using System;
-using MW3r.DataClasses;
-using MW3r.EditMacro;
 
 namespace MW3r.Tools
 {

@@ -1,0 +1,8 @@
+namespace MW3r.Tools
+{
+	public enum PIKeyCharTypes
+	{
+		OEM,
+		Windows
+	}
+}

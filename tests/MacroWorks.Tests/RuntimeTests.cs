@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using MW3r;
+using MWLib;
+using MWLib.XML;
+using Xunit;
+
+namespace MacroWorks.Tests
+{
+	/// <summary>
+	/// FormMain started as Program.Main starts it, with one simulated XK-24 (PID 1029, Unit ID 3) in PIEHID_SIM
+	/// and the settings and scripts in a temporary folder.
+	/// </summary>
+	public sealed class RuntimeFixture : IDisposable
+	{
+		public readonly string Root = Path.Combine(Path.GetTempPath(), "mwruntimetests", Guid.NewGuid().ToString("N"));
+		public readonly FormMain Form;
+
+		public string Sim => Path.Combine(Root, "sim");
+
+		public RuntimeFixture()
+		{
+			Directory.CreateDirectory(Sim);
+			File.WriteAllText(Path.Combine(Sim, "devices"), "1029 3 1\n");
+			Environment.SetEnvironmentVariable("PIEHID_SIM", Sim);
+			string appData = Path.Combine(Root, "MacroWorks 3");
+			MW.LOCALAPPDATADIR = appData;
+			MW.MyScriptsPath = Path.Combine(appData, MW.SCRIPTS_FOLDER);
+			MW.PATH_LOCALAPPSETTING = Path.Combine(appData, MW.APPSETTINGS_PATH);
+			MW.BackUpDirPath = Path.Combine(MW.MyScriptsPath, MW.BACKUP_FOLDER);
+			MW.ERRORLOG = appData + "\\ErrorLog.txt";
+			Environment.CurrentDirectory = MW.STARTDIR;
+			Form = new FormMain(new Program());
+			IntPtr handle = Form.Handle;
+		}
+
+		public void Dispose()
+		{
+			FormMain.CloseInterfaceAll();
+			Form.Dispose();
+			Environment.SetEnvironmentVariable("PIEHID_SIM", null);
+			Directory.Delete(Root, true);
+		}
+	}
+
+	[CollectionDefinition("Runtime", DisableParallelization = true)]
+	public class RuntimeCollection : ICollectionFixture<RuntimeFixture>
+	{
+	}
+
+	[Collection("Runtime")]
+	public class RuntimeTests
+	{
+		readonly RuntimeFixture fx;
+
+		public RuntimeTests(RuntimeFixture fixture)
+		{
+			fx = fixture;
+		}
+
+		XKDevice XK24 => FormMain.XKdevices.Single(d => d.DevID == 0);
+
+		// the output reports of device 0 in PIEHID_SIM/output, waiting up to 5 s for one that starts with `bytes`
+		List<string> Output(string bytes)
+		{
+			List<string> lines = new List<string>();
+			for (int i = 0; i < 250 && !lines.Any(l => l.StartsWith("0 " + bytes + " ")); i++, Thread.Sleep(20))
+			{
+				using (FileStream fs = new FileStream(Path.Combine(fx.Sim, "output"), FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite))
+					lines = new StreamReader(fs).ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+			}
+			return lines;
+		}
+
+		[Fact]
+		public void Runtime_EnumerationBuildsTheXKDeviceFromItsDescription()
+		{
+			XKDevice xkd = XK24;
+			Assert.Equal(new object[] { 1029, 3, "XK-24", true }, new object[] { xkd.PID, xkd.UID, xkd.DeviceName, xkd.Online });
+			Device device = ObjectXMLSerializer<Device>.Load(Path.Combine(MW.DEVDIRPATH, "XK-24", "ReportConfig.xml"));
+			Assert.Equal(device.input.generalData.buttons.Select(b => b.Name + " " + b.cid + " " + b.Byte + "." + b.Bit),
+				xkd.XKControl.XKbutton.Select(b => b.Name + " " + b.CID + " " + b.Byte + "." + b.Bit));
+			Assert.Equal(Path.Combine(MW.MyScriptsPath, "XK-24", "Script_1029_3.mw3"), xkd.ScriptPath.Replace('\\', '/'));
+			Assert.Contains("Dim MyDevice As Integer() = {1029, -1, 3}", MW.GetScriptSource(xkd.ScriptPath));
+		}
+
+		[Fact]
+		public void Runtime_TheGeneratedScriptRunsItsXKEventOnAKeyReport()
+		{
+			XKDevice xkd = XK24;
+			Assert.NotNull(xkd.ScriptInterface);
+			// the editor's reload of the script with a macro in Key 7's press and release branches
+			List<string> lines = Util.SplitScrLines(xkd.ScriptSource);
+			int key7 = lines.FindIndex(l => l.Contains("Case 1007 "));
+			lines.Insert(key7 + 2, "\t\t\t\tMW3.ToggleBacklight(MyDevice)");
+			lines.Insert(key7 + 4, "\t\t\t\tMW3.WriteDeviceData(MyDevice, New Byte() {&HBB, 1, 2})");
+			Assert.Null(FormMain.BuildDeviceScript(ref xkd, MW.ScriptLinesToString(lines)));
+
+			// Key 7 = byte 4 bit 0 of a report with Unit ID 3 in byte 1
+			File.AppendAllText(Path.Combine(fx.Sim, "input"), "0 00 03 00 00 01\n");
+			Assert.Single(Output("00 B8"), l => l.StartsWith("0 00 B8 "));
+			File.AppendAllText(Path.Combine(fx.Sim, "input"), "0 00 03 00 00 00\n");
+			Assert.Contains(Output("00 BB 01 02"), l => l.StartsWith("0 00 BB 01 02 "));
+		}
+
+		[Fact]
+		public void Runtime_ReadUIDGivesTheDescriptorsUnitIDAndMinus2ForFF()
+		{
+			MethodInfo readUID = typeof(FormMain).GetMethod("ReadUID", BindingFlags.NonPublic | BindingFlags.Instance);
+			Device device = ObjectXMLSerializer<Device>.Load(XK24.ConfigPath);
+			Assert.Equal(3, readUID.Invoke(fx.Form, new object[] { XK24.ConfigPath, 0, device }));
+			string devices = Path.Combine(fx.Sim, "devices");
+			try
+			{
+				File.WriteAllText(devices + ".new", "1029 255 1\n");
+				File.Replace(devices + ".new", devices, null);
+				Assert.Equal(-2, readUID.Invoke(fx.Form, new object[] { XK24.ConfigPath, 0, device }));
+			}
+			finally
+			{
+				File.WriteAllText(devices + ".new", "1029 3 1\n");
+				File.Replace(devices + ".new", devices, null);
+			}
+		}
+
+		[Fact]
+		public void Runtime_SetLEDWritesTheIndexedLEDReportAndLorvarioSetLEDTheBitsOfAllLitLEDs()
+		{
+			int[] myDevice = { 1029, -1, 3 };
+			((Interfaces.MW3)fx.Form).SetLED(myDevice, 3001, 1);
+			Assert.StartsWith("0 00 B3 06 01 00 ", Output("00 B3").Last());
+			// green stays lit: red on gives bits 6 and 7, green off then bit 7 alone
+			FormMain.LorvarioSetLED(XK24, 3002, 1);
+			Assert.StartsWith("0 00 BA C0 00 ", Output("00 BA").Last());
+			FormMain.LorvarioSetLED(XK24, 3001, 0);
+			Assert.StartsWith("0 00 BA 80 00 ", Output("00 BA").Last());
+		}
+	}
+}
