@@ -1449,14 +1449,16 @@ namespace ControlLib
             float Second_Height = 0;
             float Third_height = 0;
 
-            Font adjustedFont = legendinfo.Fonts[0];
+            //Fonts in pixels of the key bitmap, so that their size in points holds at its resolution
+            Font[] fonts = legendinfo.Fonts.Select(f => new Font(f.FontFamily, f.SizeInPoints * g.DpiY / 72f, f.Style, GraphicsUnit.Pixel)).ToArray();
+            Font adjustedFont = fonts[0];
             g.MeasureString(legendinfo.Lines[0], adjustedFont);
             FirstLine_Height = adjustedFont.GetHeight(g);
-            adjustedFont = legendinfo.Fonts[1];
+            adjustedFont = fonts[1];
             g.MeasureString(legendinfo.Lines[1], adjustedFont);
             Second_Height = adjustedFont.GetHeight(g);
 
-            adjustedFont = legendinfo.Fonts[2];
+            adjustedFont = fonts[2];
             g.MeasureString(legendinfo.Lines[2], adjustedFont);
             Third_height = adjustedFont.GetHeight(g);
 
@@ -1482,7 +1484,7 @@ namespace ControlLib
                     string lineToPrint = legendinfo.Lines[i];
                     if (lineToPrint != "")
                     {
-                        System.Drawing.Font font = legendinfo.Fonts[i];
+                        System.Drawing.Font font = fonts[i];
 
                         System.Drawing.ContentAlignment alignment = legendinfo.Alignments[i];
 

@@ -34,12 +34,11 @@ namespace ControlLib
             Font = new Font("Arial", 8.25f);
 
             labelText = new Label();
-            labelText.AutoSize = true;
-            labelText.MaximumSize = new Size(boxWidth - 2 * margin, 0);
             labelText.Location = new Point(margin, margin);
             labelText.Text = text;
+            labelText.Size = new Size(boxWidth - 2 * margin, TextRenderer.MeasureText(text, Font, new Size(boxWidth - 2 * margin, 0), TextFormatFlags.WordBreak).Height);
             Controls.Add(labelText);
-            int y = margin + labelText.PreferredSize.Height + margin;
+            int y = margin + labelText.Height + margin;
 
             if (choices != null)
             {

@@ -26,6 +26,13 @@ namespace MW3r
                     {
                         if (oc.Byte > -1 && oc.Value > -1) LookupOutput.Add((byte)oc.Byte, (byte)oc.Value);
                     }
+                    if (r == OutputReport.LCD2FixedIntensity || r == OutputReport.LCD2IntensityIncDec)
+                    {
+                        for (int i = 0; i < ob.Value.ControlBytes.Count(); i++)
+                        {
+                            LookupOutput.Add((byte)ob.Value.ControlBytes[i].Byte, (byte)CID[i]);
+                        }
+                    }
                 }
             }
 

@@ -93,6 +93,7 @@ namespace MW3r
 				fm.Invoke(new Action<List<DevItem>>(UpdateDevList), items);
 				return;
 			}
+			XKDevice sel = xd;
 			DevList.Clear();
 			foreach (DevItem di in items)
 			{
@@ -101,11 +102,11 @@ namespace MW3r
 			if (fm == null || fm.IsDisposed)
 				return;
 			int index = -1;
-			if (xd != null)
+			if (sel != null)
 			{
 				for (int i = 0; i < DevList.Count; i++)
 				{
-					if (DevList[i].Pid == xd.PID && DevList[i].UnitID == xd.UID)
+					if (DevList[i].Pid == sel.PID && DevList[i].UnitID == sel.UID)
 					{
 						index = i;
 						break;

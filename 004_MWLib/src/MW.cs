@@ -1301,7 +1301,7 @@ namespace MWLib
 				public static void ScriptLinesToString(List<string> ScriptLines, ref string source)
 				{
 						StringBuilder SB = new StringBuilder();
-						foreach (string s in ScriptLines) SB.AppendLine(s);
+						foreach (string s in ScriptLines) SB.Append(s).Append("\r\n");
 						source = SB.ToString();
 						source = source.TrimEnd(new char[] { '\r', '\n' });
 				}
@@ -1310,7 +1310,7 @@ namespace MWLib
 				{
 						string source = "";
 						StringBuilder SB = new StringBuilder();
-						foreach (string s in ScriptLines) SB.AppendLine(s);
+						foreach (string s in ScriptLines) SB.Append(s).Append("\r\n");
 						source = SB.ToString();
 						return source.Trim();
 				}
