@@ -278,8 +278,9 @@ namespace MW3r
 			toolStripMenuItemDelAll.Enabled = anymacro;
 			toolStripMenuItemDelSW.Enabled = sel.Any(b => ImageMap.MacroExists(b.MacroSW));
 			toolStripMenuItemDelHW.Enabled = sel.Any(b => ImageMap.MacroExists(b.MacroHW_scr));
-			toolStripMenuItemApplyLK.Enabled = (sel.Count == 2 || sel.Count == 4) && !MW.isButtonsLargeKey(sel, false);
-			toolStripMenuItemRemoveLK.Enabled = MW.isButtonsLargeKey(sel, false);
+			bool anylargekey = MW.isButtonsLargeKey(sel, true) || MW.isButtonsLargeKey(sel, false);
+			toolStripMenuItemApplyLK.Enabled = (sel.Count == 2 || sel.Count == 4) && !anylargekey;
+			toolStripMenuItemRemoveLK.Enabled = anylargekey;
 			toolStripMenuItemBlocker.Enabled = sel.Any(b => !b.Blocked);
 			toolStripMenuItemUnblocker.Enabled = MW.isButtonsBlocker(sel, false);
 		}

@@ -1,7 +1,16 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Net;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
 using MW3r;
+using MWLib;
 using Xunit;
+using Button = System.Windows.Forms.Button;
+using Timer = System.Windows.Forms.Timer;
 
 namespace MacroWorks.Tests
 {
@@ -46,6 +55,276 @@ namespace MacroWorks.Tests
 		{
 			Environment.SetEnvironmentVariable("MW3_VERSION_URL", null);
 			Assert.Equal(MWLib.MW.VersionXMLURL, MainGUI.VersionFileURL());
+		}
+	}
+
+	/// <summary>
+	/// The editor as the user opens it: the device item of the tray menu of the runtime's FormMain (RuntimeFixture:
+	/// the simulated XK-24 with Unit ID 3), closed after each test. Each test works on keys of its own.
+	/// </summary>
+	[Collection("Runtime")]
+	public class MainGUIEditorTests : IDisposable
+	{
+		const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+		const string NoMacro = "If State 'Pressed [MWTAG10]\nElse 'Released [MWTAG11]\nEnd If 'Press-Release [/MWTAG10/MWTAG11]";
+
+		readonly RuntimeFixture fx;
+		MainGUI gui;
+		// a dialog that no test answers would wait for a user for ever: after 3 s it is closed and the test fails
+		readonly Timer watchdog = new Timer() { Interval = 3000 };
+		string unanswered;
+		Timer answer;
+		bool makeBreak;
+
+		public MainGUIEditorTests(RuntimeFixture fixture)
+		{
+			fx = fixture;
+			// MainGUI loads AppDomain.BaseDirectory + "Images\\...": the exe's base directory ends with a separator,
+			// the one of the domain that xunit makes for the tests does not
+			AppDomainSetup setup = (AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", Private).GetValue(AppDomain.CurrentDomain);
+			setup.ApplicationBase = setup.ApplicationBase.TrimEnd('/') + "/";
+			Form seen = null;
+			watchdog.Tick += delegate
+			{
+				Form box = Dialog();
+				if (box != null && box == seen)
+				{
+					unanswered = box.Text;
+					box.Close();
+				}
+				seen = box;
+			};
+			watchdog.Start();
+			Open();
+		}
+
+		public void Dispose()
+		{
+			gui.Close();
+			watchdog.Dispose();
+			answer?.Dispose();
+			Assert.Null(unanswered);
+		}
+
+		void Open()
+		{
+			fx.Form.sysTrayIcon.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Name.StartsWith("XKDevice")).PerformClick();
+			gui = MainGUI.fm;
+		}
+
+		XKButton Key(int cid) => MainGUI.xd.GetXKButton((ushort)cid);
+
+		static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true)[0];
+
+		static ToolStripItem Item(ToolStripItemCollection items, string name) => items.Cast<ToolStripItem>()
+			.Select(i => i.Name == name ? i : i is ToolStripDropDownItem d ? Item(d.DropDownItems, name) : null).FirstOrDefault(i => i != null);
+
+		void Menu(string name) => Item(Find<MenuStrip>(gui, "menuStripTop").Items, name).PerformClick();
+
+		// a right click on the key (the picture's RegionClick) opens the context menu, then a click on its item
+		void ContextMenu(int cid, string name)
+		{
+			typeof(MainGUI).GetMethod("IM_RegionClick", Private).Invoke(gui, new object[] { cid, (byte)2 });
+			ContextMenuStrip menu = (ContextMenuStrip)typeof(MainGUI).GetField("contextMenuStripIM", Private).GetValue(gui);
+			Item(menu.Items, name).PerformClick();
+			menu.Close();
+		}
+
+		// the key's programming window (as a double click opens it): keys recorded on its on-screen keyboard, Save
+		void Save(int cid, params int[] scancodes)
+		{
+			MainGUI.OpenProgInterface(cid);
+			Form pi = gui.OwnedForms.Single();
+			TabControl tabs = Find<TabControl>(pi, "tabControlMacroType");
+			tabs.SelectedTab = tabs.TabPages["tabPageKeystrokes"];	// a change of tab starts recording
+			Find<CheckBox>(pi, "checkBoxMakeBreak").Checked = makeBreak;	// the last releases go into the release macro
+			if (Find<Button>(pi, "btnRecord").Text == "Record")
+				Find<Button>(pi, "btnRecord").PerformClick();
+			Find<Button>(pi, "buttonOSK").PerformClick();
+			foreach (int sc in scancodes)
+				pi.OwnedForms[0].Controls.OfType<Button>().First(b => (int)b.Tag == sc).PerformClick();
+			Find<Button>(pi, "buttonSave").PerformClick();
+		}
+
+		string ScriptPath => MainGUI.xd.ScriptPath.Replace('\\', '/');
+
+		// the key's Case block in the script file: trimmed lines, white space inside as one space
+		string Block(int cid)
+		{
+			List<string> lines = Util.SplitScrLines(MW.GetScriptSource(ScriptPath));
+			int start = lines.FindIndex(l => l.Contains("Case " + cid + " "));
+			int end = lines.FindIndex(start + 1, l => l.Contains("Case "));
+			return string.Join("\n", lines.GetRange(start, end - start).Select(l => Regex.Replace(l.Trim(), "\\s+", " ")));
+		}
+
+		static Form Dialog() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+
+		static void Click(Control box, string text) => box.Controls.OfType<Button>().First(b => b.Text == text).PerformClick();
+
+		// the next dialog or message box is answered as the user would, once it shows
+		void Answer(Action<Form> act)
+		{
+			Timer t = answer = new Timer() { Interval = 50 };
+			t.Tick += delegate
+			{
+				Form box = Dialog();
+				if (box == null) return;
+				t.Dispose();
+				act(box);
+			};
+			t.Start();
+		}
+
+		// a file dialog: the path typed into its file name box, then its Open or Save button
+		static Action<Form> FileName(string path, string button) => box =>
+		{
+			box.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+			Click(box, button);
+		};
+
+		[Fact]
+		public void Editor_SavedMacroIsWrittenIntoTheKeysBlockAndListed()
+		{
+			Save(1001, 30, 48);
+			Assert.Equal("Case 1001 'Key 1\nIf State 'Pressed [MWTAG10]\n'<Keys[a↓a↑b↓b↑]>\nMW3.sendScanCode(\"30:1,30:0,48:1,48:0\")\n"
+				+ "'</Keys[a↓a↑b↓b↑]>\nElse 'Released [MWTAG11]\nEnd If 'Press-Release [/MWTAG10/MWTAG11]", Block(1001));
+			Menu("MacroListViewToolStripMenuItem");
+			DataGridViewRow row = Find<DataGridView>(gui, "dgwList").Rows.Cast<DataGridViewRow>().Single(r => (int)r.Tag == 1001);
+			Assert.Equal(new object[] { "Key 1", "Software", "Layer_1", "Press", "Keys[a↓a↑b↓b↑]" },
+				new[] { 0, 1, 2, 4, 5 }.Select(c => row.Cells[c].Value));
+		}
+
+		[Fact]
+		public void Editor_AKeyLeftPressedIsSavedOnlyWhenTheUserAgrees_OneReleasedByTheReleaseMacroIsNotStuck()
+		{
+			Answer(box => Click(box, "No"));	// "... a stuck key or keys (...) in this macro. Do you still want to save ...?"
+			Save(1011, 42);
+			Assert.Equal("Case 1011 'Key 11\n" + NoMacro, Block(1011));
+
+			makeBreak = true;
+			Save(1011, 30, 48);
+			Assert.Equal("Case 1011 'Key 11\nIf State 'Pressed [MWTAG10]\n'<Keys[a↓a↑b↓]>\nMW3.sendScanCode(\"30:1,30:0,48:1\")\n'</Keys[a↓a↑b↓]>\n"
+				+ "Else 'Released [MWTAG11]\n'<Keys[b↑]>\nMW3.sendScanCode(\"48:0\")\n'</Keys[b↑]>\nEnd If 'Press-Release [/MWTAG10/MWTAG11]", Block(1011));
+		}
+
+		[Fact]
+		public void Editor_DeleteRemovesTheKeysMacros()
+		{
+			Save(1002, 30);
+			ContextMenu(1002, "toolStripMenuItemDelete");
+			Assert.Equal("Case 1002 'Key 2\n" + NoMacro, Block(1002));
+			Assert.Empty(Key(1002).MacroSW);
+		}
+
+		[Fact]
+		public void Editor_BlockerTagsAKeyWithoutMacros_UnblockerRemovesTheTag()
+		{
+			Save(1003, 30);
+			Answer(box => Click(box, "OK"));	// "Please remove macro(s) from selected key(s) before applying Key Blockers."
+			ContextMenu(1003, "toolStripMenuItemBlocker");
+			Assert.StartsWith("Case 1003 'Key 3\nIf State", Block(1003));
+			Assert.False(Key(1003).Blocked);
+
+			ContextMenu(1004, "toolStripMenuItemBlocker");
+			Assert.Equal("Case 1004 'Key 4 -blocked-\n" + NoMacro, Block(1004));
+			Assert.True(Key(1004).Blocked);
+			ContextMenu(1004, "toolStripMenuItemUnblocker");
+			Assert.Equal("Case 1004 'Key 4\n" + NoMacro, Block(1004));
+			Assert.False(Key(1004).Blocked);
+		}
+
+		[Fact]
+		public void Editor_ApplyLargeKeyJoinsTwoNeighbouringKeys_RemoveLargeKeySplitsThemAgain()
+		{
+			foreach (XKButton b in MainGUI.xd.XKControl.XKbutton)
+				b.Selected = b.CID == 1014 || b.CID == 1015;	// Key 14 and the key below it, as a Ctrl+click selects them
+			ContextMenu(1014, "toolStripMenuItemApplyLK");
+			Assert.Equal("Case 1014 'Key 14 -m1m-\n" + NoMacro, Block(1014));
+			Assert.Equal("Case 1015 'Key 15 -m1-\n" + NoMacro, Block(1015));
+			Assert.Equal("-m1-", Key(1015).MultiKey);
+
+			ContextMenu(1015, "toolStripMenuItemRemoveLK");
+			Assert.Equal("Case 1014 'Key 14\n" + NoMacro, Block(1014));
+			Assert.Equal("Case 1015 'Key 15\n" + NoMacro, Block(1015));
+			Assert.Equal("", Key(1015).MultiKey);
+		}
+
+		[Fact]
+		public void Editor_PasteCopiesTheMacrosOfACopiedKey_AndMovesThoseOfACutKey()
+		{
+			Save(1005, 30);
+			string macro = Block(1005).Substring("Case 1005 'Key 5".Length);
+			ContextMenu(1005, "toolStripMenuItemCopy");
+			ContextMenu(1006, "toolStripMenuItemPaste");
+			Assert.Equal("Case 1006 'Key 6" + macro, Block(1006));
+			Assert.Equal("Case 1005 'Key 5" + macro, Block(1005));
+
+			ContextMenu(1005, "toolStripMenuItemCut");
+			ContextMenu(1008, "toolStripMenuItemPaste");
+			Assert.Equal("Case 1008 'Key 8" + macro, Block(1008));
+			Assert.Equal("Case 1005 'Key 5\n" + NoMacro, Block(1005));
+		}
+
+		[Fact]
+		public void Editor_MacroOfAnotherLayerGoesIntoItsLayerCheck_AndBothAreReadWhenTheEditorOpensAgain()
+		{
+			ComboBox layer = Find<ComboBox>(gui, "comboBoxLayer");
+			layer.SelectedIndex = 1;
+			Save(1009, 30);
+			layer.SelectedIndex = 0;
+			Save(1009, 48);
+			Assert.Equal("Case 1009 'Key 9\nIf Layer_2 = 1 'Layer Check [MWTAG16]\nIf State 'Pressed [MWTAG10]\n'<Keys[a↓a↑]>\n"
+				+ "MW3.sendScanCode(\"30:1,30:0\")\n'</Keys[a↓a↑]>\nElse 'Released [MWTAG11]\nEnd If 'Press-Release [/MWTAG10/MWTAG11]\n"
+				+ "Else 'Layer Check [MWTAG16]\nIf State 'Pressed [MWTAG10]\n'<Keys[b↓b↑]>\nMW3.sendScanCode(\"48:1,48:0\")\n'</Keys[b↓b↑]>\n"
+				+ "Else 'Released [MWTAG11]\nEnd If 'Press-Release [/MWTAG10/MWTAG11]\nEnd If 'End Layer Check [/MWTAG16]", Block(1009));
+
+			gui.Close();
+			Open();
+			Assert.Equal(new[] { "Layer_2 Keys[a↓a↑]", "Layer_1 Keys[b↓b↑]" },
+				Key(1009).MacroSW.Select(m => m.Layer.DisplayName + " " + m.MacroElements.Single().Description));
+		}
+
+		[Fact]
+		public void Editor_HardwareModeSavesHardwareBlocks_WriteToDevicePutsThemAtTheKeysPointer()
+		{
+			Menu("hwResidentModeToolStripMenuItem");
+			Assert.Contains("' Default Mode: Hardware", MW.GetScriptSource(ScriptPath));
+			Save(1010, 30, 48);
+			Assert.Equal("Case 1010 'Key 10\n'Layer_1 [HWTAG1]\n'Pressed [HWTAG2]\n'<Keys[a↓a↑b↓b↑]>\n'HW.sendScanCode(\"30:1,30:0,48:1,48:0\")\n"
+				+ "'</Keys[a↓a↑b↓b↑]>\n" + NoMacro, Block(1010));
+
+			Menu("WriteTotoolStripMenuItem");
+			// the device memory from the EEPROM writes (188: [2..3] address, [4..7] data): one pointer byte a scan code
+			// (address / 16), the macro there as its length and bytes (HID usage, FE = release)
+			byte[] memory = new byte[4096];
+			foreach (string line in File.ReadAllLines(Path.Combine(fx.Sim, "output")).Where(l => l.StartsWith("0 00 BC ")))
+			{
+				byte[] report = line.Substring(2).Split(' ').Select(h => Convert.ToByte(h, 16)).ToArray();
+				Array.Copy(report, 4, memory, report[2] + 256 * report[3], 4);
+			}
+			int address = memory[Key(1010).ScanCode] * 16;
+			Assert.Equal(new byte[] { 6, 0x04, 0xFE, 0x04, 0x05, 0xFE, 0x05 }, memory.Skip(address).Take(7));
+
+			Menu("swModeToolStripMenuItem");
+			Assert.Contains("' Default Mode: Software", MW.GetScriptSource(ScriptPath));
+		}
+
+		[Fact]
+		public void Editor_LegendsExported_ClearedAndImportedBack()
+		{
+			string legends = Path.Combine(Path.GetDirectoryName(ScriptPath), "Legends_Script_1029_3.lgd");
+			string exported = Path.Combine(fx.Root, "exported.lgd");
+			Answer(FileName(exported, "Save"));
+			Menu("exportLegendsToolStripMenuItem");
+			Assert.Contains("0_Text1Text=1" + Environment.NewLine, File.ReadAllText(exported));
+
+			Answer(box => Click(box, "&OK"));
+			Menu("clearAllLegendsToolStripMenuItem");
+			Assert.Equal("", File.ReadAllText(legends));
+
+			Answer(FileName(exported, "Open"));
+			Menu("importLegendsToolStripMenuItem");
+			Assert.Equal(File.ReadAllText(exported), File.ReadAllText(legends));
 		}
 	}
 }

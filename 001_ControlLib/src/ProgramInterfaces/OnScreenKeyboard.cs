@@ -33,6 +33,7 @@ namespace ControlLib.ProgramInterfaces
         public OnScreenKeyboard(ProgInterface_3 owner)
         {
             this.owner = owner;
+            owner.FormClosed += delegate { Close(); };
             Text = "On Screen Keyboard Entry";
             FormBorderStyle = FormBorderStyle.FixedToolWindow;
             ShowInTaskbar = false;
