@@ -15,8 +15,10 @@ namespace EminentSoftware.KeyboardHook
         const int WM_KEYUP = 0x101;
         const int WM_SYSKEYDOWN = 0x104;
         const int WM_SYSKEYUP = 0x105;
-        const int SC_RSHIFT = 0x36;
-        const int KF_EXTENDED = 0x01000000;
+        // Linux input key codes of the right-hand modifiers; Mono puts the X key code (key code + 8) into the key messages
+        const int KEY_RIGHTSHIFT = 54;
+        const int KEY_RIGHTCTRL = 97;
+        const int KEY_RIGHTALT = 100;
 
         bool hooked;
 
@@ -55,16 +57,15 @@ namespace EminentSoftware.KeyboardHook
 
             long lparam = m.LParam.ToInt64();
             Keys key = (Keys)(m.WParam.ToInt64() & 0xFFFF);
-            bool extended = (lparam & KF_EXTENDED) != 0;
-            int scancode = (int)((lparam >> 16) & 0xFF);
+            int keycode = (int)((lparam >> 16) & 0xFF) - 8;
 
             // a low-level hook reports which of the two modifier keys it was
             if (key == Keys.ShiftKey)
-                key = scancode == SC_RSHIFT ? Keys.RShiftKey : Keys.LShiftKey;
+                key = keycode == KEY_RIGHTSHIFT ? Keys.RShiftKey : Keys.LShiftKey;
             else if (key == Keys.ControlKey)
-                key = extended ? Keys.RControlKey : Keys.LControlKey;
+                key = keycode == KEY_RIGHTCTRL ? Keys.RControlKey : Keys.LControlKey;
             else if (key == Keys.Menu)
-                key = extended ? Keys.RMenu : Keys.LMenu;
+                key = keycode == KEY_RIGHTALT ? Keys.RMenu : Keys.LMenu;
 
             KeyEventArgs kea = new KeyEventArgs(key);
             if (down && PattiKeyDown != null)
