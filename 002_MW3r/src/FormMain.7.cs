@@ -264,12 +264,20 @@ namespace MW3r
 			unitID = validUID;
 			if (unitID >= 0)
 			{
-				string scriptPath = Util.BuildFilePath(MW.MyScriptsPath, devDirName, "Script_" + PID.ToString() + "_" + unitID.ToString() + ".mw3");
+				string scriptPath = MyScriptPath(devicePath, PID, unitID);
 				if (File.Exists(scriptPath))
 				{
 					pathFromMyScripts = scriptPath;
 				}
 			}
+		}
+
+		/// <summary>
+		/// The script of a device with this PID and Unit ID in My Scripts: MyScripts\&lt;device folder&gt;\Script_PID_UID.mw3.
+		/// </summary>
+		internal static string MyScriptPath(string devicePath, int PID, int UID)
+		{
+			return Util.BuildFilePath(MW.MyScriptsPath, Path.GetFileName(devicePath), MW.SCRIPT_NAME + "_" + PID.ToString() + "_" + UID.ToString() + ".mw3");
 		}
 
 		/// <summary>
@@ -309,7 +317,7 @@ namespace MW3r
 				ControlLib.MyMessageBox.ShowBox("MacroWorks 3.1 is unable to find the script template for device with PID: " + PID.ToString() + ". Please re-install MacroWorks 3.1", "Missing script template", "", "", "", "&OK");
 				return;
 			}
-			string newScriptPath = Util.BuildFilePath(MW.MyScriptsPath, Path.GetFileName(devicePath), "Script_" + PID.ToString() + "_" + UID.ToString() + ".mw3");
+			string newScriptPath = MyScriptPath(devicePath, PID, UID);
 			try
 			{
 				string source;
@@ -540,17 +548,8 @@ namespace MW3r
 			int size = xkdev.MaxAddressToRead + 1;
 			byte[] buffer = new byte[size];
 			byte[] input = new byte[PIEdevices[DevId].ReadLength];
-			byte[] report = new byte[PIEdevices[DevId].WriteLength];
-			report[0] = xkdev.OutputType.ReportValue;
-			report[1] = 191;
-			report[4] = (byte)(size & 0xFF);
-			report[5] = (byte)((size >> 8) & 0xFF);
 			SetPIEDataCallback(DevId, 0);
-			int result = 404;
-			while (result == 404)
-			{
-				result = PIEdevices[DevId].WriteData(report);
-			}
+			WriteDeviceData(xkdev, new List<byte>() { 191, 0, 0, (byte)(size & 0xFF), (byte)((size >> 8) & 0xFF) });
 			int attempts = 0;
 			int readResult = PIEdevices[DevId].BlockingReadData(ref input, 100);
 			while (readResult == 0 || readResult == 304)
@@ -645,23 +644,14 @@ namespace MW3r
 					address = (address + 1 + macroBytes.Count + 15) & ~15;
 				}
 			}
-			byte[] report = new byte[PIEdevices[xkdev.DevID].WriteLength];
 			for (int a = mapStart; a < address && a < size; a += 4)
 			{
-				Array.Clear(report, 0, report.Length);
-				report[0] = xkdev.OutputType.ReportValue;
-				report[1] = 188;
-				report[2] = (byte)(a & 0xFF);
-				report[3] = (byte)((a >> 8) & 0xFF);
-				for (int i = 0; i < 4 && a + i < size; i++)
+				List<byte> data = new List<byte>() { 188, (byte)(a & 0xFF), (byte)((a >> 8) & 0xFF) };
+				for (int i = 0; i < 4; i++)
 				{
-					report[4 + i] = image[a + i];
+					data.Add(a + i < size ? image[a + i] : (byte)0);
 				}
-				int result = 404;
-				while (result == 404)
-				{
-					result = PIEdevices[xkdev.DevID].WriteData(report);
-				}
+				WriteDeviceData(xkdev, data);
 			}
 		}
 

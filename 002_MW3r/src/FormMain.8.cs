@@ -96,6 +96,18 @@ namespace MW3r
 			return xkd;
 		}
 
+		/// <summary>
+		/// Sends output to the connected device of a script's MyDevice; nothing when it is not connected.
+		/// </summary>
+		private static void OnScriptDevice(int[] DevInfo, Action<XKDevice> output)
+		{
+			XKDevice xkd = GetScriptDevice(DevInfo);
+			if (xkd != null)
+			{
+				output(xkd);
+			}
+		}
+
 		#region Keys, programs, timing
 
 		// "sc:updown,...": sc as in MW.scantochar (128+ extended, 256+ extended navigation keys), 1 press, 0 release
@@ -187,137 +199,77 @@ namespace MW3r
 
 		void Interfaces.MW3.SetLED(int[] DevInfo, int CID, byte State)
 		{
-			XKDevice xkd = GetScriptDevice(DevInfo);
-			if (xkd != null)
-			{
-				SetLED(xkd, CID, State);
-			}
+			OnScriptDevice(DevInfo, xkd => SetLED(xkd, CID, State));
 		}
 
 		void Interfaces.MW3.SetGreenLED(int[] DevInfo, byte State)
 		{
-			XKDevice xkd = GetScriptDevice(DevInfo);
-			if (xkd != null)
-			{
-				SetGreenLED(xkd, State);
-			}
+			OnScriptDevice(DevInfo, xkd => SetGreenLED(xkd, State));
 		}
 
 		void Interfaces.MW3.SetRedLED(int[] DevInfo, byte State)
 		{
-			XKDevice xkd = GetScriptDevice(DevInfo);
-			if (xkd != null)
-			{
-				SetRedLED(xkd, State);
-			}
+			OnScriptDevice(DevInfo, xkd => SetRedLED(xkd, State));
 		}
 
 		void Interfaces.MW3.SetBacklightRow(int[] DevInfo, byte Color, byte AllOn)
 		{
-			XKDevice xkd = GetScriptDevice(DevInfo);
-			if (xkd != null)
-			{
-				SetBacklightRow(xkd, Color, AllOn);
-			}
+			OnScriptDevice(DevInfo, xkd => SetBacklightRow(xkd, Color, AllOn));
 		}
 
 		void Interfaces.MW3.SetBacklightIntensity(int[] DevInfo, int Bank1, int Bank2)
 		{
-			XKDevice xkd = GetScriptDevice(DevInfo);
-			if (xkd != null)
-			{
-				SetBacklightIntensity(xkd, Bank1, Bank2);
-			}
+			OnScriptDevice(DevInfo, xkd => SetBacklightIntensity(xkd, Bank1, Bank2));
 		}
 
 		void Interfaces.MW3.IncrementalIntensity(int[] DevInfo, int Bank, int IncDec, int Wrap)
 		{
-			XKDevice xkd = GetScriptDevice(DevInfo);
-			if (xkd != null)
-			{
-				IncrementalIntensity(xkd, Bank, IncDec, Wrap);
-			}
+			OnScriptDevice(DevInfo, xkd => IncrementalIntensity(xkd, Bank, IncDec, Wrap));
 		}
 
 		void Interfaces.MW3.ToggleBacklight(int[] DevInfo)
 		{
-			XKDevice xkd = GetScriptDevice(DevInfo);
-			if (xkd != null)
-			{
-				ToggleBacklight(xkd);
-			}
+			OnScriptDevice(DevInfo, xkd => ToggleBacklight(xkd));
 		}
 
 		void Interfaces.MW3.WriteLCD(int[] DevInfo, string Text, int Line, int Backlight)
 		{
-			XKDevice xkd = GetScriptDevice(DevInfo);
-			if (xkd != null)
-			{
-				WriteLCD(xkd, Text, Line, Backlight);
-			}
+			OnScriptDevice(DevInfo, xkd => WriteLCD(xkd, Text, Line, Backlight));
 		}
 
 		void Interfaces.MW3.ClearLCD(int[] DevInfo, int Line, int Backlight)
 		{
-			XKDevice xkd = GetScriptDevice(DevInfo);
-			if (xkd != null)
-			{
-				ClearLCD(xkd, Line, Backlight);
-			}
+			OnScriptDevice(DevInfo, xkd => ClearLCD(xkd, Line, Backlight));
 		}
 
 		void Interfaces.MW3.ShowPreSavedMessage(int[] DevInfo, byte Page)
 		{
-			XKDevice xkd = GetScriptDevice(DevInfo);
-			if (xkd != null)
-			{
-				ShowPreSavedMessage(xkd, Page);
-			}
+			OnScriptDevice(DevInfo, xkd => ShowPreSavedMessage(xkd, Page));
 		}
 
 		void Interfaces.MW3.BlinkDisplay(int[] DevInfo)
 		{
-			XKDevice xkd = GetScriptDevice(DevInfo);
-			if (xkd != null)
-			{
-				BlinkDisplay(xkd);
-			}
+			OnScriptDevice(DevInfo, xkd => BlinkDisplay(xkd));
 		}
 
 		void Interfaces.MW3.ControlBeep(int[] DevInfo, string Beep)
 		{
-			XKDevice xkd = GetScriptDevice(DevInfo);
-			if (xkd != null)
-			{
-				ControlBeep(xkd, Beep);
-			}
+			OnScriptDevice(DevInfo, xkd => ControlBeep(xkd, Beep));
 		}
 
 		void Interfaces.MW3.sendRS232(int[] DevInfo, string Message, int Type)
 		{
-			XKDevice xkd = GetScriptDevice(DevInfo);
-			if (xkd != null)
-			{
-				sendRS232(xkd, Message, Type);
-			}
+			OnScriptDevice(DevInfo, xkd => sendRS232(xkd, Message, Type));
 		}
 
 		void Interfaces.MW3.EnableDisableReader(int[] DevInfo, byte Status)
 		{
-			XKDevice xkd = GetScriptDevice(DevInfo);
-			if (xkd != null)
-			{
-				EnableDisableReader(xkd, Status);
-			}
+			OnScriptDevice(DevInfo, xkd => EnableDisableReader(xkd, Status));
 		}
 
 		void Interfaces.MW3.ResetDevice(int[] DevInfo)
 		{
-			XKDevice xkd = GetScriptDevice(DevInfo);
-			if (xkd != null)
-			{
-				ResetDevice(xkd);
-			}
+			OnScriptDevice(DevInfo, xkd => ResetDevice(xkd));
 		}
 
 		void Interfaces.MW3.SendReflectorKB(int[] DevInfo, string[] HIDCodes, byte Modifier)

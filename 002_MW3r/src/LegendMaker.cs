@@ -179,43 +179,40 @@ namespace MW3r
 			LegendChanged(sender, e);
 		}
 
+		// the color dialog, starting at color; true when the user chose one (then in color)
+		private bool PickColor(ref Color color)
+		{
+			using (ColorDialog cd = new ColorDialog())
+			{
+				cd.Color = color;
+				if (cd.ShowDialog(this) != DialogResult.OK) return false;
+				color = cd.Color;
+				return true;
+			}
+		}
+
 		private void buttonColor_Click(object sender, EventArgs e)
 		{
 			int j = Array.IndexOf(colorLines, sender);
 			MainGUI.PANEL_LABELS cur = MainGUI.fm.currentpanellabel[0];
-			using (ColorDialog cd = new ColorDialog())
-			{
-				cd.Color = cur.textcolors[j, 0];
-				if (cd.ShowDialog(this) != DialogResult.OK) return;
-				cur.textcolors[j, 0] = cd.Color;
-				colorLines[j].BackColor = cd.Color;
-			}
+			if (!PickColor(ref cur.textcolors[j, 0])) return;
+			colorLines[j].BackColor = cur.textcolors[j, 0];
 			LegendChanged(sender, e);
 		}
 
 		private void buttonBkgColor_Click(object sender, EventArgs e)
 		{
 			MainGUI.PANEL_LABELS cur = MainGUI.fm.currentpanellabel[0];
-			using (ColorDialog cd = new ColorDialog())
-			{
-				cd.Color = cur.bkgcolor[0];
-				if (cd.ShowDialog(this) != DialogResult.OK) return;
-				cur.bkgcolor[0] = cd.Color;
-				buttonBkgColor.BackColor = cd.Color;
-			}
+			if (!PickColor(ref cur.bkgcolor[0])) return;
+			buttonBkgColor.BackColor = cur.bkgcolor[0];
 			LegendChanged(sender, e);
 		}
 
 		private void buttonBorderColor_Click(object sender, EventArgs e)
 		{
 			MainGUI.PANEL_LABELS cur = MainGUI.fm.currentpanellabel[0];
-			using (ColorDialog cd = new ColorDialog())
-			{
-				cd.Color = cur.bordercolor[0];
-				if (cd.ShowDialog(this) != DialogResult.OK) return;
-				cur.bordercolor[0] = cd.Color;
-				buttonBorderColor.BackColor = cd.Color;
-			}
+			if (!PickColor(ref cur.bordercolor[0])) return;
+			buttonBorderColor.BackColor = cur.bordercolor[0];
 			LegendChanged(sender, e);
 		}
 
@@ -296,7 +293,7 @@ namespace MW3r
 			gui.lastselectedfont = cur.fonts[0, 0];
 			gui.lastselectedfontcolor = cur.textcolors[0, 0];
 
-			gui.WriteLegendFile(Path.GetDirectoryName(myscriptsdir) + "\\Legends_" + Path.GetFileNameWithoutExtension(myscriptsdir) + ".lgd");
+			gui.WriteLegendFile(MainGUI.LegendFileOfScript(myscriptsdir));
 			gui.ImageMapsRefresh();
 			this.DialogResult = DialogResult.OK;
 		}

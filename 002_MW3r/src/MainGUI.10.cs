@@ -52,25 +52,12 @@ namespace MW3r
 			if (xd == null) return;
 
 			// keys pressed on the device are shown on the picture
-			bool changed = lastpressed.Count != xd.XKControl.XKbutton.Count;
-			if (changed)
+			List<bool> pressed = xd.XKControl.XKbutton.Select(KeyShownPressed).ToList();
+			if (!pressed.SequenceEqual(lastpressed))
 			{
-				lastpressed = xd.XKControl.XKbutton.Select(b => b.Pressed || b.BS == MWLib.ButtonState.Down).ToList();
-			}
-			else
-			{
-				for (int i = 0; i < xd.XKControl.XKbutton.Count; i++)
-				{
-					bool pressed = xd.XKControl.XKbutton[i].Pressed || xd.XKControl.XKbutton[i].BS == MWLib.ButtonState.Down;
-					if (lastpressed[i] != pressed)
-					{
-						lastpressed[i] = pressed;
-						changed = true;
-					}
-				}
-			}
-			if (changed)
+				lastpressed = pressed;
 				ImageMapsRefresh();
+			}
 		}
 
 		private void tabControlDevice_SelectedIndexChanged(object sender, EventArgs e)
@@ -369,7 +356,7 @@ namespace MW3r
 				ClearOutLegends(index);
 				SetKeySizes2();
 			}
-			WriteLegendFile(Path.GetDirectoryName(xd.ScriptPath) + "\\Legends_" + Path.GetFileNameWithoutExtension(xd.ScriptPath) + ".lgd");
+			WriteLegendFile(LegendFileOfScript(xd.ScriptPath));
 			ImageMapsRefresh();
 		}
 

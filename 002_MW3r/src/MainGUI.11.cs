@@ -80,7 +80,7 @@ namespace MW3r
 		{
 			if (xd == null) return;
 			MW.UpdateDeviceScriptFile(ref xd);
-			WriteLegendFile(Path.GetDirectoryName(xd.ScriptPath) + "\\Legends_" + Path.GetFileNameWithoutExtension(xd.ScriptPath) + ".lgd");
+			WriteLegendFile(LegendFileOfScript(xd.ScriptPath));
 			UpdateScriptInfo();
 		}
 
@@ -92,7 +92,7 @@ namespace MW3r
 			if (saveFileDialog1.ShowDialog(this) != DialogResult.OK) return;
 			xd.ScriptPath = saveFileDialog1.FileName;
 			MW.UpdateDeviceScriptFile(ref xd);
-			WriteLegendFile(Path.GetDirectoryName(xd.ScriptPath) + "\\Legends_" + Path.GetFileNameWithoutExtension(xd.ScriptPath) + ".lgd");
+			WriteLegendFile(LegendFileOfScript(xd.ScriptPath));
 			UpdateScriptInfo();
 		}
 
@@ -100,7 +100,7 @@ namespace MW3r
 		private void AppytoolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			if (xd == null) return;
-			string target = Path.Combine(Path.Combine(MW.MyScriptsPath, Path.GetFileName(xd.DeviceFolderPath)), MW.SCRIPT_NAME + "_" + xd.PID.ToString() + "_" + xd.UID.ToString() + ".mw3");
+			string target = FormMain.MyScriptPath(xd.DeviceFolderPath, xd.PID, xd.UID);
 			if (target == xd.ScriptPath)
 			{
 				MyMessageBox.ShowBox(Path.GetFileName(target) + " is already the script of " + xd.DeviceName + ".", "Assign Script", "", "", "", "&OK");
@@ -112,7 +112,7 @@ namespace MW3r
 				File.Copy(target, target + "bk", true);
 			xd.ScriptPath = target;
 			MW.UpdateDeviceScriptFile(ref xd);
-			WriteLegendFile(Path.GetDirectoryName(xd.ScriptPath) + "\\Legends_" + Path.GetFileNameWithoutExtension(xd.ScriptPath) + ".lgd");
+			WriteLegendFile(LegendFileOfScript(xd.ScriptPath));
 			UpdateScriptInfo();
 		}
 
@@ -327,7 +327,7 @@ namespace MW3r
 				ClearOutLegends(-1);
 				ReadLegendFile(ofd.FileName);
 			}
-			WriteLegendFile(Path.GetDirectoryName(xd.ScriptPath) + "\\Legends_" + Path.GetFileNameWithoutExtension(xd.ScriptPath) + ".lgd");
+			WriteLegendFile(LegendFileOfScript(xd.ScriptPath));
 			ImageMapsRefresh();
 		}
 
@@ -352,8 +352,16 @@ namespace MW3r
 			if (result != "3") return;
 			ClearOutLegends(-1);
 			SetKeySizes2();
-			WriteLegendFile(Path.GetDirectoryName(xd.ScriptPath) + "\\Legends_" + Path.GetFileNameWithoutExtension(xd.ScriptPath) + ".lgd");
+			WriteLegendFile(LegendFileOfScript(xd.ScriptPath));
 			ImageMapsRefresh();
+		}
+
+		/// <summary>
+		/// The legends file of a script: Legends_&lt;script name&gt;.lgd beside it (the file ReadLegendFile("") reads).
+		/// </summary>
+		internal static string LegendFileOfScript(string scriptPath)
+		{
+			return Path.GetDirectoryName(scriptPath) + "\\Legends_" + Path.GetFileNameWithoutExtension(scriptPath) + ".lgd";
 		}
 
 		/// <summary>

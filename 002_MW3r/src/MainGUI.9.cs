@@ -378,17 +378,10 @@ namespace MW3r
 
 			foreach (string line in Util.SplitScrLines(xd.ScriptSource))
 			{
-				if (line.Contains(MW.MWTAG16) && line.Contains(" = 1 "))
-				{
-					string var = line.Trim();
-					var = var.Substring(var.IndexOf("If ") + 3);
-					var = var.Substring(0, var.IndexOf(" = 1")).Trim();
-					LayerByVarName(var);
-				}
-				if (line.Contains(MW.MWTAG15) && line.Contains("AppName = \""))
-				{
-					AppByProcessName(Regex.Match(line, "\"(?<InQuote>[^\"]*)\"").Groups[1].Value);
-				}
+				if (line.Contains(MW.MWTAG16))
+					LayerOfCheckLine(line);
+				if (line.Contains(MW.MWTAG15))
+					AppOfCheckLine(line);
 			}
 
 			comboBoxLayer.DataSource = null;
@@ -400,32 +393,42 @@ namespace MW3r
 			scope_active = new Scope(layers[0], apps[0]);
 		}
 
-		private Layer LayerByVarName(string varname)
+		/// <summary>
+		/// The layer whose VarName (byVarName) or DisplayName is name; a new layer with both names when there is none.
+		/// </summary>
+		private Layer LayerByName(string name, bool byVarName)
 		{
 			foreach (Layer l in layers)
 			{
-				if (l.VarName == varname)
+				if ((byVarName ? l.VarName : l.DisplayName) == name)
 					return l;
 			}
 			Layer layer = new Layer();
-			layer.DisplayName = varname;
-			layer.VarName = varname;
+			layer.DisplayName = name;
+			layer.VarName = name;
 			layers.Add(layer);
 			return layer;
 		}
 
-		private Layer LayerByDisplayName(string displayname)
+		/// <summary>
+		/// The layer of a Layer Check line: "If|Else If &lt;VarName&gt; = 1 'Layer Check [MWTAG16]" gives that layer, "Else" the default one.
+		/// </summary>
+		private Layer LayerOfCheckLine(string line)
 		{
-			foreach (Layer l in layers)
-			{
-				if (l.DisplayName == displayname)
-					return l;
-			}
-			Layer layer = new Layer();
-			layer.DisplayName = displayname;
-			layer.VarName = displayname;
-			layers.Add(layer);
-			return layer;
+			if (!line.Contains(" = 1 "))
+				return Scope.LayerDefault_SW;
+			string var = line.Substring(line.IndexOf("If ") + 3);
+			return LayerByName(var.Substring(0, var.IndexOf(" = 1")).Trim(), true);
+		}
+
+		/// <summary>
+		/// The application of an App Check line: "If|Else If AppName = \"&lt;process&gt;\" 'App Check [MWTAG15]" gives that application, "Else" the default one.
+		/// </summary>
+		private App AppOfCheckLine(string line)
+		{
+			if (!line.Contains("AppName = \""))
+				return Scope.AppDefault_SW;
+			return AppByProcessName(Regex.Match(line, "\"(?<InQuote>[^\"]*)\"").Groups[1].Value);
 		}
 
 		private App AppByProcessName(string processname)
@@ -476,10 +479,7 @@ namespace MW3r
 					}
 					if (s.Contains(MW.MWTAG16))
 					{
-						if (s.Contains(" = 1 "))
-							layer = LayerByVarName(s.Substring(s.IndexOf("If ") + 3, s.IndexOf(" = 1") - s.IndexOf("If ") - 3).Trim());
-						else
-							layer = Scope.LayerDefault_SW;
+						layer = LayerOfCheckLine(s);
 						continue;
 					}
 					if (s.Contains(MW.MWTAG15_))
@@ -489,10 +489,7 @@ namespace MW3r
 					}
 					if (s.Contains(MW.MWTAG15))
 					{
-						if (s.Contains("AppName = \""))
-							app = AppByProcessName(Regex.Match(s, "\"(?<InQuote>[^\"]*)\"").Groups[1].Value);
-						else
-							app = Scope.AppDefault_SW;
+						app = AppOfCheckLine(s);
 						continue;
 					}
 					if (s.Contains(MW.MWTAG10_11_))
@@ -515,7 +512,7 @@ namespace MW3r
 					if (!instate) continue;
 					if (s.StartsWith("'</") && body != null)
 					{
-						AddElementToScope(xkb.MacroSW, layer, app, state, MacroElementFromScript(desc, body, false));
+						AddElementToScope(xkb, GUIMode.Software, layer, app, state, MacroElementFromScript(desc, body, false));
 						body = null;
 					}
 					else if (s.StartsWith("'<") && s.EndsWith(">"))
@@ -556,7 +553,7 @@ namespace MW3r
 						break;
 					if (s.Contains(MW.HWTAG1))
 					{
-						layer = LayerByDisplayName(s.Substring(0, s.IndexOf(MW.HWTAG1)).Trim(new char[] { ' ', '\t', '\'' }));
+						layer = LayerByName(s.Substring(0, s.IndexOf(MW.HWTAG1)).Trim(new char[] { ' ', '\t', '\'' }), false);
 						instate = false;
 						continue;
 					}
@@ -569,7 +566,7 @@ namespace MW3r
 					if (!instate) continue;
 					if (s.StartsWith("'</") && body != null)
 					{
-						AddElementToScope(xkb.MacroHW_scr, layer, Scope.AppDefault_SW, state, MacroElementFromScript(desc, body, true));
+						AddElementToScope(xkb, GUIMode.Hardware, layer, Scope.AppDefault_SW, state, MacroElementFromScript(desc, body, true));
 						body = null;
 					}
 					else if (s.StartsWith("'<") && s.EndsWith(">"))
@@ -599,17 +596,10 @@ namespace MW3r
 			}
 		}
 
-		private void AddElementToScope(List<Macro> macros, Layer layer, App app, MacroState state, MacroElement me)
+		// the element goes to the key's macro of that scope (gm: Software = MacroSW, Hardware = MacroHW_scr), a new one when missing
+		private void AddElementToScope(XKButton xkb, GUIMode gm, Layer layer, App app, MacroState state, MacroElement me)
 		{
-			Macro target = null;
-			foreach (Macro m in macros)
-			{
-				if (m.Layer.DisplayName == layer.DisplayName && m.App.ProcessName == app.ProcessName && m.MacroState == state)
-				{
-					target = m;
-					break;
-				}
-			}
+			Macro target = MW.GetMacroForScope(xkb, gm, app, layer, state);
 			if (target == null)
 			{
 				target = new Macro();
@@ -617,7 +607,7 @@ namespace MW3r
 				target.App = app;
 				target.MacroState = state;
 				target.Hex = "";
-				macros.Add(target);
+				MW.GetMacroForScope(xkb, gm).Add(target);
 			}
 			target.MacroElements.Add(me);
 		}
@@ -709,7 +699,7 @@ namespace MW3r
 				List<Macro> scrmacros = new List<Macro>();
 				foreach (string[] entry in devmacros[k])
 				{
-					Layer layer = LayerByDisplayName(entry[0]);
+					Layer layer = LayerByName(entry[0], false);
 					MacroState state = entry[1] == "1" ? MacroState.Released : MacroState.Pressed;
 					bool blocker = false;
 					List<byte> largekey = new List<byte>();
@@ -936,12 +926,7 @@ namespace MW3r
 		private void DrawShape(List<ushort> coords, ushort cid, double ratio, double startX, double startY)
 		{
 			if (coords == null || coords.Count < 4) return;
-			List<PointF> points = new List<PointF>();
-			for (int i = 0; i + 1 < coords.Count; i += 2)
-			{
-				points.Add(new PointF((float)(startX + coords[i] * ratio), (float)(startY + coords[i + 1] * ratio)));
-			}
-			IM.DeviceLayout.Add(new ButtonLayout() { CID = cid, PathData = ShapePath(points) });
+			IM.DeviceLayout.Add(new ButtonLayout() { CID = cid, PathData = ShapePath(coords, ratio, startX, startY) });
 		}
 
 		/// <summary>
@@ -950,17 +935,18 @@ namespace MW3r
 		private void DrawShape2(List<ushort> coords, ushort cid)
 		{
 			if (coords == null || coords.Count < 4) return;
+			IMFull.DeviceLayout.Add(new ButtonLayout() { CID = cid, PathData = ShapePath(coords, 1, 0, 0) });
+		}
+
+		// the image coordinates (x, y pairs) scaled by ratio and moved by startX, startY;
+		// two points: left-top and right-bottom of a rectangle; more: a polygon
+		private GraphicsPath ShapePath(List<ushort> coords, double ratio, double startX, double startY)
+		{
 			List<PointF> points = new List<PointF>();
 			for (int i = 0; i + 1 < coords.Count; i += 2)
 			{
-				points.Add(new PointF(coords[i], coords[i + 1]));
+				points.Add(new PointF((float)(startX + coords[i] * ratio), (float)(startY + coords[i + 1] * ratio)));
 			}
-			IMFull.DeviceLayout.Add(new ButtonLayout() { CID = cid, PathData = ShapePath(points) });
-		}
-
-		// two points: left-top and right-bottom of a rectangle; more: a polygon
-		private GraphicsPath ShapePath(List<PointF> points)
-		{
 			GraphicsPath path = new GraphicsPath();
 			if (points.Count == 2)
 			{
@@ -992,7 +978,7 @@ namespace MW3r
 			FillMultiKeys(xkb.MultiKey, multikeys, false);
 			FillMultiKeys(xkb.MultiKeyHW, multikeysHW, true);
 			ProgWndOpen = xkb.ProgWndOpen;
-			Pressed = xkb.Pressed || xkb.BS == MWLib.ButtonState.Down;
+			Pressed = KeyShownPressed(xkb);
 			Virtualbutton = xkb.Virtual;
 			Selected = xkb.Selected && (GetShowSelectMode(xd) || ActiveView != TabView.labels);
 			Restricted = xkb.Restricted;
@@ -1003,6 +989,12 @@ namespace MW3r
 			rotate = xd.RotationDegree;
 			if (panellabels != null && index < panellabels[0].labelexisits.Length)
 				legendinfo = LegendFromPanel(panellabels[0], index, xd.KeyCap);
+		}
+
+		// a key is shown pressed while the device reports it down
+		private static bool KeyShownPressed(XKButton xkb)
+		{
+			return xkb.Pressed || xkb.BS == MWLib.ButtonState.Down;
 		}
 
 		// cid -> is master, for the keys of the -mN- group of a multi key
@@ -1059,7 +1051,8 @@ namespace MW3r
 			int index = xd.XKControl.XKbutton.FindIndex(b => b.CID == cid);
 			if (index < 0) return;
 			tooltipbody = xd.XKControl.XKbutton[index].Name;
-			if (panellabels != null && panellabels[0].labelexisits[index])
+			if (panellabels == null) return;
+			if (panellabels[0].labelexisits[index])
 			{
 				string text = string.Join(" ", new string[] { panellabels[0].lines[0, index], panellabels[0].lines[1, index], panellabels[0].lines[2, index] }.Where(t => !string.IsNullOrEmpty(t)));
 				if (text != "")

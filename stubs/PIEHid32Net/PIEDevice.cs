@@ -126,19 +126,7 @@ namespace PIEHid32Net
 
 		public int ReadData(ref byte[] data)
 		{
-			lock (sync)
-			{
-				if (!open)
-				{
-					return 309;
-				}
-				if (ring.Count > 0)
-				{
-					CopyReport(ring.Dequeue(), ref data);
-					return 0;
-				}
-				return unplugged ? 307 : 304;
-			}
+			return BlockingReadData(ref data, 0);
 		}
 
 		public int BlockingReadData(ref byte[] data, int maxMillis)

@@ -55,29 +55,6 @@ namespace Ini2
 			File.WriteAllLines(path, lines.ToArray());
 		}
 
-		// The value of Key in [Section]; "" when the file, the section or the key is missing.
-		public string IniReadValue(string Section, string Key)
-		{
-			if (!File.Exists(path))
-			{
-				return "";
-			}
-			bool inSection = false;
-			foreach (string raw in File.ReadAllLines(path))
-			{
-				string line = raw.Trim();
-				if (line.StartsWith("[") && line.EndsWith("]"))
-				{
-					inSection = string.Equals(line.Substring(1, line.Length - 2).Trim(), Section, StringComparison.OrdinalIgnoreCase);
-				}
-				else if (inSection && IsKey(line, Key))
-				{
-					return line.Substring(line.IndexOf('=') + 1).Trim();
-				}
-			}
-			return "";
-		}
-
 		private static bool IsKey(string line, string Key)
 		{
 			int equals = line.IndexOf('=');

@@ -732,11 +732,6 @@ static UINT register_message(const WCHAR *name)
 	return id;
 }
 
-EXPORT UINT RegisterWindowMessageW(const WCHAR *name)
-{
-	return register_message(name);
-}
-
 EXPORT UINT RegisterWindowMessageA(const char *name)
 {
 	WCHAR *wide;

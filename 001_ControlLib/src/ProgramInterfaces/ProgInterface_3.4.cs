@@ -227,13 +227,8 @@ namespace ControlLib.ProgramInterfaces
 
             foreach (Macro m in macros)
             {
-                if (m == null)
-                    continue;
-                foreach (MacroElement me in m.MacroElements)
-                {
-                    if (me.Scriplet != null && me.Scriplet.wholekey)
-                        return true;
-                }
+                if (m != null && m.WholeKeyMacro)
+                    return true;
             }
             return false;
         }
@@ -337,14 +332,8 @@ namespace ControlLib.ProgramInterfaces
         /// </summary>
         private void HookKeyEvent(KeyEventArgs e, int pressrelease)
         {
-            Keys key = e.KeyCode;
-            if (ignoreAlt && (key == Keys.LMenu || key == Keys.RMenu || key == Keys.Menu))
-                return;
-            if (ignoreWin && (key == Keys.LWin || key == Keys.RWin))
-                return;
-
             int scancode;
-            if (!KeyScanCodes.TryGetValue(key, out scancode))
+            if (!KeyScanCodes.TryGetValue(e.KeyCode, out scancode))
                 return;
 
             e.Handled = true;
