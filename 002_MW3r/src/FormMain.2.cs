@@ -657,11 +657,8 @@ namespace MW3r
                     string name = descriptor[1];
                     selecteDevice = MW.GetXKDevice(FormMain.XKdevices, vid, uid, pid); 
                     
-                    if (selecteDevice.Locked)
-                    {
-                        ControlLib.MyMessageBox.ShowBox("This device is locked, programming is not allowed.", "Device Locked", "", "", "", "&OK");
+                    if (DeviceLocked(selecteDevice))
                         return;
-                    }
                     if (mode == DeviceMode.Hardware)
                     {
                         ConvertHWModeDevices(selecteDevice);
@@ -817,6 +814,8 @@ namespace MW3r
         }
         private void StartMW3gNew()
         {
+            if (DeviceLocked(selecteDevice))
+                return;
             if (Application.OpenForms.OfType<MainGUI>().Count() == 0)
             {
                 this.Invoke(new Action(() =>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -27,7 +28,25 @@ namespace MW3r
 
 		private static Dictionary<MWIcons, Icon> icons = new Dictionary<MWIcons, Icon>();
 
-		private static PluginServices.AvailablePlugin[] Plugins;
+		// the plugins found in the Plugins folder, each run as a GenericScript with the script API, as the device scripts are
+		private static PluginServices.AvailablePlugin[] Plugins
+		{
+			set
+			{
+				foreach (GenericScript genericScript in GenericScripts)
+				{
+					genericScript.ScriptInterface.ScriptUnload();
+				}
+				GenericScripts.Clear();
+				foreach (PluginServices.AvailablePlugin plugin in value)
+				{
+					Interfaces.IScript script = (Interfaces.IScript)Assembly.LoadFrom(plugin.AssemblyPath).CreateInstance(plugin.ClassName);
+					script.Initialize(_formMain);
+					script.ScriptLoad();
+					GenericScripts.Add(new GenericScript { ScriptInterface = script });
+				}
+			}
+		}
 
 		private static List<GenericScript> GenericScripts = new List<GenericScript>();
 
@@ -119,6 +138,15 @@ namespace MW3r
 				return;
 			}
 			StartMW3gNew();
+		}
+
+		// a locked device is not opened in the editor
+		public static bool DeviceLocked(XKDevice xkd)
+		{
+			if (xkd == null || !xkd.Locked)
+				return false;
+			ControlLib.MyMessageBox.ShowBox("This device is locked, programming is not allowed.", "Device Locked", "", "", "", "&OK");
+			return true;
 		}
 
 		// HandlePIEHidError toggles the text on a read error (307) of a device: handled here on the UI thread

@@ -156,6 +156,7 @@ namespace MW3r
 			fileSystemWatcher1.Path = Path.GetDirectoryName(MW.PATH_LOCALAPPSETTING);
 			fileSystemWatcher1.Filter = "launch.ini";
 			LoadIcons();
+			fsw_plugin.Path = Directory.CreateDirectory(Path.Combine(MW.STARTDIR, MW.PLUGIN_FOLDER)).FullName;
 			Plugins = PluginServices.FindPlugins(Path.Combine(MW.STARTDIR, "Plugins"));
 			OSKeyboardRepeatData = GetOSKeyboardRepeatData();
 			AppInfoDisplay();
@@ -624,13 +625,15 @@ namespace MW3r
 					SetNotifyIcon(MWIcons.DeviceLoaded);
 				}
 			}
-			LastActiveWindowTitle = MW3r.Tools.PIWindow.ActiveWindow.Text;
+			LastActiveWindowTitle = null;
+			UpdateActiveApp(null);
 			if (frmgui != null)
 			{
 				List<DevItem> list = new List<DevItem>();
 				foreach (XKDevice device in XKdevices)
 				{
-					list.Add(new DevItem(device.DeviceName, device.PID, device.UID, device.DevID, device.DeviceModeDisplay));
+					if (device.DevID >= 0)
+						list.Add(new DevItem(device.DeviceName, device.PID, device.UID, device.DevID, device.DeviceModeDisplay));
 				}
 				MainGUI.UpdateDevList(list);
 			}

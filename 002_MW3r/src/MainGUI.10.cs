@@ -104,6 +104,12 @@ namespace MW3r
 			if (xd != null && xd.Type != (byte)HardwareType.Keypad && !CompareHWMacrosForDifferences(false))
 			{
 				e.Cancel = true;
+				return;
+			}
+			DevItem di = comboBoxDevice.SelectedItem as DevItem;
+			if (di != null && FormMain.DeviceLocked(MW.GetXKDevice(FormMain.XKdevices, di.Pid, di.UnitID, true)))
+			{
+				e.Cancel = true;
 			}
 		}
 

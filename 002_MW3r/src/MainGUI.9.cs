@@ -80,6 +80,8 @@ namespace MW3r
 			fm = this;
 			InitializeComponent();
 			LegendMaker._lm = new LegendMaker();
+			// bound empty, so that no device is selected before MainGUI_Load reads FormMain.selecteDevice
+			DevList.Clear();
 			comboBoxDevice.DataSource = DevList;
 		}
 

@@ -35,6 +35,14 @@ namespace MWLib
 						set { textBoxDescription.Text = value; }
 				}
 
+				protected override void OnLoad(EventArgs e)
+				{
+						// a hidden owner (the tray's FormMain) is nothing to centre on
+						if (Owner == null || !Owner.Visible)
+								StartPosition = FormStartPosition.CenterScreen;
+						base.OnLoad(e);
+				}
+
 				private static string AssemblyDescription
 				{
 						get

@@ -310,6 +310,40 @@ namespace MacroWorks.Tests
 		}
 
 		[Fact]
+		public void Editor_OpensOnTheDevicePickedInTheTray_RefusesALockedOne_AndFollowsAnUnplug()
+		{
+			XKDevice first = MainGUI.xd;
+			gui.Close();
+			fx.Plug("1029 3 1\n1029 4 1\n");
+			try
+			{
+				ToolStripItem second = null;
+				Assert.True(RuntimeFixture.Until(() => (second = fx.Form.sysTrayIcon.ContextMenuStrip.Items.Cast<ToolStripItem>()
+					.FirstOrDefault(i => i.Name.StartsWith("XKDevice") && i.Text.EndsWith("ID: 4"))) != null));
+				second.PerformClick();
+				gui = MainGUI.fm;
+				Assert.Equal(4, MainGUI.xd.UID);
+
+				ComboBox devices = Find<ComboBox>(gui, "comboBoxDevice");
+				first.Locked = true;
+				Answer(box => Click(box, "&OK"));	// "This device is locked, programming is not allowed."
+				devices.SelectedIndex = devices.Items.Cast<DevItem>().ToList().FindIndex(d => d.UnitID == 3);
+				Assert.Equal(4, MainGUI.xd.UID);
+
+				first.Locked = false;
+				fx.Plug("1029 3 1\n");
+				Assert.True(RuntimeFixture.Until(() => devices.Items.Count == 1));
+				Assert.Equal(3, MainGUI.xd.UID);
+			}
+			finally
+			{
+				first.Locked = false;
+				fx.Plug("1029 3 1\n");
+				RuntimeFixture.Until(() => !FormMain.XKdevices.Any(d => d.UID == 4));
+			}
+		}
+
+		[Fact]
 		public void Editor_LegendsExported_ClearedAndImportedBack()
 		{
 			string legends = Path.Combine(Path.GetDirectoryName(ScriptPath), "Legends_Script_1029_3.lgd");

@@ -4,6 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.VisualBasic;
 using MW3r;
 using MWLib;
 using MWLib.XML;
@@ -38,6 +41,17 @@ namespace MacroWorks.Tests
 			IntPtr handle = Form.Handle;
 		}
 
+		// the connected devices, one `PID UID Version` a line: a line added plugs a device, one removed unplugs it
+		public void Plug(string devices) => File.WriteAllText(Path.Combine(Sim, "devices"), devices);
+
+		// the window's messages (WM_DEVICECHANGE, the Plugins folder's watcher) handled until `done`, 10 s at most
+		public static bool Until(Func<bool> done)
+		{
+			for (int i = 0; i < 500 && !done(); i++, Thread.Sleep(20))
+				Application.DoEvents();
+			return done();
+		}
+
 		public void Dispose()
 		{
 			FormMain.CloseInterfaceAll();
@@ -64,15 +78,16 @@ namespace MacroWorks.Tests
 
 		XKDevice XK24 => FormMain.XKdevices.Single(d => d.DevID == 0);
 
-		// the output reports of device 0 in PIEHID_SIM/output, waiting up to 5 s for one that starts with `bytes`
+		// the output reports of device 0 in PIEHID_SIM/output, waiting up to 10 s for one that starts with `bytes`
 		List<string> Output(string bytes)
 		{
-			List<string> lines = new List<string>();
-			for (int i = 0; i < 250 && !lines.Any(l => l.StartsWith("0 " + bytes + " ")); i++, Thread.Sleep(20))
+			List<string> lines = null;
+			RuntimeFixture.Until(() =>
 			{
 				using (FileStream fs = new FileStream(Path.Combine(fx.Sim, "output"), FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite))
 					lines = new StreamReader(fs).ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-			}
+				return lines.Any(l => l.StartsWith("0 " + bytes + " "));
+			});
 			return lines;
 		}
 
@@ -124,6 +139,43 @@ namespace MacroWorks.Tests
 			{
 				File.WriteAllText(devices + ".new", "1029 3 1\n");
 				File.Replace(devices + ".new", devices, null);
+			}
+		}
+
+		[Fact]
+		public void Runtime_HotPlugReachesTheDeviceList_ThePluginsDeviceChange_AndTheScriptsTheActiveApplication()
+		{
+			XKDevice xkd = XK24;
+			string script = xkd.ScriptSource;
+			// a plugin made of the device script: it reports each device change to the device with Unit ID 3
+			string plugin = Path.Combine(MW.STARTDIR, MW.PLUGIN_FOLDER, "Watcher.dll");
+			VisualBasicCompilation compilation = VisualBasicCompilation.Create("Watcher",
+				new[] { VisualBasicSyntaxTree.ParseText(script.Replace("hotplug As Boolean) Implements Interfaces.IScript.DeviceChange",
+					"hotplug As Boolean) Implements Interfaces.IScript.DeviceChange\r\nMW3.WriteDeviceData(MyDevice, New Byte() {&HBB, CByte(DevInfo(2)), CByte(If(hotplug, 1, 0))})")) },
+				new[] { typeof(object), typeof(Uri), typeof(Interfaces.IScript) }.Select(t => MetadataReference.CreateFromFile(t.Assembly.Location)),
+				new VisualBasicCompilationOptions(OutputKind.DynamicallyLinkedLibrary).WithEmbedVbCoreRuntime(true));
+			// the device script, as the editor keeps it, reports the length of the foreground application's title it is told of
+			xkd.ScriptSource = script.Replace("AppName = ActiveAppName", "AppName = ActiveAppName : MW3.WriteDeviceData(MyDevice, New Byte() {&HBC, CByte(ActiveAppTitle.Length)})");
+			using (Form app = new Form() { Text = "MyApp", StartPosition = FormStartPosition.Manual, Bounds = Screen.PrimaryScreen.Bounds })
+			{
+				try
+				{
+					Assert.True(compilation.Emit(plugin).Success);
+					app.Show();
+					fx.Plug("1029 3 1\n1029 4 1\n");
+					Assert.Contains(Output("00 BB 04 01"), l => l.StartsWith("0 00 BB 04 01 "));
+					Assert.Contains(FormMain.XKdevices, d => d.UID == 4 && d.DevID == 1);
+					Assert.Contains(Output("00 BC 05"), l => l.StartsWith("0 00 BC 05 "));
+					fx.Plug("1029 3 1\n");
+					Assert.Contains(Output("00 BB 04 00"), l => l.StartsWith("0 00 BB 04 00 "));
+					Assert.DoesNotContain(FormMain.XKdevices, d => d.UID == 4 && d.DevID >= 0);
+				}
+				finally
+				{
+					fx.Plug("1029 3 1\n");
+					File.Delete(plugin);
+					xkd.ScriptSource = script;
+				}
 			}
 		}
 
