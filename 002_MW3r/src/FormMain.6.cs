@@ -300,7 +300,7 @@ namespace MW3r
             return LookupOutput;
         }
 
-        private static SortedList<byte, byte> LookupOutputReport(XKDevice xkd, byte val, OutputReport r)
+        internal static SortedList<byte, byte> LookupOutputReport(XKDevice xkd, byte val, OutputReport r)
         {
             //looks for byte offset for OutputReport ControlProperty
 

@@ -495,38 +495,10 @@ namespace MW3r
 				return null;
 			}
 			byte[] buffer = new byte[4180];
-			byte[] input = new byte[PIEdevices[DevId].ReadLength];
 			SetPIEDataCallback(DevId, 0);
 			int result = -1;
 			SendReadEepromCommand(xkdev, ref result);
-			int attempts = 0;
-			int readResult = PIEdevices[DevId].BlockingReadData(ref input, 100);
-			while ((readResult == 0 && input[0] == 3) || readResult == 304)
-			{
-				if (readResult == 304)
-				{
-					attempts += 99;
-				}
-				else
-				{
-					int count = input[1];
-					int address = 256 * input[3] + input[2];
-					for (int i = 0; i < count && address + i < buffer.Length && 4 + i < input.Length; i++)
-					{
-						buffer[address + i] = input[4 + i];
-					}
-					if (address + count >= endMacroPosition)
-					{
-						break;
-					}
-				}
-				attempts++;
-				if (attempts > 1000)
-				{
-					break;
-				}
-				readResult = PIEdevices[DevId].BlockingReadData(ref input, 100);
-			}
+			ReadEepromReports(DevId, buffer, 1, 3, endMacroPosition);
 			SetPIEDataCallback(DevId, 1);
 			return buffer;
 		}
@@ -547,9 +519,20 @@ namespace MW3r
 			layer2offset = xkdev.Layer2Offset;
 			int size = xkdev.MaxAddressToRead + 1;
 			byte[] buffer = new byte[size];
-			byte[] input = new byte[PIEdevices[DevId].ReadLength];
 			SetPIEDataCallback(DevId, 0);
 			WriteDeviceData(xkdev, new List<byte>() { 191, 0, 0, (byte)(size & 0xFF), (byte)((size >> 8) & 0xFF) });
+			ReadEepromReports(DevId, buffer, 3, 191, size);
+			SetPIEDataCallback(DevId, 1);
+			return buffer;
+		}
+
+		/// <summary>
+		/// Reads the EEPROM dump reports into buffer until end: a report whose byte before countByte is id holds
+		/// [count, address lsb, address msb, data...] from countByte on (MW II: 1 and 3, PI3: 3 and 191).
+		/// </summary>
+		private static void ReadEepromReports(int DevId, byte[] buffer, int countByte, byte id, int end)
+		{
+			byte[] input = new byte[PIEdevices[DevId].ReadLength];
 			int attempts = 0;
 			int readResult = PIEdevices[DevId].BlockingReadData(ref input, 100);
 			while (readResult == 0 || readResult == 304)
@@ -558,15 +541,15 @@ namespace MW3r
 				{
 					attempts += 99;
 				}
-				else if (input[2] == 191)
+				else if (input[countByte - 1] == id)
 				{
-					int count = input[3];
-					int address = input[4] + 256 * input[5];
-					for (int i = 0; i < count && address + i < size && 6 + i < input.Length; i++)
+					int count = input[countByte];
+					int address = input[countByte + 1] + 256 * input[countByte + 2];
+					for (int i = 0; i < count && address + i < buffer.Length && countByte + 3 + i < input.Length; i++)
 					{
-						buffer[address + i] = input[6 + i];
+						buffer[address + i] = input[countByte + 3 + i];
 					}
-					if (address + count >= size)
+					if (address + count >= end)
 					{
 						break;
 					}
@@ -578,13 +561,12 @@ namespace MW3r
 				}
 				readResult = PIEdevices[DevId].BlockingReadData(ref input, 100);
 			}
-			SetPIEDataCallback(DevId, 1);
-			return buffer;
 		}
 
 		/// <summary>
-		/// Writes the hardware macros of a PI3 device: key maps of layer 1 (at keymapstart) and layer 2 (at
-		/// keymapstart + layer2offset) with one byte a scan code (macro address / 16), then the macros, 16-byte
+		/// Writes the hardware macros of a PI3 device: as WriteDeviceBuffer_mw2 packs them, one key map a layer and
+		/// state with one byte a scan code (macro address / 16): the press maps of layer 1 (at keymapstart) and layer 2
+		/// (at keymapstart + layer2offset), then the release maps, a map size apart; then the macros, 16-byte
 		/// aligned, each a length byte and the macro bytes; 188 writes 4 bytes a report.
 		/// </summary>
 		public static void WriteDeviceBuffer_pi3(XKDevice xkdev)
@@ -607,7 +589,9 @@ namespace MW3r
 				}
 			}
 			bool twoLayers = layer2 > maxScan;
-			int address = (mapStart + (twoLayers ? layer2 : 0) + maxScan + 1 + 15) & ~15;
+			int layers = twoLayers ? 2 : 1;
+			int mapSize = twoLayers ? layer2 : (maxScan + 1 + 15) & ~15;
+			int address = (mapStart + (2 * layers - 1) * mapSize + maxScan + 1 + 15) & ~15;
 			bool full = false;
 			foreach (XKButton button in xkdev.XKControl.XKbutton)
 			{
@@ -615,13 +599,13 @@ namespace MW3r
 				{
 					continue;
 				}
-				for (int layer = 0; layer < (twoLayers ? 2 : 1); layer++)
+				for (int map = 0; map < 2 * layers; map++)
 				{
 					List<byte> macroBytes = new List<byte>();
 					foreach (Macro macro in button.MacroHW_scr)
 					{
 						bool isLayer1 = macro.Layer == null || macro.Layer.DisplayName == "Layer_1";
-						if (isLayer1 == (layer == 0) && !string.IsNullOrEmpty(macro.Hex))
+						if (isLayer1 == (map % layers == 0) && (macro.MacroState == MacroState.Released) == (map >= layers) && !string.IsNullOrEmpty(macro.Hex))
 						{
 							foreach (string hex in macro.Hex.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
 							{
@@ -638,7 +622,7 @@ namespace MW3r
 						full = true;
 						break;
 					}
-					image[mapStart + layer * layer2 + button.ScanCode] = (byte)(address >> 4);
+					image[mapStart + map * mapSize + button.ScanCode] = (byte)(address >> 4);
 					image[address] = (byte)macroBytes.Count;
 					macroBytes.CopyTo(image, address + 1);
 					address = (address + 1 + macroBytes.Count + 15) & ~15;

@@ -178,13 +178,8 @@ namespace MW3r
 				MyMessageBox.ShowBox(xd.DeviceName + " has no hardware macros.", "Write to Device", "", "", "", "&OK");
 				return;
 			}
-			XKDevice device = MW.GetXKDevice(FormMain.XKdevices, xd.PID, xd.UID, xd.DevID);
-			if (device == null) return;
 			SetMouseCursor(this, Cursors.WaitCursor);
-			if (xd.Type == 2)
-				FormMain.WriteDeviceBuffer_pi3(device);
-			else if (xd.Type == 1)
-				FormMain.WriteDeviceBuffer_mw2(device);
+			pipe.WriteDeviceBuffer(xd, xd.Type == 2 ? DeviceFirmware.pi3 : DeviceFirmware.mw2);
 			foreach (XKButton b in xd.XKControl.XKbutton)
 			{
 				b.MacroHW_dev = b.MacroHW_scr == null ? new List<Macro>() : b.MacroHW_scr.Select(m => ObjectCopier.Clone<Macro>(m)).ToList();
@@ -527,14 +522,14 @@ namespace MW3r
 		private void disableSetLEDToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			bool disable = !disableSetLEDToolStripMenuItem.Checked;
-			if (WriteOutputOption("LEDOption", "Option", (byte)(disable ? 1 : 0)))
+			if (WriteOutputOption(OutputReport.LEDOption, (byte)(disable ? 1 : 0)))
 				disableSetLEDToolStripMenuItem.Checked = disable;
 		}
 
 		private void disableLayerIndicationToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			bool disable = !disableLayerIndicationToolStripMenuItem.Checked;
-			if (WriteOutputOption("LEDOption", "Option", (byte)(disable ? 2 : 0)))
+			if (WriteOutputOption(OutputReport.LEDOption, (byte)(disable ? 2 : 0)))
 				disableLayerIndicationToolStripMenuItem.Checked = disable;
 		}
 
@@ -543,36 +538,27 @@ namespace MW3r
 			if (xd == null) return;
 			List<string> choices = new List<string>() { "Enable", "Disable" };
 			string choice = choices[0];
-			string result = MyMessageBox.ShowBox("Trackball of " + xd.DeviceName + ":", "Trackball Settings", "", "", "&OK", "&Cancel", choices, ref choice);
-			if (result != "3" || !xd.OutputType.OutputReport.ContainsKey("TrackballOnOff")) return;
-			byte value = 0;
-			foreach (OutputControlBytes oc in xd.OutputType.OutputReport["TrackballOnOff"].ControlBytes)
-			{
-				if (oc.Name == choice) value = (byte)oc.Value;
-			}
-			WriteOutputOption("TrackballOnOff", "Option", value);
+			// without the report no choice is asked: WriteOutputOption answers "not available"
+			if (!xd.OutputType.OutputReport.ContainsKey(OutputReport.TrackballOnOff.ToString())
+				|| MyMessageBox.ShowBox("Trackball of " + xd.DeviceName + ":", "Trackball Settings", "", "", "&OK", "&Cancel", choices, ref choice) == "3")
+				WriteOutputOption(OutputReport.TrackballOnOff, (byte)(choice == "Enable" ? 1 : 0));
 		}
 
 		/// <summary>
-		/// Sends an output report of the device description (its command bytes) with the value in its control byte named option.
+		/// Sends the output report r of the device description as FormMain.LookupOutputReport builds it with val.
 		/// </summary>
-		private bool WriteOutputOption(string report, string option, byte value)
+		private bool WriteOutputOption(OutputReport r, byte val)
 		{
 			if (xd == null) return false;
-			if (!xd.OutputType.OutputReport.ContainsKey(report))
+			if (!xd.OutputType.OutputReport.ContainsKey(r.ToString()))
 			{
 				MyMessageBox.ShowBox("This setting is not available for " + xd.DeviceName + ".", xd.DeviceName, "", "", "", "&OK");
 				return false;
 			}
 			List<byte> data = Enumerable.Repeat((byte)0, PIdevices[xd.DevID].WriteLength - 1).ToList();
-			OutputBytes ob = xd.OutputType.OutputReport[report];
-			foreach (OutputCommandBytes oc in ob.CommandBytes)
+			foreach (KeyValuePair<byte, byte> entry in FormMain.LookupOutputReport(xd, val, r))
 			{
-				if (oc.Byte > 0 && oc.Value > -1 && oc.Byte <= data.Count) data[oc.Byte - 1] = (byte)oc.Value;
-			}
-			foreach (OutputControlBytes oc in ob.ControlBytes)
-			{
-				if (oc.Name == option && oc.Byte > 0 && oc.Byte <= data.Count) data[oc.Byte - 1] = value;
+				if (entry.Key > 0 && entry.Key <= data.Count) data[entry.Key - 1] = entry.Value;
 			}
 			return WriteDeviceDatas(xd, data) == 0;
 		}
@@ -604,10 +590,7 @@ namespace MW3r
 				List<List<Macro>> saved = device.XKControl.XKbutton.Select(b => b.MacroHW_scr).ToList();
 				foreach (XKButton b in device.XKControl.XKbutton)
 					b.MacroHW_scr = new List<Macro>();
-				if (xd.Type == 2)
-					FormMain.WriteDeviceBuffer_pi3(device);
-				else
-					FormMain.WriteDeviceBuffer_mw2(device);
+				pipe.WriteDeviceBuffer(device, xd.Type == 2 ? DeviceFirmware.pi3 : DeviceFirmware.mw2);
 				for (int i = 0; i < saved.Count; i++)
 					device.XKControl.XKbutton[i].MacroHW_scr = saved[i];
 			}

@@ -65,6 +65,9 @@ namespace MW3r
 		List<bool> lastpressed = new List<bool>();
 		bool listviewfilling = false;
 
+		// the runtime's device operations
+		private static readonly MW3rPipe pipe = new MW3rPipe();
+
 		private static PIEDevice[] PIdevices
 		{
 			get { return FormMain.PIEdevices; }
@@ -142,46 +145,16 @@ namespace MW3r
 
 		private int WriteDeviceDatas(XKDevice xkd, List<byte> data)
 		{
-			XKDevice device = MW.GetXKDevice(FormMain.XKdevices, xkd.PID, xkd.UID, xkd.DevID);
-			return FormMain.WriteDeviceData(device, data);
+			return pipe.WriteDeviceDatas(xkd, data);
 		}
 
 		/// <summary>
-		/// Hands the edited device back to the runtime: copies the macros when the runtime holds another object,
-		/// recompiles and saves the script when it changed, and rereads the key flags from the script.
+		/// Hands the edited device back to the runtime: recompiles and saves the script when it changed, and rereads the key flags from the script.
 		/// </summary>
 		private static void LorvarioUpdateSelectedDevice(XKButton xkb, bool scriptUpdated)
 		{
-			if (xd == null) return;
-			XKDevice device = MW.GetXKDevice(FormMain.XKdevices, xd.PID, xd.UID, xd.DevID);
-			if (device == null) return;
-
-			if (device != xd)
-			{
-				device.DeviceWasConverted = xd.DeviceWasConverted;
-				device.ScriptSource = xd.ScriptSource;
-				device.RotationDegree = xd.RotationDegree;
-				for (int i = 0; i < device.XKControl.XKbutton.Count(); i++)
-				{
-					XKButton src = xd.XKControl.XKbutton[i];
-					if (xkb != null && src.CID != xkb.CID) continue;
-					device.XKControl.XKbutton[i].MacroHW_scr = src.MacroHW_scr;
-					device.XKControl.XKbutton[i].MacroSW = src.MacroSW;
-					device.XKControl.XKbutton[i].MacroHW_dev = src.MacroHW_dev;
-					device.XKControl.XKbutton[i].ProgWndOpen = src.ProgWndOpen;
-					device.XKControl.XKbutton[i].BlockedHW = src.BlockedHW;
-					device.XKControl.XKbutton[i].MultiKeyHW = src.MultiKeyHW;
-				}
-			}
-
-			if (scriptUpdated)
-			{
-				FormMain.BuildDeviceScript(ref device, true);
-				MW.UpdateDeviceScriptFile(ref device);
-			}
-			FormMain.InitializeMultiKeys(ref device);
-			FormMain.InitializeRestrictedKeys(ref device);
-			FormMain.InitializeKeyBlockers(ref device);
+			if (xd != null)
+				pipe.UpdateSelectedDevice(xd, scriptUpdated);
 		}
 
 		/// <summary>
@@ -509,21 +482,8 @@ namespace MW3r
 						state = MacroState.Released;
 						continue;
 					}
-					if (!instate) continue;
-					if (s.StartsWith("'</") && body != null)
-					{
-						AddElementToScope(xkb, GUIMode.Software, layer, app, state, MacroElementFromScript(desc, body, false));
-						body = null;
-					}
-					else if (s.StartsWith("'<") && s.EndsWith(">"))
-					{
-						desc = s.Substring(2, s.Length - 3);
-						body = new List<string>();
-					}
-					else if (body != null)
-					{
-						body.Add(s);
-					}
+					if (instate)
+						ElementFromScriptLine(s, xkb, GUIMode.Software, layer, app, state, ref desc, ref body);
 				}
 			}
 		}
@@ -563,21 +523,8 @@ namespace MW3r
 						state = s.Contains(MW.HWTAG2) ? MacroState.Pressed : MacroState.Released;
 						continue;
 					}
-					if (!instate) continue;
-					if (s.StartsWith("'</") && body != null)
-					{
-						AddElementToScope(xkb, GUIMode.Hardware, layer, Scope.AppDefault_SW, state, MacroElementFromScript(desc, body, true));
-						body = null;
-					}
-					else if (s.StartsWith("'<") && s.EndsWith(">"))
-					{
-						desc = s.Substring(2, s.Length - 3);
-						body = new List<string>();
-					}
-					else if (body != null)
-					{
-						body.Add(s);
-					}
+					if (instate)
+						ElementFromScriptLine(s, xkb, GUIMode.Hardware, layer, Scope.AppDefault_SW, state, ref desc, ref body);
 				}
 
 				foreach (Macro m in xkb.MacroHW_scr)
@@ -593,6 +540,25 @@ namespace MW3r
 					}
 					m.Hex = hex.Trim();
 				}
+			}
+		}
+
+		// one line of a macro block: '<desc> starts an element, its code lines follow, '</desc> adds it to the key's macro of that scope
+		private void ElementFromScriptLine(string s, XKButton xkb, GUIMode gm, Layer layer, App app, MacroState state, ref string desc, ref List<string> body)
+		{
+			if (s.StartsWith("'</") && body != null)
+			{
+				AddElementToScope(xkb, gm, layer, app, state, MacroElementFromScript(desc, body, gm == GUIMode.Hardware));
+				body = null;
+			}
+			else if (s.StartsWith("'<") && s.EndsWith(">"))
+			{
+				desc = s.Substring(2, s.Length - 3);
+				body = new List<string>();
+			}
+			else if (body != null)
+			{
+				body.Add(s);
 			}
 		}
 
@@ -791,7 +757,7 @@ namespace MW3r
 
 		/// <summary>
 		/// The hardware macros in the device memory, by key index: { layer name, "0" press / "1" release, hex }.
-		/// PI3 firmware (Type 2), as FormMain.WriteDeviceBuffer_pi3 writes it: at keymapstart + layer * layer2offset + scan code
+		/// PI3 firmware (Type 2), as FormMain.WriteDeviceBuffer_pi3 writes it: in the key map of each layer and state at scan code
 		/// the macro address / 16 (0 = none) of a record [length][bytes]. MW II firmware (Type 1): FormMain.WriteDeviceBuffer_mw2's packing.
 		/// </summary>
 		private SortedList<int, List<string[]>> ReadDeviceMacros()
@@ -812,17 +778,19 @@ namespace MW3r
 				if (buffer == null) return null;
 				int maxScan = programmable.Max(k => xd.XKControl.XKbutton[k].ScanCode);
 				int layers = layer2offset > maxScan ? 2 : 1;
+				int mapSize = layers == 2 ? layer2offset : (maxScan + 1 + 15) & ~15;
 				foreach (int k in programmable)
 				{
-					for (int layer = 0; layer < layers; layer++)
+					for (int map = 0; map < 2 * layers; map++)
 					{
-						int pointer = keymapstart + layer * layer2offset + xd.XKControl.XKbutton[k].ScanCode;
+						int layer = map / 2, state = map % 2;	// in the order of the script: layer 1 press, release, layer 2 ...
+						int pointer = keymapstart + (state * layers + layer) * mapSize + xd.XKControl.XKbutton[k].ScanCode;
 						if (pointer >= buffer.Length || buffer[pointer] == 0) continue;
 						int address = buffer[pointer] << 4;
 						if (address >= buffer.Length) continue;
 						int length = buffer[address];
 						if (length == 0 || address + length >= buffer.Length) continue;
-						AddDeviceMacro(result, k, layer, 0, buffer, address + 1, length);
+						AddDeviceMacro(result, k, layer, state, buffer, address + 1, length);
 					}
 				}
 			}

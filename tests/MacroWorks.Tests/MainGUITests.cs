@@ -285,13 +285,15 @@ namespace MacroWorks.Tests
 		}
 
 		[Fact]
-		public void Editor_HardwareModeSavesHardwareBlocks_WriteToDevicePutsThemAtTheKeysPointer()
+		public void Editor_HardwareModeSavesHardwareBlocks_WriteToDevicePutsThemAtTheKeysPointer_ReadDeviceGivesThemBack()
 		{
 			Menu("hwResidentModeToolStripMenuItem");
 			Assert.Contains("' Default Mode: Hardware", MW.GetScriptSource(ScriptPath));
 			Save(1010, 30, 48);
 			Assert.Equal("Case 1010 'Key 10\n'Layer_1 [HWTAG1]\n'Pressed [HWTAG2]\n'<Keys[a↓a↑b↓b↑]>\n'HW.sendScanCode(\"30:1,30:0,48:1,48:0\")\n"
 				+ "'</Keys[a↓a↑b↓b↑]>\n" + NoMacro, Block(1010));
+			makeBreak = true;
+			Save(1012, 30, 48);
 
 			Menu("WriteTotoolStripMenuItem");
 			// the device memory from the EEPROM writes (188: [2..3] address, [4..7] data): one pointer byte a scan code
@@ -304,6 +306,17 @@ namespace MacroWorks.Tests
 			}
 			int address = memory[Key(1010).ScanCode] * 16;
 			Assert.Equal(new byte[] { 6, 0x04, 0xFE, 0x04, 0x05, 0xFE, 0x05 }, memory.Skip(address).Take(7));
+
+			// the key's press and release macros come back from the device as they were written
+			Assert.Equal(new[] { "Pressed 04 FE 04 05", "Released FE 05" }, Key(1012).MacroHW_scr.Select(m => m.MacroState + " " + m.Hex));
+			Answer(box =>
+			{
+				Answer(done => Click(done, "&OK"));	// "The hardware macros were read from the device."
+				Click(box, "&Read Device");	// "Hardware macros in the script will be overwritten with those in the device. ..."
+			});
+			Menu("ReadDevicetoolStripMenuItem");
+			Assert.Equal(new[] { "Pressed 04 FE 04 05", "Released FE 05" }, Key(1012).MacroHW_scr.Select(m => m.MacroState + " " + m.Hex));
+			Assert.Equal(new[] { "Pressed 04 FE 04 05", "Released FE 05" }, Key(1012).MacroHW_dev.Select(m => m.MacroState + " " + m.Hex));
 
 			Menu("swModeToolStripMenuItem");
 			Assert.Contains("' Default Mode: Software", MW.GetScriptSource(ScriptPath));
