@@ -675,8 +675,7 @@ namespace MW3r
 		private void changeToKVMToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			if (xd == null || programming) return;
-			List<int> havePIDs = xd.Modes.Select(m => m.PID).ToList();
-			havePIDs.Sort();
+			List<int> havePIDs = xd.Modes.OrderBy(m => m.Display.Contains("KVM")).ThenBy(m => m.PID).Select(m => m.PID).ToList();
 			Mode kvm = xd.Modes.FirstOrDefault(m => m.Display.Contains("KVM"));
 			if (kvm == null || xd.Type != 2)
 			{

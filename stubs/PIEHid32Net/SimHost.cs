@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Xml.Linq;
 
 namespace PIEHid32Net
 {
@@ -92,6 +93,7 @@ namespace PIEHid32Net
 		private static readonly object sync = new object();
 		private static readonly List<PIEDevice> attached = new List<PIEDevice>();
 		private static readonly Dictionary<string, SimUnit> units = new Dictionary<string, SimUnit>();
+		private static readonly List<Tuple<DateTime, int, string>> returning = new List<Tuple<DateTime, int, string>>();
 		private static Thread watcher;
 		private static long inputOffset;
 		private static string inputRest = "";
@@ -311,6 +313,12 @@ namespace PIEHid32Net
 				case 189:
 					SetUnitID(line, At(report, 2));
 					break;
+				case 238:
+					Restart(line, null);
+					break;
+				case 204:
+					Restart(line, Mode(line.Pid, At(report, 2)));
+					break;
 				case 188:
 					int address = At(report, 2) + 256 * At(report, 3);
 					for (int i = 0; i < 4; i++)
@@ -384,13 +392,64 @@ namespace PIEHid32Net
 		// Set Unit ID: the UID field of the device's line is rewritten, so the new Unit ID is what the device reports from now on.
 		private static void SetUnitID(SimLine line, int uid)
 		{
-			string path = Path.Combine(Folder, "devices");
-			string[] raw = File.ReadAllLines(path);
+			string[] raw = File.ReadAllLines(Path.Combine(Folder, "devices"));
 			raw[line.RawLine] = Regex.Replace(raw[line.RawLine], @"^(\s*\S+\s+)\S+", "${1}" + uid);
-			string temp = path + ".new";
-			File.WriteAllLines(temp, raw);
-			File.Replace(temp, path, null);
+			WriteDevices(raw);
 			line.Uid = uid;
+		}
+
+		// Mode change 0xCC n: the n-th mode of the device's description, counted as the PID changer counts them (by PID, KVM modes after the others).
+		private static XElement Mode(int pid, int n)
+		{
+			string devices = Path.Combine(Path.GetDirectoryName(typeof(SimHost).Assembly.Location), "Devices");
+			foreach (string xml in Directory.GetFiles(devices, "ReportConfig.xml", SearchOption.AllDirectories))
+			{
+				List<XElement> modes = XElement.Load(xml).Elements("Modes").Elements("Mode").ToList();
+				if (modes.Any(m => (int)m.Attribute("PID") == pid))
+				{
+					return modes.OrderBy(m => ((string)m.Attribute("Display")).Contains("KVM")).ThenBy(m => (int)m.Attribute("PID")).ElementAtOrDefault(n);
+				}
+			}
+			return null;
+		}
+
+		// Restart (0xEE) and mode change: the device's line leaves PIEHID_SIM/devices and comes back a second later,
+		// in a new mode with its PID and, without the SplatInput endpoint (ID 5), read=0 as a hardware mode device.
+		private static void Restart(SimLine line, XElement mode)
+		{
+			List<string> raw = File.ReadAllLines(Path.Combine(Folder, "devices")).ToList();
+			string back = raw[line.RawLine];
+			if (mode != null)
+			{
+				bool hardware = !mode.Descendants("Endpoint").Any(e => (string)e.Attribute("ID") == "5");
+				back = Regex.Replace(back, @"\s+read=\S+", "", RegexOptions.IgnoreCase);
+				back = Regex.Replace(back, @"^(\s*)\S+(\s+\S+\s+\S+)", "${1}" + (int)mode.Attribute("PID") + "${2}" + (hardware ? " read=0" : ""));
+			}
+			raw.RemoveAt(line.RawLine);
+			WriteDevices(raw);
+			returning.Add(Tuple.Create(DateTime.UtcNow.AddSeconds(1), line.RawLine, back));
+		}
+
+		// The lines of restarted devices go back to their places when their second is over.
+		private static void PlugBack()
+		{
+			lock (sync)
+			{
+				foreach (Tuple<DateTime, int, string> device in returning.Where(r => r.Item1 <= DateTime.UtcNow).ToArray())
+				{
+					returning.Remove(device);
+					List<string> raw = File.ReadAllLines(Path.Combine(Folder, "devices")).ToList();
+					raw.Insert(Math.Min(device.Item2, raw.Count), device.Item3);
+					WriteDevices(raw);
+				}
+			}
+		}
+
+		private static void WriteDevices(IEnumerable<string> raw)
+		{
+			string path = Path.Combine(Folder, "devices");
+			File.WriteAllLines(path + ".new", raw);
+			File.Replace(path + ".new", path, null);
 		}
 
 		private static void DeliverToUnit(string key, byte[] report)
@@ -412,6 +471,7 @@ namespace PIEHid32Net
 					{
 						CheckPresence();
 					}
+					PlugBack();
 					ReadInput();
 				}
 				catch (Exception ex)

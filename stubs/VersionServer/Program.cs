@@ -8,26 +8,20 @@ using System.Threading;
 namespace VersionServer
 {
 	/// <summary>
-	/// Serves a version file at http://localhost:&lt;port&gt;/software/mw3Version.xml until stopped (or for the given seconds).
+	/// Serves mw3Version.xml (beside the exe) at http://localhost:8731/software/mw3Version.xml until killed.
 	/// MacroWorks reads it when the environment variable MW3_VERSION_URL names that address.
-	/// Usage: VersionServer [port] [version file] [seconds]   (defaults: 8731, mw3Version.xml beside the exe, until Enter/kill)
 	/// </summary>
 	public static class Program
 	{
 		public const string Path = "/software/mw3Version.xml";
 
-		public static int Main(string[] args)
+		public static int Main()
 		{
-			int port = args.Length > 0 ? Convert.ToInt32(args[0]) : 8731;
-			string file = args.Length > 1 ? args[1] : System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mw3Version.xml");
-			int seconds = args.Length > 2 ? Convert.ToInt32(args[2]) : 0;
-			using (Server server = new Server(port, File.ReadAllText(file)))
+			string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mw3Version.xml");
+			using (Server server = new Server(8731, File.ReadAllText(file)))
 			{
 				Console.WriteLine("Serving " + file + " at " + server.Url);
-				if (seconds > 0)
-					Thread.Sleep(seconds * 1000);
-				else
-					Thread.Sleep(Timeout.Infinite);
+				Thread.Sleep(Timeout.Infinite);
 			}
 			return 0;
 		}

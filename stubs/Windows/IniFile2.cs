@@ -7,7 +7,7 @@ namespace Ini2
 {
 	public class IniFile2
 	{
-		public string path;
+		private readonly string path;
 
 		public IniFile2(string INIPath)
 		{

@@ -2,9 +2,7 @@
 #include <X11/Xlibint.h>
 #include <X11/Xatom.h>
 #include <X11/Xutil.h>
-#include <X11/XKBlib.h>
 #include <X11/keysym.h>
-#include <X11/XF86keysym.h>
 #include <X11/extensions/XTest.h>
 #include <X11/extensions/XResproto.h>
 #include <pthread.h>
@@ -62,22 +60,12 @@ typedef struct
 #define KEYEVENTF_UNICODE 0x0004
 #define KEYEVENTF_SCANCODE 0x0008
 
-#define SW_HIDE 0
-#define SW_SHOWMINIMIZED 2
-#define SW_SHOWMAXIMIZED 3
-#define SW_SHOWNOACTIVATE 4
-#define SW_MINIMIZE 6
-#define SW_SHOWMINNOACTIVE 7
-#define SW_SHOWNA 8
-#define SW_FORCEMINIMIZE 11
-
 #define FIRST_MESSAGE_ID 0xC000
 #define MESSAGE_ID_COUNT 0x4000
 
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 static Display *dpy;
 static XErrorHandler previous_handler;
-static int x_error;
 
 static KeySym *keymap;
 static int keymap_min;
@@ -115,35 +103,10 @@ static const BYTE extended_keycodes[128] =
 	[0x68] = 136, [0x69] = 167, [0x6A] = 166, [0x6B] = 165, [0x6C] = 163, [0x6D] = 234
 };
 
-/* Virtual keys other than digits, letters, numpad digits and F1-F24 -> keysyms (US layout for the OEM keys). */
-static const KeySym vk_keysyms[256] =
-{
-	[0x08] = XK_BackSpace, [0x09] = XK_Tab, [0x0C] = XK_Clear, [0x0D] = XK_Return,
-	[0x10] = XK_Shift_L, [0x11] = XK_Control_L, [0x12] = XK_Alt_L, [0x13] = XK_Pause, [0x14] = XK_Caps_Lock,
-	[0x1B] = XK_Escape, [0x20] = XK_space, [0x21] = XK_Prior, [0x22] = XK_Next, [0x23] = XK_End,
-	[0x24] = XK_Home, [0x25] = XK_Left, [0x26] = XK_Up, [0x27] = XK_Right, [0x28] = XK_Down,
-	[0x29] = XK_Select, [0x2A] = XK_Print, [0x2B] = XK_Execute, [0x2C] = XK_Print, [0x2D] = XK_Insert,
-	[0x2E] = XK_Delete, [0x2F] = XK_Help, [0x5B] = XK_Super_L, [0x5C] = XK_Super_R, [0x5D] = XK_Menu,
-	[0x5F] = XF86XK_Sleep, [0x6A] = XK_KP_Multiply, [0x6B] = XK_KP_Add, [0x6C] = XK_KP_Separator,
-	[0x6D] = XK_KP_Subtract, [0x6E] = XK_KP_Decimal, [0x6F] = XK_KP_Divide,
-	[0x90] = XK_Num_Lock, [0x91] = XK_Scroll_Lock,
-	[0xA0] = XK_Shift_L, [0xA1] = XK_Shift_R, [0xA2] = XK_Control_L, [0xA3] = XK_Control_R,
-	[0xA4] = XK_Alt_L, [0xA5] = XK_Alt_R,
-	[0xA6] = XF86XK_Back, [0xA7] = XF86XK_Forward, [0xA8] = XF86XK_Refresh, [0xA9] = XF86XK_Stop,
-	[0xAA] = XF86XK_Search, [0xAB] = XF86XK_Favorites, [0xAC] = XF86XK_HomePage,
-	[0xAD] = XF86XK_AudioMute, [0xAE] = XF86XK_AudioLowerVolume, [0xAF] = XF86XK_AudioRaiseVolume,
-	[0xB0] = XF86XK_AudioNext, [0xB1] = XF86XK_AudioPrev, [0xB2] = XF86XK_AudioStop, [0xB3] = XF86XK_AudioPlay,
-	[0xB4] = XF86XK_Mail, [0xB5] = XF86XK_AudioMedia, [0xB6] = XF86XK_MyComputer, [0xB7] = XF86XK_Calculator,
-	[0xBA] = XK_semicolon, [0xBB] = XK_equal, [0xBC] = XK_comma, [0xBD] = XK_minus, [0xBE] = XK_period,
-	[0xBF] = XK_slash, [0xC0] = XK_grave, [0xDB] = XK_bracketleft, [0xDC] = XK_backslash,
-	[0xDD] = XK_bracketright, [0xDE] = XK_apostrophe, [0xE2] = XK_less
-};
-
 static int own_error(Display *display, XErrorEvent *error)
 {
 	if (display == dpy)
 	{
-		x_error = error->error_code;
 		return 0;
 	}
 	return previous_handler != NULL ? previous_handler(display, error) : 0;
@@ -163,7 +126,6 @@ static Display *enter(void)
 		return NULL;
 	}
 	previous_handler = XSetErrorHandler(own_error);
-	x_error = 0;
 	return dpy;
 }
 
@@ -377,22 +339,6 @@ static int is_visible(Window w)
 	return attributes.map_state != IsUnmapped || wm_state(w) == IconicState;
 }
 
-static void send_to_wm(Window w, const char *message, long l0, long l1, long l2, long l3)
-{
-	XEvent event;
-
-	memset(&event, 0, sizeof event);
-	event.xclient.type = ClientMessage;
-	event.xclient.window = w;
-	event.xclient.message_type = atom(message);
-	event.xclient.format = 32;
-	event.xclient.data.l[0] = l0;
-	event.xclient.data.l[1] = l1;
-	event.xclient.data.l[2] = l2;
-	event.xclient.data.l[3] = l3;
-	XSendEvent(dpy, root(), False, SubstructureRedirectMask | SubstructureNotifyMask, &event);
-}
-
 static int utf8_to_utf16(const unsigned char *s, unsigned long length, WCHAR *out, int max)
 {
 	unsigned long i = 0;
@@ -494,39 +440,6 @@ static int window_title(Window w, WCHAR *out, int max)
 	}
 	XFree(data);
 	return n;
-}
-
-static KeySym vk_keysym(int vk, int extended)
-{
-	if (vk >= '0' && vk <= '9')
-	{
-		return XK_0 + vk - '0';
-	}
-	if (vk >= 'A' && vk <= 'Z')
-	{
-		return XK_a + vk - 'A';
-	}
-	if (vk >= 0x60 && vk <= 0x69)
-	{
-		return XK_KP_0 + vk - 0x60;
-	}
-	if (vk >= 0x70 && vk <= 0x87)
-	{
-		return XK_F1 + vk - 0x70;
-	}
-	if (extended && vk == 0x0D)
-	{
-		return XK_KP_Enter;
-	}
-	if (extended && vk == 0x11)
-	{
-		return XK_Control_R;
-	}
-	if (extended && vk == 0x12)
-	{
-		return XK_Alt_R;
-	}
-	return vk > 0 && vk < 256 ? vk_keysyms[vk] : NoSymbol;
 }
 
 static KeySym char_keysym(uint32_t c)
@@ -660,34 +573,6 @@ static int unicode_keycode(WCHAR unit, int up, KeyCode *kc, int *shifted)
 	}
 	*kc = keysym_keycode(char_keysym(c), shifted);
 	return *kc != 0;
-}
-
-static void mark_keys(BYTE *state, KeySym ks)
-{
-	int vk;
-
-	if (ks == NoSymbol)
-	{
-		return;
-	}
-	for (vk = 1; vk < 256; vk++)
-	{
-		if (vk_keysym(vk, 0) == ks || vk_keysym(vk, 1) == ks)
-		{
-			state[vk] |= 0x80;
-		}
-	}
-}
-
-static void mark_toggle(BYTE *state, int vk, const char *indicator)
-{
-	int index;
-	Bool on = False;
-
-	if (XkbGetNamedIndicator(dpy, atom(indicator), &index, &on, NULL, NULL) && on)
-	{
-		state[vk] |= 0x01;
-	}
 }
 
 static UINT register_message(const WCHAR *name)
@@ -930,107 +815,6 @@ EXPORT WINBOOL IsZoomed(HWND hWnd)
 	return zoomed;
 }
 
-EXPORT WINBOOL ShowWindow(HWND hWnd, int command)
-{
-	Window w = (Window)(uintptr_t)hWnd;
-	int was_visible;
-
-	if (enter() == NULL)
-	{
-		return 0;
-	}
-	was_visible = is_visible(w);
-	switch (command)
-	{
-		case SW_HIDE:
-			XWithdrawWindow(dpy, w, DefaultScreen(dpy));
-			break;
-		case SW_SHOWMINIMIZED:
-		case SW_MINIMIZE:
-		case SW_SHOWMINNOACTIVE:
-		case SW_FORCEMINIMIZE:
-			XIconifyWindow(dpy, w, DefaultScreen(dpy));
-			break;
-		case SW_SHOWNOACTIVATE:
-		case SW_SHOWNA:
-			XMapWindow(dpy, w);
-			break;
-		default:
-			send_to_wm(w, "_NET_WM_STATE", command == SW_SHOWMAXIMIZED ? 1 : 0, atom("_NET_WM_STATE_MAXIMIZED_VERT"), atom("_NET_WM_STATE_MAXIMIZED_HORZ"), 1);
-			XMapRaised(dpy, w);
-			break;
-	}
-	leave();
-	return was_visible;
-}
-
-EXPORT WINBOOL SetForegroundWindow(HWND hWnd)
-{
-	Window w = (Window)(uintptr_t)hWnd;
-	int done;
-
-	if (enter() == NULL)
-	{
-		return 0;
-	}
-	if (has_atom(root(), "_NET_SUPPORTED", "_NET_ACTIVE_WINDOW"))
-	{
-		send_to_wm(w, "_NET_ACTIVE_WINDOW", 2, CurrentTime, None, 0);
-	}
-	else
-	{
-		XRaiseWindow(dpy, w);
-		XSetInputFocus(dpy, w, RevertToPointerRoot, CurrentTime);
-	}
-	XSync(dpy, False);
-	done = x_error == 0;
-	leave();
-	return done;
-}
-
-EXPORT WINBOOL GetKeyboardState(BYTE *state)
-{
-	char keys[32];
-	int kc, col;
-	Window root_return, child;
-	int x, y, wx, wy;
-	unsigned int mask;
-
-	if (state == NULL || enter() == NULL)
-	{
-		return 0;
-	}
-	memset(state, 0, 256);
-	XQueryKeymap(dpy, keys);
-	load_keymap();
-	for (kc = keymap_min; keymap != NULL && kc <= keymap_max; kc++)
-	{
-		if (keys[kc / 8] & (1 << (kc % 8)))
-		{
-			for (col = 0; col < keymap_width && col < 2; col++)
-			{
-				mark_keys(state, keymap[(kc - keymap_min) * keymap_width + col]);
-			}
-		}
-	}
-	if (keymap != NULL)
-	{
-		XFree(keymap);
-		keymap = NULL;
-	}
-	if (XQueryPointer(dpy, root(), &root_return, &child, &x, &y, &wx, &wy, &mask))
-	{
-		state[0x01] |= mask & Button1Mask ? 0x80 : 0;
-		state[0x02] |= mask & Button3Mask ? 0x80 : 0;
-		state[0x04] |= mask & Button2Mask ? 0x80 : 0;
-	}
-	mark_toggle(state, 0x14, "Caps Lock");
-	mark_toggle(state, 0x90, "Num Lock");
-	mark_toggle(state, 0x91, "Scroll Lock");
-	leave();
-	return 1;
-}
-
 EXPORT UINT SendInput(UINT count, INPUT *inputs, int size)
 {
 	int event, error, major, minor, up, taken, shifted;
@@ -1063,14 +847,7 @@ EXPORT UINT SendInput(UINT count, INPUT *inputs, int size)
 		}
 		else
 		{
-			if (key->dwFlags & KEYEVENTF_SCANCODE)
-			{
-				kc = scan_keycode(key->wScan, (key->dwFlags & KEYEVENTF_EXTENDEDKEY) != 0);
-			}
-			else
-			{
-				kc = keysym_keycode(vk_keysym(key->wVk, (key->dwFlags & KEYEVENTF_EXTENDEDKEY) != 0), NULL);
-			}
+			kc = key->dwFlags & KEYEVENTF_SCANCODE ? scan_keycode(key->wScan, (key->dwFlags & KEYEVENTF_EXTENDEDKEY) != 0) : 0;
 			taken = kc != 0;
 		}
 		if (kc != 0 && shifted && !up)

@@ -310,6 +310,29 @@ namespace MacroWorks.Tests
 		}
 
 		[Fact]
+		public void Editor_UnitIDChangerRestartsTheDevice_ItComesBackWithTheNewID()
+		{
+			foreach (int id in new[] { 5, 3 })
+			{
+				Answer(box =>
+				{
+					box.Controls.OfType<ComboBox>().Single().SelectedItem = id.ToString();
+					Click(box, "&OK");
+				});
+				Menu("unitIDChangerToolStripMenuItem");
+				Answer(box => Click(box, "OK"));	// "No Device Connected" while the device restarts
+				ToolStripItem item = null;
+				for (int i = 0; i < 500 && item?.Text != "XK-24 (PID #1) | ID: " + id; i++, System.Threading.Thread.Sleep(20))
+				{
+					Application.DoEvents();
+					item = fx.Form.sysTrayIcon.ContextMenuStrip.Items.Cast<ToolStripItem>().FirstOrDefault(t => t.Name.StartsWith("XKDevice"));
+				}
+				Open();
+				Assert.Equal("XK-24 (PID #1) | ID: " + id, Find<ComboBox>(gui, "comboBoxDevice").Text);
+			}
+		}
+
+		[Fact]
 		public void Editor_LegendsExported_ClearedAndImportedBack()
 		{
 			string legends = Path.Combine(Path.GetDirectoryName(ScriptPath), "Legends_Script_1029_3.lgd");
