@@ -357,6 +357,25 @@ namespace MacroWorks.Tests
 		}
 
 		[Fact]
+		public void Editor_UnitIDChangerRestartsTheDevice_ItComesBackWithTheNewID()
+		{
+			foreach (int id in new[] { 5, 3 })
+			{
+				Answer(box =>
+				{
+					box.Controls.OfType<ComboBox>().Single().SelectedItem = id.ToString();
+					Click(box, "&OK");
+				});
+				Menu("unitIDChangerToolStripMenuItem");
+				Answer(box => Click(box, "OK"));	// "No Device Connected" while the device restarts
+				Assert.True(RuntimeFixture.Until(() => fx.Form.sysTrayIcon.ContextMenuStrip.Items.Cast<ToolStripItem>()
+					.Any(t => t.Name.StartsWith("XKDevice") && t.Text == "XK-24 (PID #1) | ID: " + id)));
+				Open();
+				Assert.Equal("XK-24 (PID #1) | ID: " + id, Find<ComboBox>(gui, "comboBoxDevice").Text);
+			}
+		}
+
+		[Fact]
 		public void Editor_LegendsExported_ClearedAndImportedBack()
 		{
 			string legends = Path.Combine(Path.GetDirectoryName(ScriptPath), "Legends_Script_1029_3.lgd");
