@@ -214,6 +214,37 @@ namespace MacroWorks.Tests
 		}
 
 		[Fact]
+		public void ProgInterface_TextBoxChangesTheRowAfterAClickOnItsTypeCellOrOnTheOtherGrid()
+		{
+			Macro press = new Macro();
+			press.MacroElements.Add(new MacroElement() { isTextMacro = true, Text = "one", Description = "Text[one]" });
+			using (Form pi = Open(press, GUIMode.Software, RecordingMode.Text))
+			{
+				TextBox text = Find<TextBox>(pi, "textBoxTextMode");
+				DataGridView gridPress = Find<DataGridView>(pi, "gridPress");
+				DataGridView gridRelease = Find<DataGridView>(pi, "gridRelease");
+				// a mouse click on a cell, as the grid gets it
+				MethodInfo mouseDown = typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance);
+				Action<DataGridView, int, int> click = (grid, col, row) =>
+				{
+					Rectangle r = grid.GetCellDisplayRectangle(col, row, false);
+					pi.ActiveControl = grid;
+					mouseDown.Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, r.X + 2, r.Y + 2, 0) });
+				};
+				Action<string> type = s => { pi.ActiveControl = text; text.Text = s; };
+
+				click(gridPress, 0, 0);		// the Type cell of "one"
+				type("two");
+				click(gridPress, 1, 1);		// the press grid, then the release grid
+				click(gridRelease, 1, 0);
+				type("three");
+
+				Assert.Equal("Text[two]", ((iProgram)pi).Mac_press.MacroElements.Single().Description);
+				Assert.Equal("Text[three]", ((iProgram)pi).Mac_release.MacroElements.Single().Description);
+			}
+		}
+
+		[Fact]
 		public void MyMessageBox_ShowBoxReturnsTheNumberOfTheClickedButton()
 		{
 			WhenShown(box => Click(box, "E&xit"));

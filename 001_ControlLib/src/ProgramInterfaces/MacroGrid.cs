@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace ControlLib.ProgramInterfaces
@@ -82,6 +83,49 @@ namespace ControlLib.ProgramInterfaces
         {
             base.OnRowsRemoved(e);
             EnsureEmptyLastRow();
+        }
+
+        /// <summary>
+        /// The Type cell (column 0) stands for its row: a click on it makes the row's macro cell (column 1,
+        /// which holds the macro in its Tag) the current cell, and a double click is that cell's.
+        /// </summary>
+        protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
+        {
+            if (throughMouseClick && columnIndex == 0 && ColumnCount > 1)
+                columnIndex = 1;
+            return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+        }
+
+        protected override void OnCellMouseDoubleClick(DataGridViewCellMouseEventArgs e)
+        {
+            if (e.ColumnIndex == 0 && ColumnCount > 1)
+                e = new DataGridViewCellMouseEventArgs(1, e.RowIndex, e.X, e.Y, e);
+            base.OnCellMouseDoubleClick(e);
+        }
+
+        private bool cellMouseDownRaised;
+
+        /// <summary>
+        /// Raises CellMouseDown before the click moves the current cell (Mono raises it after), so that its
+        /// handler clears the grids' "ignore" tags before CurrentCellChanged reads them.
+        /// </summary>
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            HitTestInfo hit = HitTest(e.X, e.Y);
+            if (hit.Type == DataGridViewHitTestType.Cell)
+            {
+                Rectangle r = GetCellDisplayRectangle(hit.ColumnIndex, hit.RowIndex, false);
+                base.OnCellMouseDown(new DataGridViewCellMouseEventArgs(hit.ColumnIndex, hit.RowIndex, e.X - r.X, e.Y - r.Y, e));
+                cellMouseDownRaised = true;
+            }
+            base.OnMouseDown(e);
+            cellMouseDownRaised = false;
+        }
+
+        protected override void OnCellMouseDown(DataGridViewCellMouseEventArgs e)
+        {
+            if (!cellMouseDownRaised)
+                base.OnCellMouseDown(e);
         }
 
         protected override void SetSelectedRowCore(int rowIndex, bool selected)
