@@ -245,6 +245,20 @@ namespace MacroWorks.Tests
 		}
 
 		[Fact]
+		public void ProgInterface_OnScreenKeyboardAddsKeysAfterThoseRecorded()
+		{
+			using (Form pi = Open(null, GUIMode.Software, RecordingMode.KeyCapture))
+			{
+				RecordKeys(pi, 30);
+				Button osk = Find<Button>(pi, "buttonOSK");
+				pi.ActiveControl = osk;	// a click on the on-screen keyboard's button
+				osk.PerformClick();
+				pi.OwnedForms[0].Controls.OfType<Button>().First(b => (int)b.Tag == 48).PerformClick();
+				Assert.Equal("Keys[a↓a↑b↓b↑]", ((iProgram)pi).Mac_press.MacroElements.Single().Description);
+			}
+		}
+
+		[Fact]
 		public void MyMessageBox_ShowBoxReturnsTheNumberOfTheClickedButton()
 		{
 			WhenShown(box => Click(box, "E&xit"));

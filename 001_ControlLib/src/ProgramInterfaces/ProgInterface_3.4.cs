@@ -283,7 +283,11 @@ namespace ControlLib.ProgramInterfaces
                 gridActive.BeginEdit(false);
             }
             if (gridActive.EditingControl != null)
+            {
                 ActiveControl = gridActive.EditingControl;
+                // focus selects the recorded keys under Mono: new keys go after them
+                ((TextBox)gridActive.EditingControl).Select(gridActive.EditingControl.Text.Length, 0);
+            }
         }
 
         /// <summary>
