@@ -171,11 +171,12 @@ namespace MW3r
 		private void comboBoxApp_DropDown(object sender, EventArgs e)
 		{
 			App selected = comboBoxApp.SelectedItem as App;
+			List<int> windowpids = MW3r.Tools.PIWindow.OpenWindows.Select(w => w.ProcessID).ToList();
 			foreach (Process p in Process.GetProcesses())
 			{
 				try
 				{
-					if (p.MainWindowHandle != IntPtr.Zero && p.ProcessName != "")
+					if (windowpids.Contains(p.Id) && p.ProcessName != "")
 						AppByProcessName(p.ProcessName);
 				}
 				catch (InvalidOperationException)
@@ -212,6 +213,12 @@ namespace MW3r
 		private void dgwList_CellMouseDoubleClick(object sender, DataGridViewCellMouseEventArgs e)
 		{
 			if (e.RowIndex < 0 || dgwList.Rows[e.RowIndex].Tag == null) return;
+			// the row's layer and application first (an empty row keeps those selected)
+			DataGridViewRow row = dgwList.Rows[e.RowIndex];
+			Layer layer = layers.FirstOrDefault(l => l.DisplayName == (string)row.Cells[2].Value);
+			App app = apps.FirstOrDefault(a => a.DisplayName == (string)row.Cells[3].Value);
+			if (layer != null) comboBoxLayer.SelectedItem = layer;
+			if (app != null) comboBoxApp.SelectedItem = app;
 			dgwList.CurrentCell = dgwList.Rows[e.RowIndex].Cells[Math.Max(0, e.ColumnIndex)];
 			pattidclick = true;
 			OpenProgInterface((int)dgwList.Rows[e.RowIndex].Tag);

@@ -252,6 +252,21 @@ namespace MW3r
 			PrintLegends(4, true);
 		}
 
+		private void wideprintToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			PrintLegends(2, false);
+		}
+
+		private void tallprintToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			PrintLegends(3, false);
+		}
+
+		private void quadprintToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			PrintLegends(4, false);
+		}
+
 		/// <summary>
 		/// Prints the legends: precut 0 = cut along the grid, 1 single, 2 wide, 3 tall, 4 quad precut sheets.
 		/// </summary>
@@ -278,8 +293,15 @@ namespace MW3r
 			else
 			{
 				printDialog1.Document = pd;
-				if (printDialog1.ShowDialog(this) == DialogResult.OK)
+				if (printDialog1.ShowDialog(this) != DialogResult.OK) return;
+				try
+				{
 					pd.Print();
+				}
+				catch (Exception ex)
+				{
+					MyMessageBox.ShowBox("The legends could not be printed.\n" + ex.Message, "Print Legends", "", "", "", "&OK");
+				}
 			}
 		}
 
@@ -713,7 +735,7 @@ namespace MW3r
 
 		#region View and Help menus
 
-		// the script code of the device in a text window
+		// the script code of the device in a text window; Compile lists its errors or loads it into the editor
 		private void advancedToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			if (xd == null) return;
@@ -721,16 +743,39 @@ namespace MW3r
 			{
 				TextBox tb = new TextBox();
 				tb.Multiline = true;
-				tb.ReadOnly = true;
 				tb.ScrollBars = ScrollBars.Both;
 				tb.WordWrap = false;
 				tb.Dock = DockStyle.Fill;
 				tb.Font = new Font(FontFamily.GenericMonospace, 9);
 				tb.Text = xd.ScriptSource;
+				tb.Select(0, 0);	// the caret at the start, not the whole script selected
+				ListBox errors = new ListBox();
+				errors.Dock = DockStyle.Bottom;
+				System.Windows.Forms.Button compile = new System.Windows.Forms.Button();
+				compile.Text = "&Compile";
+				compile.Dock = DockStyle.Bottom;
+				compile.Click += delegate
+				{
+					errors.Items.Clear();
+					List<string[]> result = FormMain.BuildDeviceScript(ref xd, MW.ScriptLinesToString(Util.SplitScrLines(tb.Text)));
+					if (result == null)
+					{
+						FormMain.InitializeMultiKeys(ref xd);
+						FormMain.InitializeRestrictedKeys(ref xd);
+						FormMain.InitializeKeyBlockers(ref xd);
+						ReloadScript();
+						f.Close();
+						return;
+					}
+					foreach (string[] error in result)
+						errors.Items.Add("Line " + error[1] + ": " + error[0]);
+				};
 				f.Text = "Script Code - " + Path.GetFileName(xd.ScriptPath);
 				f.Size = new Size(800, 600);
 				f.StartPosition = FormStartPosition.CenterParent;
 				f.Controls.Add(tb);
+				f.Controls.Add(errors);
+				f.Controls.Add(compile);
 				f.ShowDialog(this);
 			}
 		}

@@ -129,6 +129,25 @@ namespace MW3r
         {
             tabControlDevice.SelectTab(3);
         } 
+
+        private void toolStripMenuItem2_Click(object sender, EventArgs e)
+        {
+            if (xd == null) return;
+            UpdateShowSelectMode(true);
+            toolStripMenuItem2.Checked = true;
+            toolStripMenuItem3.Checked = false;
+            ImageMapsRefresh();
+        }
+
+        private void toolStripMenuItem3_Click(object sender, EventArgs e)
+        {
+            if (xd == null) return;
+            UpdateShowSelectMode(false);
+            toolStripMenuItem2.Checked = false;
+            toolStripMenuItem3.Checked = true;
+            ImageMapsRefresh();
+        }
+
         private void buttonScrInfoEdit_Click(object sender, EventArgs e)
         {
             if (xd == null)
@@ -158,6 +177,11 @@ namespace MW3r
             if (result == "3")
             {
                 labelScrDesc.Text = "Script Description: " + data;
+                if (i == Lines.Count) // no description line yet: one before [/MWTAG1] as UpdateScriptMode does
+                {
+                    i = Math.Max(0, Lines.FindIndex(l => l.StartsWith("'") && l.Contains("[/MWTAG1]")) - 2);
+                    Lines.Insert(i, "");
+                }
                 Lines[i] = "' " + labelScrDesc.Text + " [MWTAG19]";
                 string tmpbuffer = "";
                 MW.ScriptLinesToString(Lines, ref tmpbuffer);

@@ -538,9 +538,9 @@ namespace MW3r
         void OpenMyScriptstoolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (xd == null)
-                System.Diagnostics.Process.Start(Path.GetDirectoryName(MW.MyScriptsPath));
+                StartProcess(Path.GetDirectoryName(MW.MyScriptsPath));
             else
-                System.Diagnostics.Process.Start(Path.GetDirectoryName(xd.ScriptPath));
+                StartProcess(Path.GetDirectoryName(xd.ScriptPath));
         }
         void ClearOutLegends(int indx)
         {

@@ -217,14 +217,11 @@ namespace MW3r
 
 		private void UpdateScriptInfo()
 		{
-			if (xd == null)
-			{
-				labelScrName.Text = "Script Name:";
-				labelstartdate.Text = "Start Date:";
-				labellastupdated.Text = "Last Update:";
-				labelScrDesc.Text = "Script Description:";
-				return;
-			}
+			labelScrName.Text = "Script Name:";
+			labelstartdate.Text = "Start Date:";
+			labellastupdated.Text = "Last Update:";
+			labelScrDesc.Text = "Script Description:";
+			if (xd == null) return;
 			labelScrName.Text = "Script Name: " + Path.GetFileName(xd.ScriptPath);
 			foreach (string line in Util.SplitScrLines(xd.ScriptSource))
 			{

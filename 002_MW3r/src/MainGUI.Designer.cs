@@ -343,6 +343,7 @@ namespace MW3r {
 			// 
 			this.wideprintToolStripMenuItem.Name = "wideprintToolStripMenuItem";
 			resources.ApplyResources(this.wideprintToolStripMenuItem, "wideprintToolStripMenuItem");
+			this.wideprintToolStripMenuItem.Click += new System.EventHandler(this.wideprintToolStripMenuItem_Click);
 			// 
 			// tallToolStripMenuItem
 			// 
@@ -360,6 +361,7 @@ namespace MW3r {
 			// 
 			this.tallprintToolStripMenuItem.Name = "tallprintToolStripMenuItem";
 			resources.ApplyResources(this.tallprintToolStripMenuItem, "tallprintToolStripMenuItem");
+			this.tallprintToolStripMenuItem.Click += new System.EventHandler(this.tallprintToolStripMenuItem_Click);
 			// 
 			// quadToolStripMenuItem
 			// 
@@ -377,6 +379,7 @@ namespace MW3r {
 			// 
 			this.quadprintToolStripMenuItem.Name = "quadprintToolStripMenuItem";
 			resources.ApplyResources(this.quadprintToolStripMenuItem, "quadprintToolStripMenuItem");
+			this.quadprintToolStripMenuItem.Click += new System.EventHandler(this.quadprintToolStripMenuItem_Click);
 			// 
 			// toolStripSeparator14
 			// 
@@ -443,16 +446,19 @@ namespace MW3r {
 			// 
 			resources.ApplyResources(this.cutToolStripMenuItem, "cutToolStripMenuItem");
 			this.cutToolStripMenuItem.Name = "cutToolStripMenuItem";
+			this.cutToolStripMenuItem.Click += new System.EventHandler(this.toolStripMenuItemCut_Click);
 			// 
 			// copyToolStripMenuItem
 			// 
 			resources.ApplyResources(this.copyToolStripMenuItem, "copyToolStripMenuItem");
 			this.copyToolStripMenuItem.Name = "copyToolStripMenuItem";
+			this.copyToolStripMenuItem.Click += new System.EventHandler(this.toolStripMenuItemCopy_Click);
 			// 
 			// pasteToolStripMenuItem
 			// 
 			resources.ApplyResources(this.pasteToolStripMenuItem, "pasteToolStripMenuItem");
 			this.pasteToolStripMenuItem.Name = "pasteToolStripMenuItem";
+			this.pasteToolStripMenuItem.Click += new System.EventHandler(this.toolStripMenuItemPaste_Click);
 			// 
 			// toolStripSeparator7
 			// 
@@ -706,11 +712,13 @@ namespace MW3r {
 			// 
 			this.toolStripMenuItem2.Name = "toolStripMenuItem2";
 			resources.ApplyResources(this.toolStripMenuItem2, "toolStripMenuItem2");
+			this.toolStripMenuItem2.Click += new System.EventHandler(this.toolStripMenuItem2_Click);
 			// 
 			// toolStripMenuItem3
 			// 
 			this.toolStripMenuItem3.Name = "toolStripMenuItem3";
 			resources.ApplyResources(this.toolStripMenuItem3, "toolStripMenuItem3");
+			this.toolStripMenuItem3.Click += new System.EventHandler(this.toolStripMenuItem3_Click);
 			// 
 			// helpToolStripMenuItem
 			// 

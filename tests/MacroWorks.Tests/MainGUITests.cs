@@ -326,5 +326,93 @@ namespace MacroWorks.Tests
 			Menu("importLegendsToolStripMenuItem");
 			Assert.Equal(File.ReadAllText(exported), File.ReadAllText(legends));
 		}
+
+		[Fact]
+		public void Editor_ScriptCodeCompileListsTheErrorLine_AGoodScriptIsShownInTheEditorAndSaved()
+		{
+			List<string> lines = Util.SplitScrLines(MainGUI.xd.ScriptSource);
+			int key16 = lines.FindIndex(l => l.Contains("Case 1016 "));
+			lines.InsertRange(key16 + 2, new[] { "'<Keys[a]>", "MW3.sendScanCode(\"30:1,30:0\")", "'</Keys[a]>" });
+			string good = MW.ScriptLinesToString(lines);
+			lines.Insert(key16 + 2, "MW3.NoSuchCall()");
+			string[] errors = null;
+			Answer(box =>
+			{
+				TextBox code = box.Controls.OfType<TextBox>().Single();
+				code.Text = MW.ScriptLinesToString(lines);
+				Click(box, "&Compile");
+				errors = box.Controls.OfType<ListBox>().Single().Items.Cast<string>().ToArray();
+				code.Text = good;
+				Click(box, "&Compile");	// closes the window
+			});
+			Menu("ScrCodeToolStripMenuItem");
+			Assert.StartsWith("Line " + (key16 + 3) + ": ", Assert.Single(errors));
+			Assert.Contains("NoSuchCall", errors[0]);
+			Assert.Equal("Keys[a]", Key(1016).MacroSW.Single().MacroElements.Single().Description);
+			Assert.DoesNotContain("Keys[a]", Block(1016));
+			Menu("SaveToolStripMenuItem");
+			Assert.Equal("Case 1016 'Key 16\nIf State 'Pressed [MWTAG10]\n'<Keys[a]>\nMW3.sendScanCode(\"30:1,30:0\")\n'</Keys[a]>\n"
+				+ "Else 'Released [MWTAG11]\nEnd If 'Press-Release [/MWTAG10/MWTAG11]", Block(1016));
+		}
+
+		[Fact]
+		public void Editor_ShowSelectionOffAndOnWriteTheirTagIntoTheScript()
+		{
+			Menu("toolStripMenuItem3");
+			Assert.Contains("' Show Select Mode: False", MW.GetScriptSource(ScriptPath));
+			Menu("toolStripMenuItem2");
+			Assert.Contains("' Show Select Mode: True", MW.GetScriptSource(ScriptPath));
+		}
+
+		[Fact]
+		public void Editor_AScriptWithoutDescriptionShowsNone_EditAddsTheLineToTheHeader()
+		{
+			MainGUI.xd.ScriptSource = MW.ScriptLinesToString(Util.SplitScrLines(MainGUI.xd.ScriptSource).Where(l => !l.Contains("[MWTAG19]")).ToList());
+			Menu("UnitDataToolStripMenuItem");
+			Assert.Equal("Script Description:", Find<Label>(gui, "labelScrDesc").Text);
+			Answer(box =>
+			{
+				box.Controls.OfType<TextBox>().Single().Text = "Mine";
+				Click(box, "&OK");
+			});
+			Find<Button>(gui, "buttonScrInfoEdit").PerformClick();
+			List<string> lines = Util.SplitScrLines(MW.GetScriptSource(ScriptPath));
+			Assert.Equal("' Script Description: Mine [MWTAG19]", lines[lines.FindIndex(l => l.Contains("[/MWTAG1]")) - 3]);
+		}
+
+		[Fact]
+		public void Editor_MacroListDoubleClickOpensTheKeyInTheLayerOfTheRow()
+		{
+			ComboBox layer = Find<ComboBox>(gui, "comboBoxLayer");
+			layer.SelectedIndex = 1;
+			Save(1018, 30);
+			layer.SelectedIndex = 0;
+			Menu("MacroListViewToolStripMenuItem");
+			DataGridView list = Find<DataGridView>(gui, "dgwList");
+			int row = list.Rows.Cast<DataGridViewRow>().Single(r => (int)r.Tag == 1018).Index;
+			typeof(MainGUI).GetMethod("dgwList_CellMouseDoubleClick", Private).Invoke(gui, new object[] { list,
+				new DataGridViewCellMouseEventArgs(0, row, 0, 0, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0)) });
+			Form pi = gui.OwnedForms.Single();
+			Assert.Equal("Layer_2", layer.Text);
+			Assert.Equal("a↓a↑", Find<DataGridView>(pi, "gridPress").Rows[0].Cells[1].Value);
+			Find<Button>(pi, "buttonCancel").PerformClick();
+		}
+
+		[Fact]
+		public void Editor_PrintingWithoutAPrinterTellsTheUserAndGoesOn()
+		{
+			string message = null;
+			Answer(print =>
+			{
+				Answer(box =>
+				{
+					message = box.Controls.OfType<Label>().First().Text;
+					Click(box, "&OK");
+				});
+				Click(print, "OK");
+			});
+			Menu("wideprintToolStripMenuItem");
+			Assert.StartsWith("The legends could not be printed.", message);
+		}
 	}
 }
