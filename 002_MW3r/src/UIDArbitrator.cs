@@ -45,6 +45,8 @@ namespace MW3r
             Title = title;
             newArbitrator = new UIDArbitrator(MainForm);
             newArbitrator.ShowDialog();
+            // closed, it would still take the device notifications registered for its window
+            newArbitrator.Dispose();
             return SelectedUID;
         }
 

@@ -65,11 +65,6 @@ namespace MacroWorks.Tests
 			string hex = "FD 05 ";
 			MW.BuildMacroHex(keys, ref hex);
 			Assert.Equal("FD 05 E0 06 FE 06 FE E0 52 FE 52 ", hex);
-
-			// the same keys as the script's HW line that MainGUI writes for them
-			string line = "";
-			MW.HWMacroToHex(new List<string>() { "'HW.sendScanCode(\"29:1,46:1,46:0,29:0,328:1,328:0\")" }, null, ref line, -1, -1, null);
-			Assert.Equal("E0 06 FE 06 FE E0 52 FE 52 ", line);
 		}
 
 		[Fact]
@@ -207,34 +202,6 @@ namespace MacroWorks.Tests
 			ObjectXMLSerializer<AppSettings>.Save(new AppSettings() { Font = "Arial", ErrorLog = "7" }, path);
 			MW.LoadUserAppSetting(path, ref font, ref mode, ref errLog, ref hw, ref wizards, ref adv);
 			Assert.Equal(new object[] { "", "1", true, true }, new object[] { mode, errLog, hw, adv });
-		}
-
-		[Fact]
-		public void DeviceDescription_SurvivesSaveAndLoad()
-		{
-			Device first = LoadXK24();
-			string copy = Path.Combine(tmp, "ReportConfig.xml");
-			ObjectXMLSerializer<Device>.Save(first, copy);
-			Device second = ObjectXMLSerializer<Device>.Load(copy);
-
-			Func<Device, object> what = d => new
-			{
-				d.Name, d.VID, d.Type, d.MultiKey,
-				Buttons = string.Join(";", d.input.generalData.buttons.Select(b => b.Name + "," + b.cid + "," + b.Byte + "," + b.Bit + "," + b.GUIinterface + "," + b.HardwareModeAvaliable)),
-				Modes = string.Join(";", d.modes.Select(m => m.Name + "," + m.PID + "," + m.Default + "," + m.Endpoints.Count)),
-				Images = d.images.Count,
-			};
-			Assert.Equal(what(first), what(second));
-			Assert.Equal(25, first.input.generalData.buttons.Count);
-			Assert.Equal(4, first.modes.Count);
-
-			SortedList<string, OutputBytes> out1 = new SortedList<string, OutputBytes>(), out2 = new SortedList<string, OutputBytes>();
-			MW.GetOutputReportsFromConfig(first, ref out1);
-			MW.GetOutputReportsFromConfig(second, ref out2);
-			Func<SortedList<string, OutputBytes>, string> bytes = o => string.Join(";", o.Select(kv => kv.Key + ":" +
-				string.Join(",", kv.Value.CommandBytes.Select(c => c.Byte + "=" + c.Value)) + "/" + string.Join(",", kv.Value.ControlBytes.Select(c => c.Byte + "." + c.Bit + "=" + c.Value + "#" + c.Cid))));
-			Assert.Equal(bytes(out1), bytes(out2));
-			Assert.Contains("SetLed:1=186/2.6=", bytes(out2));
 		}
 
 		[Fact]

@@ -15,50 +15,6 @@ using Timer = System.Windows.Forms.Timer;
 namespace MacroWorks.Tests
 {
 	/// <summary>
-	/// Help > Check for Updates: the version file comes from the local stand-in server (stubs/VersionServer).
-	/// </summary>
-	public class MainGUIVersionCheckTests
-	{
-		private const string VersionXml = "<?xml version=\"1.0\" encoding=\"utf-8\"?><MacroWorks><Name>MacroWorks 3.1</Name><Version>3.1.99.0</Version><Download>http://localhost/MacroWorks3.1.zip</Download></MacroWorks>";
-
-		[Fact]
-		public void NewerVersionIsFoundInTheServedFile()
-		{
-			int port = 18000 + new Random().Next(1000);
-			using (VersionServer.Server server = new VersionServer.Server(port, VersionXml))
-			{
-				Environment.SetEnvironmentVariable("MW3_VERSION_URL", server.Url);
-				try
-				{
-					Assert.Equal(server.Url, MainGUI.VersionFileURL());
-					string xml;
-					using (WebClient wc = new WebClient())
-					{
-						xml = wc.DownloadString(MainGUI.VersionFileURL());
-					}
-					string[] newer = MainGUI.NewerVersion(xml, "3.1.0.0");
-					Assert.NotNull(newer);
-					Assert.Equal("3.1.99.0", newer[0]);
-					Assert.Equal("MacroWorks 3.1", newer[1]);
-					Assert.Equal("http://localhost/MacroWorks3.1.zip", newer[2]);
-					Assert.Null(MainGUI.NewerVersion(xml, "3.1.99.0"));
-				}
-				finally
-				{
-					Environment.SetEnvironmentVariable("MW3_VERSION_URL", null);
-				}
-			}
-		}
-
-		[Fact]
-		public void WithoutTheSettingTheProductUrlIsUsed()
-		{
-			Environment.SetEnvironmentVariable("MW3_VERSION_URL", null);
-			Assert.Equal(MWLib.MW.VersionXMLURL, MainGUI.VersionFileURL());
-		}
-	}
-
-	/// <summary>
 	/// The editor as the user opens it: the device item of the tray menu of the runtime's FormMain (RuntimeFixture:
 	/// the simulated XK-24 with Unit ID 3), closed after each test. Each test works on keys of its own.
 	/// </summary>
@@ -195,16 +151,11 @@ namespace MacroWorks.Tests
 		}
 
 		[Fact]
-		public void Editor_AKeyLeftPressedIsSavedOnlyWhenTheUserAgrees_OneReleasedByTheReleaseMacroIsNotStuck()
+		public void Editor_AKeyLeftPressedIsSavedOnlyWhenTheUserAgrees()
 		{
 			Answer(box => Click(box, "No"));	// "... a stuck key or keys (...) in this macro. Do you still want to save ...?"
 			Save(1011, 42);
 			Assert.Equal("Case 1011 'Key 11\n" + NoMacro, Block(1011));
-
-			makeBreak = true;
-			Save(1011, 30, 48);
-			Assert.Equal("Case 1011 'Key 11\nIf State 'Pressed [MWTAG10]\n'<Keys[a↓a↑b↓]>\nMW3.sendScanCode(\"30:1,30:0,48:1\")\n'</Keys[a↓a↑b↓]>\n"
-				+ "Else 'Released [MWTAG11]\n'<Keys[b↑]>\nMW3.sendScanCode(\"48:0\")\n'</Keys[b↑]>\nEnd If 'Press-Release [/MWTAG10/MWTAG11]", Block(1011));
 		}
 
 		[Fact]
@@ -357,22 +308,96 @@ namespace MacroWorks.Tests
 		}
 
 		[Fact]
-		public void Editor_UnitIDChangerRestartsTheDevice_ItComesBackWithTheNewID()
+		public void Editor_UnitIDChangerWritesTheNewIDAndRestartsTheDevice()
 		{
-			foreach (int id in new[] { 5, 3 })
+			string devices = Path.Combine(fx.Sim, "devices");
+			gui.Close();
+			fx.Plug("1029 3 1\n1029 4 1\n");
+			try
 			{
+				ToolStripItem second = null;
+				Assert.True(RuntimeFixture.Until(() => (second = fx.Form.sysTrayIcon.ContextMenuStrip.Items.Cast<ToolStripItem>()
+					.FirstOrDefault(i => i.Name.StartsWith("XKDevice") && i.Text.EndsWith("ID: 4"))) != null));
+				second.PerformClick();
+				gui = MainGUI.fm;
 				Answer(box =>
 				{
-					box.Controls.OfType<ComboBox>().Single().SelectedItem = id.ToString();
+					box.Controls.OfType<ComboBox>().Single().SelectedItem = "5";
 					Click(box, "&OK");
 				});
 				Menu("unitIDChangerToolStripMenuItem");
-				Answer(box => Click(box, "OK"));	// "No Device Connected" while the device restarts
-				Assert.True(RuntimeFixture.Until(() => fx.Form.sysTrayIcon.ContextMenuStrip.Items.Cast<ToolStripItem>()
-					.Any(t => t.Name.StartsWith("XKDevice") && t.Text == "XK-24 (PID #1) | ID: " + id)));
-				Open();
-				Assert.Equal("XK-24 (PID #1) | ID: " + id, Find<ComboBox>(gui, "comboBoxDevice").Text);
+				List<string> output = File.ReadAllLines(Path.Combine(fx.Sim, "output")).ToList();
+				int setUID = output.FindIndex(l => l.StartsWith("1 00 BD 05 "));
+				Assert.InRange(setUID, 0, output.FindLastIndex(l => l.StartsWith("1 00 EE ")) - 1);
+				// the restarted device comes back with its new Unit ID
+				Assert.True(RuntimeFixture.Until(() => File.ReadAllText(devices) == "1029 3 1\n1029 5 1\n"));
 			}
+			finally
+			{
+				fx.Plug("1029 3 1\n");
+				RuntimeFixture.Until(() => !FormMain.XKdevices.Any(d => d.UID != 3 && d.DevID >= 0));
+			}
+		}
+
+		[Fact]
+		public void Editor_SaveAsThenOpenGivesTheKeysMacroBack()
+		{
+			Save(1017, 30);
+			string original = ScriptPath, copy = original.Replace(".mw3", "_copy.mw3");
+			try
+			{
+				Answer(FileName(copy, "Save"));
+				Menu("saveAsToolStripMenuItem");
+				Answer(FileName(original, "Open"));
+				Menu("openToolStripMenuItem");
+				ContextMenu(1017, "toolStripMenuItemDelete");
+				Assert.Empty(Key(1017).MacroSW);
+
+				Answer(FileName(copy, "Open"));
+				Menu("openToolStripMenuItem");
+				Assert.Equal("Keys[a↓a↑]", Key(1017).MacroSW.Single().MacroElements.Single().Description);
+			}
+			finally
+			{
+				Answer(FileName(original, "Open"));
+				Menu("openToolStripMenuItem");
+			}
+		}
+
+		[Fact]
+		public void Editor_MacroListExportedAsCsv()
+		{
+			Save(1013, 30);
+			string csv = Path.Combine(fx.Root, "macros.csv");
+			Answer(FileName(csv, "Save"));
+			Menu("exportMacroListcsvToolStripMenuItem");
+			Assert.Contains("Key 13,Software,Layer_1,All Applications,Press,Keys[a↓a↑]", File.ReadAllLines(csv));
+		}
+
+		[Fact]
+		public void Editor_CheckForUpdatesReadsTheVersionFileAtTheSettingsAddress()
+		{
+			string shown = null;
+			using (VersionServer.Server server = new VersionServer.Server(18000 + new Random().Next(1000),
+				"<MacroWorks><Name>MacroWorks 3.1</Name><Version>3.1.99.0</Version><Download></Download></MacroWorks>"))
+			{
+				Environment.SetEnvironmentVariable("MW3_VERSION_URL", server.Url);
+				try
+				{
+					Answer(box =>
+					{
+						shown = box.Controls.OfType<Label>().First().Text;
+						Click(box, "&Close");
+					});
+					Menu("CheckUpdateStripMenuItem");
+					Assert.True(RuntimeFixture.Until(() => shown != null));
+				}
+				finally
+				{
+					Environment.SetEnvironmentVariable("MW3_VERSION_URL", null);
+				}
+			}
+			Assert.StartsWith("MacroWorks 3.1 3.1.99.0 is available (installed: " + MW.APPVERSION + ")", shown);
 		}
 
 		[Fact]

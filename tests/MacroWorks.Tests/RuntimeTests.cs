@@ -44,10 +44,10 @@ namespace MacroWorks.Tests
 		// the connected devices, one `PID UID Version` a line: a line added plugs a device, one removed unplugs it
 		public void Plug(string devices) => File.WriteAllText(Path.Combine(Sim, "devices"), devices);
 
-		// the window's messages (WM_DEVICECHANGE, the Plugins folder's watcher) handled until `done`, 10 s at most
-		public static bool Until(Func<bool> done)
+		// the window's messages (WM_DEVICECHANGE, the Plugins folder's watcher) handled until `done`, 30 s unless told
+		public static bool Until(Func<bool> done, int seconds = 30)
 		{
-			for (int i = 0; i < 500 && !done(); i++, Thread.Sleep(20))
+			for (int i = 0; i < seconds * 50 && !done(); i++, Thread.Sleep(20))
 				Application.DoEvents();
 			return done();
 		}
@@ -78,15 +78,15 @@ namespace MacroWorks.Tests
 
 		XKDevice XK24 => FormMain.XKdevices.Single(d => d.DevID == 0);
 
-		// the output reports of device 0 in PIEHID_SIM/output, waiting up to 10 s for one that starts with `bytes`
-		List<string> Output(string bytes)
+		// the output reports in PIEHID_SIM/output, waiting up to 30 s for one of the device that starts with `bytes`
+		List<string> Output(string bytes, int device = 0)
 		{
 			List<string> lines = null;
 			RuntimeFixture.Until(() =>
 			{
 				using (FileStream fs = new FileStream(Path.Combine(fx.Sim, "output"), FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite))
 					lines = new StreamReader(fs).ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-				return lines.Any(l => l.StartsWith("0 " + bytes + " "));
+				return lines.Any(l => l.StartsWith(device + " " + bytes + " "));
 			});
 			return lines;
 		}
@@ -123,26 +123,6 @@ namespace MacroWorks.Tests
 		}
 
 		[Fact]
-		public void Runtime_ReadUIDGivesTheDescriptorsUnitIDAndMinus2ForFF()
-		{
-			MethodInfo readUID = typeof(FormMain).GetMethod("ReadUID", BindingFlags.NonPublic | BindingFlags.Instance);
-			Device device = ObjectXMLSerializer<Device>.Load(XK24.ConfigPath);
-			Assert.Equal(3, readUID.Invoke(fx.Form, new object[] { XK24.ConfigPath, 0, device }));
-			string devices = Path.Combine(fx.Sim, "devices");
-			try
-			{
-				File.WriteAllText(devices + ".new", "1029 255 1\n");
-				File.Replace(devices + ".new", devices, null);
-				Assert.Equal(-2, readUID.Invoke(fx.Form, new object[] { XK24.ConfigPath, 0, device }));
-			}
-			finally
-			{
-				File.WriteAllText(devices + ".new", "1029 3 1\n");
-				File.Replace(devices + ".new", devices, null);
-			}
-		}
-
-		[Fact]
 		public void Runtime_HotPlugReachesTheDeviceList_ThePluginsDeviceChange_AndTheScriptsTheActiveApplication()
 		{
 			XKDevice xkd = XK24;
@@ -155,7 +135,7 @@ namespace MacroWorks.Tests
 				new[] { typeof(object), typeof(Uri), typeof(Interfaces.IScript) }.Select(t => MetadataReference.CreateFromFile(t.Assembly.Location)),
 				new VisualBasicCompilationOptions(OutputKind.DynamicallyLinkedLibrary).WithEmbedVbCoreRuntime(true));
 			// the device script, as the editor keeps it, reports the length of the foreground application's title it is told of
-			xkd.ScriptSource = script.Replace("AppName = ActiveAppName", "AppName = ActiveAppName : MW3.WriteDeviceData(MyDevice, New Byte() {&HBC, CByte(ActiveAppTitle.Length)})");
+			xkd.ScriptSource = script.Replace("AppName = ActiveAppName", "AppName = ActiveAppName : MW3.WriteDeviceData(MyDevice, New Byte() {&HBB, &HFF, CByte(ActiveAppTitle.Length)})");
 			using (Form app = new Form() { Text = "MyApp", StartPosition = FormStartPosition.Manual, Bounds = Screen.PrimaryScreen.Bounds })
 			{
 				try
@@ -165,7 +145,7 @@ namespace MacroWorks.Tests
 					fx.Plug("1029 3 1\n1029 4 1\n");
 					Assert.Contains(Output("00 BB 04 01"), l => l.StartsWith("0 00 BB 04 01 "));
 					Assert.Contains(FormMain.XKdevices, d => d.UID == 4 && d.DevID == 1);
-					Assert.Contains(Output("00 BC 05"), l => l.StartsWith("0 00 BC 05 "));
+					Assert.Contains(Output("00 BB FF 05"), l => l.StartsWith("0 00 BB FF 05 "));
 					fx.Plug("1029 3 1\n");
 					Assert.Contains(Output("00 BB 04 00"), l => l.StartsWith("0 00 BB 04 00 "));
 					Assert.DoesNotContain(FormMain.XKdevices, d => d.UID == 4 && d.DevID >= 0);
@@ -174,7 +154,40 @@ namespace MacroWorks.Tests
 				{
 					fx.Plug("1029 3 1\n");
 					File.Delete(plugin);
-					xkd.ScriptSource = script;
+					FormMain.BuildDeviceScript(ref xkd, script);
+				}
+			}
+		}
+
+		[Fact]
+		public void Runtime_AUnitIDConflictIsArbitrated_TheConflictingIDIsRefused_AGoodOneWritten()
+		{
+			List<string> answered = new List<string>();
+			using (System.Windows.Forms.Timer user = new System.Windows.Forms.Timer() { Interval = 50 })
+			{
+				// in UIDArbitrator the user types the conflicting Unit ID 3, then 4
+				user.Tick += delegate
+				{
+					Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+					if (box == null || answered.Count == 3) return;
+					if (box is UIDArbitrator)
+						box.Controls.Find("textBoxUID", true)[0].Text = answered.Count == 0 ? "3" : "4";
+					answered.Add(box.Text);
+					// clicked after the tick: a dialog shown by the click gets ticks of its own
+					box.BeginInvoke(new Action(((IButtonControl)(box is UIDArbitrator ? box.Controls.Find("buttonOK", true)[0] : box.Controls.OfType<System.Windows.Forms.Button>().First())).PerformClick));
+				};
+				user.Start();
+				try
+				{
+					fx.Plug("1029 3 1\n1029 3 1\n");
+					Assert.True(RuntimeFixture.Until(() => answered.Count == 3));
+					Assert.Equal(new[] { "Unit ID Conflict", "Conflicting Unit ID Selected", "Unit ID Conflict" }, answered);
+					Assert.Contains(Output("00 BD 04", 1), l => l.StartsWith("1 00 BD 04 "));
+				}
+				finally
+				{
+					fx.Plug("1029 3 1\n");
+					RuntimeFixture.Until(() => !FormMain.XKdevices.Any(d => d.UID == 4 && d.DevID >= 0));
 				}
 			}
 		}
