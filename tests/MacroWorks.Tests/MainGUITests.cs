@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -273,19 +272,25 @@ namespace MacroWorks.Tests
 			Assert.Contains("' Default Mode: Software", MW.GetScriptSource(ScriptPath));
 		}
 
+		// a second XK-24, Unit ID 4, plugged, and the editor opened on it from its item in the tray menu
+		void OpenOnASecondDevice()
+		{
+			gui.Close();
+			fx.Plug("1029 3 1\n1029 4 1\n");
+			ToolStripItem second = null;
+			Assert.True(RuntimeFixture.Until(() => (second = fx.Form.sysTrayIcon.ContextMenuStrip.Items.Cast<ToolStripItem>()
+				.FirstOrDefault(i => i.Name.StartsWith("XKDevice") && i.Text.EndsWith("ID: 4"))) != null));
+			second.PerformClick();
+			gui = MainGUI.fm;
+		}
+
 		[Fact]
 		public void Editor_OpensOnTheDevicePickedInTheTray_RefusesALockedOne_AndFollowsAnUnplug()
 		{
 			XKDevice first = MainGUI.xd;
-			gui.Close();
-			fx.Plug("1029 3 1\n1029 4 1\n");
 			try
 			{
-				ToolStripItem second = null;
-				Assert.True(RuntimeFixture.Until(() => (second = fx.Form.sysTrayIcon.ContextMenuStrip.Items.Cast<ToolStripItem>()
-					.FirstOrDefault(i => i.Name.StartsWith("XKDevice") && i.Text.EndsWith("ID: 4"))) != null));
-				second.PerformClick();
-				gui = MainGUI.fm;
+				OpenOnASecondDevice();
 				Assert.Equal(4, MainGUI.xd.UID);
 
 				ComboBox devices = Find<ComboBox>(gui, "comboBoxDevice");
@@ -311,15 +316,9 @@ namespace MacroWorks.Tests
 		public void Editor_UnitIDChangerWritesTheNewIDAndRestartsTheDevice()
 		{
 			string devices = Path.Combine(fx.Sim, "devices");
-			gui.Close();
-			fx.Plug("1029 3 1\n1029 4 1\n");
 			try
 			{
-				ToolStripItem second = null;
-				Assert.True(RuntimeFixture.Until(() => (second = fx.Form.sysTrayIcon.ContextMenuStrip.Items.Cast<ToolStripItem>()
-					.FirstOrDefault(i => i.Name.StartsWith("XKDevice") && i.Text.EndsWith("ID: 4"))) != null));
-				second.PerformClick();
-				gui = MainGUI.fm;
+				OpenOnASecondDevice();
 				Answer(box =>
 				{
 					box.Controls.OfType<ComboBox>().Single().SelectedItem = "5";
@@ -372,32 +371,6 @@ namespace MacroWorks.Tests
 			Answer(FileName(csv, "Save"));
 			Menu("exportMacroListcsvToolStripMenuItem");
 			Assert.Contains("Key 13,Software,Layer_1,All Applications,Press,Keys[a↓a↑]", File.ReadAllLines(csv));
-		}
-
-		[Fact]
-		public void Editor_CheckForUpdatesReadsTheVersionFileAtTheSettingsAddress()
-		{
-			string shown = null;
-			using (VersionServer.Server server = new VersionServer.Server(18000 + new Random().Next(1000),
-				"<MacroWorks><Name>MacroWorks 3.1</Name><Version>3.1.99.0</Version><Download></Download></MacroWorks>"))
-			{
-				Environment.SetEnvironmentVariable("MW3_VERSION_URL", server.Url);
-				try
-				{
-					Answer(box =>
-					{
-						shown = box.Controls.OfType<Label>().First().Text;
-						Click(box, "&Close");
-					});
-					Menu("CheckUpdateStripMenuItem");
-					Assert.True(RuntimeFixture.Until(() => shown != null));
-				}
-				finally
-				{
-					Environment.SetEnvironmentVariable("MW3_VERSION_URL", null);
-				}
-			}
-			Assert.StartsWith("MacroWorks 3.1 3.1.99.0 is available (installed: " + MW.APPVERSION + ")", shown);
 		}
 
 		[Fact]

@@ -183,6 +183,8 @@ namespace MacroWorks.Tests
 					Assert.True(RuntimeFixture.Until(() => answered.Count == 3));
 					Assert.Equal(new[] { "Unit ID Conflict", "Conflicting Unit ID Selected", "Unit ID Conflict" }, answered);
 					Assert.Contains(Output("00 BD 04", 1), l => l.StartsWith("1 00 BD 04 "));
+					// the device now reports Unit ID 4
+					Assert.True(RuntimeFixture.Until(() => File.ReadAllText(Path.Combine(fx.Sim, "devices")) == "1029 3 1\n1029 4 1\n"));
 				}
 				finally
 				{
