@@ -39,7 +39,7 @@ namespace MW3r
 		private static readonly object sync = new object();
 		private static readonly List<Registration> registrations = new List<Registration>();
 		private static readonly MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { typeof(Message).MakeByRefType() }, null);
-		private static System.Threading.Timer poller;
+		private static Thread poller;
 		private static List<string> present;
 		private static string pending;
 		private static int notificationCount;
@@ -62,7 +62,9 @@ namespace MW3r
 				{
 					present = ReadDevices() ?? new List<string>();
 					pending = string.Join(" ", present);
-					poller = new System.Threading.Timer(Poll, null, 100, 100);
+					// a thread of its own: the thread pool's timers wait when the pool is busy, and a short unplug would be missed
+					poller = new Thread(() => { for (; ; Thread.Sleep(100)) Poll(null); }) { IsBackground = true, Name = "Win32Usb" };
+					poller.Start();
 				}
 				notificationCount++;
 				return new IntPtr(notificationCount);
