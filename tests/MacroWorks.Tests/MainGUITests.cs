@@ -374,6 +374,32 @@ namespace MacroWorks.Tests
 		}
 
 		[Fact]
+		public void Editor_CheckForUpdatesReadsTheVersionFileAtTheSettingsAddress()
+		{
+			string shown = null;
+			using (VersionServer.Server server = new VersionServer.Server(18000 + new Random().Next(1000),
+				"<MacroWorks><Name>MacroWorks 3.1</Name><Version>3.1.99.0</Version><Download></Download></MacroWorks>"))
+			{
+				Environment.SetEnvironmentVariable("MW3_VERSION_URL", server.Url);
+				try
+				{
+					Answer(box =>
+					{
+						shown = box.Controls.OfType<Label>().First().Text;
+						Click(box, "&Close");
+					});
+					Menu("CheckUpdateStripMenuItem");
+					Assert.True(RuntimeFixture.Until(() => shown != null));
+				}
+				finally
+				{
+					Environment.SetEnvironmentVariable("MW3_VERSION_URL", null);
+				}
+			}
+			Assert.StartsWith("MacroWorks 3.1 3.1.99.0 is available (installed: " + MW.APPVERSION + ")", shown);
+		}
+
+		[Fact]
 		public void Editor_LegendsExported_ClearedAndImportedBack()
 		{
 			string legends = Path.Combine(Path.GetDirectoryName(ScriptPath), "Legends_Script_1029_3.lgd");
