@@ -592,6 +592,14 @@ namespace MW3r
 		}
 
 		/// <summary>
+		/// The size of one PI3 key map: the layer 2 offset when layer 2 lies past the highest scan code, else the scan codes 16-byte aligned.
+		/// </summary>
+		internal static int PI3KeyMapSize(int layer2offset, int maxScan)
+		{
+			return layer2offset > maxScan ? layer2offset : (maxScan + 1 + 15) & ~15;
+		}
+
+		/// <summary>
 		/// Writes the hardware macros of a PI3 device: as WriteDeviceBuffer_mw2 packs them, one key map a layer and
 		/// state with one byte a scan code (macro address / 16): the press maps of layer 1 (at keymapstart) and layer 2
 		/// (at keymapstart + layer2offset), then the release maps, a map size apart; then the macros, 16-byte
@@ -616,9 +624,8 @@ namespace MW3r
 					maxScan = button.ScanCode;
 				}
 			}
-			bool twoLayers = layer2 > maxScan;
-			int layers = twoLayers ? 2 : 1;
-			int mapSize = twoLayers ? layer2 : (maxScan + 1 + 15) & ~15;
+			int layers = layer2 > maxScan ? 2 : 1;
+			int mapSize = PI3KeyMapSize(layer2, maxScan);
 			int address = (mapStart + (2 * layers - 1) * mapSize + maxScan + 1 + 15) & ~15;
 			bool full = false;
 			foreach (XKButton button in xkdev.XKControl.XKbutton)

@@ -742,9 +742,7 @@ namespace MW3r
 					List<string[]> result = FormMain.BuildDeviceScript(ref xd, MW.ScriptLinesToString(Util.SplitScrLines(tb.Text)));
 					if (result == null)
 					{
-						FormMain.InitializeMultiKeys(ref xd);
-						FormMain.InitializeRestrictedKeys(ref xd);
-						FormMain.InitializeKeyBlockers(ref xd);
+						LorvarioUpdateSelectedDevice(null, false);
 						ReloadScript();
 						f.Close();
 						return;

@@ -130,21 +130,14 @@ namespace MW3r
             tabControlDevice.SelectTab(3);
         } 
 
-        private void toolStripMenuItem2_Click(object sender, EventArgs e)
+        // View > Show Selection: On (toolStripMenuItem2) or Off (toolStripMenuItem3)
+        private void showSelectionToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (xd == null) return;
-            UpdateShowSelectMode(true);
-            toolStripMenuItem2.Checked = true;
-            toolStripMenuItem3.Checked = false;
-            ImageMapsRefresh();
-        }
-
-        private void toolStripMenuItem3_Click(object sender, EventArgs e)
-        {
-            if (xd == null) return;
-            UpdateShowSelectMode(false);
-            toolStripMenuItem2.Checked = false;
-            toolStripMenuItem3.Checked = true;
+            bool on = sender == toolStripMenuItem2;
+            UpdateShowSelectMode(on);
+            toolStripMenuItem2.Checked = on;
+            toolStripMenuItem3.Checked = !on;
             ImageMapsRefresh();
         }
 

@@ -777,7 +777,7 @@ namespace MW3r
 				if (buffer == null) return null;
 				int maxScan = programmable.Max(k => xd.XKControl.XKbutton[k].ScanCode);
 				int layers = layer2offset > maxScan ? 2 : 1;
-				int mapSize = layers == 2 ? layer2offset : (maxScan + 1 + 15) & ~15;
+				int mapSize = FormMain.PI3KeyMapSize(layer2offset, maxScan);
 				foreach (int k in programmable)
 				{
 					for (int map = 0; map < 2 * layers; map++)

@@ -712,13 +712,13 @@ namespace MW3r {
 			// 
 			this.toolStripMenuItem2.Name = "toolStripMenuItem2";
 			resources.ApplyResources(this.toolStripMenuItem2, "toolStripMenuItem2");
-			this.toolStripMenuItem2.Click += new System.EventHandler(this.toolStripMenuItem2_Click);
+			this.toolStripMenuItem2.Click += new System.EventHandler(this.showSelectionToolStripMenuItem_Click);
 			// 
 			// toolStripMenuItem3
 			// 
 			this.toolStripMenuItem3.Name = "toolStripMenuItem3";
 			resources.ApplyResources(this.toolStripMenuItem3, "toolStripMenuItem3");
-			this.toolStripMenuItem3.Click += new System.EventHandler(this.toolStripMenuItem3_Click);
+			this.toolStripMenuItem3.Click += new System.EventHandler(this.showSelectionToolStripMenuItem_Click);
 			// 
 			// helpToolStripMenuItem
 			// 

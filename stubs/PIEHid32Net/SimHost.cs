@@ -392,7 +392,7 @@ namespace PIEHid32Net
 		// Set Unit ID: the UID field of the device's line is rewritten, so the new Unit ID is what the device reports from now on.
 		private static void SetUnitID(SimLine line, int uid)
 		{
-			string[] raw = File.ReadAllLines(Path.Combine(Folder, "devices"));
+			string[] raw = ReadDeviceFile();
 			raw[line.RawLine] = Regex.Replace(raw[line.RawLine], @"^(\s*\S+\s+)\S+", "${1}" + uid);
 			WriteDevices(raw);
 			line.Uid = uid;
@@ -417,7 +417,7 @@ namespace PIEHid32Net
 		// in a new mode with its PID and, without the SplatInput endpoint (ID 5), read=0 as a hardware mode device.
 		private static void Restart(SimLine line, XElement mode)
 		{
-			List<string> raw = File.ReadAllLines(Path.Combine(Folder, "devices")).ToList();
+			List<string> raw = ReadDeviceFile().ToList();
 			string back = raw[line.RawLine];
 			if (mode != null)
 			{
@@ -438,7 +438,7 @@ namespace PIEHid32Net
 				foreach (Tuple<DateTime, int, string> device in returning.Where(r => r.Item1 <= DateTime.UtcNow).ToArray())
 				{
 					returning.Remove(device);
-					List<string> raw = File.ReadAllLines(Path.Combine(Folder, "devices")).ToList();
+					List<string> raw = ReadDeviceFile().ToList();
 					raw.Insert(Math.Min(device.Item2, raw.Count), device.Item3);
 					WriteDevices(raw);
 				}
