@@ -742,7 +742,7 @@ namespace MW3r
 					List<string[]> result = FormMain.BuildDeviceScript(ref xd, MW.ScriptLinesToString(Util.SplitScrLines(tb.Text)));
 					if (result == null)
 					{
-						LorvarioUpdateSelectedDevice(null, false);
+						LorvarioUpdateSelectedDevice(null, true);
 						ReloadScript();
 						f.Close();
 						return;

@@ -426,21 +426,22 @@ namespace MacroWorks.Tests
 			string good = MW.ScriptLinesToString(lines);
 			lines.Insert(key16 + 2, "MW3.NoSuchCall()");
 			string[] errors = null;
+			string before = File.ReadAllText(ScriptPath), afterError = null;
 			Answer(box =>
 			{
 				TextBox code = box.Controls.OfType<TextBox>().Single();
 				code.Text = MW.ScriptLinesToString(lines);
 				Click(box, "&Compile");
 				errors = box.Controls.OfType<ListBox>().Single().Items.Cast<string>().ToArray();
+				afterError = File.ReadAllText(ScriptPath);
 				code.Text = good;
 				Click(box, "&Compile");	// closes the window
 			});
 			Menu("ScrCodeToolStripMenuItem");
 			Assert.StartsWith("Line " + (key16 + 3) + ": ", Assert.Single(errors));
 			Assert.Contains("NoSuchCall", errors[0]);
+			Assert.Equal(before, afterError);
 			Assert.Equal("Keys[a]", Key(1016).MacroSW.Single().MacroElements.Single().Description);
-			Assert.DoesNotContain("Keys[a]", Block(1016));
-			Menu("SaveToolStripMenuItem");
 			Assert.Equal("Case 1016 'Key 16\nIf State 'Pressed [MWTAG10]\n'<Keys[a]>\nMW3.sendScanCode(\"30:1,30:0\")\n'</Keys[a]>\n"
 				+ "Else 'Released [MWTAG11]\nEnd If 'Press-Release [/MWTAG10/MWTAG11]", Block(1016));
 		}
