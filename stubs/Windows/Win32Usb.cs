@@ -63,7 +63,7 @@ namespace MW3r
 					present = ReadDevices() ?? new List<string>();
 					pending = string.Join(" ", present);
 					// a thread of its own: the thread pool's timers wait when the pool is busy, and a short unplug would be missed
-					poller = new Thread(() => { for (; ; Thread.Sleep(100)) Poll(null); }) { IsBackground = true, Name = "Win32Usb" };
+					poller = new Thread(() => { for (; ; Thread.Sleep(100)) Poll(); }) { IsBackground = true, Name = "Win32Usb" };
 					poller.Start();
 				}
 				notificationCount++;
@@ -106,7 +106,7 @@ namespace MW3r
 		}
 
 		// A change counts when two looks in a row agree (the file may be being rewritten).
-		private static void Poll(object state)
+		private static void Poll()
 		{
 			if (!Monitor.TryEnter(sync))
 			{
