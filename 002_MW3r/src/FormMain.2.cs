@@ -750,6 +750,10 @@ namespace MW3r
                    
                     
                     pids.Sort();
+                    if (strings.Count == 0)
+                    {
+                        return false;
+                    }
                     var caption = "Select desired endpoint combination from the list of those available.  After conversion wait for beeps.";
                     var choice = strings[0];
                     var r = MyMessageBox.ShowBox(caption, "Change PID & Endpoints", "", "", "&OK", "&Cancel", strings, ref choice);

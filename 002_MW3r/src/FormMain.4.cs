@@ -525,7 +525,6 @@ namespace MW3r
 				{
 					break;
 				}
-				readResult = PIEdevices[xkdev.DevID].BlockingReadData(ref input, 100);
 				int count = input[1];
 				int address = 256 * input[3] + input[2];
 				for (int i = 0; i < count; i++)
@@ -533,6 +532,7 @@ namespace MW3r
 					PackedMacros[address + i] = input[4 + i];
 					PackedMacrosTemp[address + i] = input[4 + i];
 				}
+				readResult = PIEdevices[xkdev.DevID].BlockingReadData(ref input, 100);
 			}
 			WriteMW2Eeprom(xkdev);
 			SetPIEDataCallback(xkdev.DevID, 1);

@@ -174,6 +174,8 @@ namespace MW3r
 
             byte SizeMSB = 0;
             byte SizeLSB = 0;
+            // the Unit ID is read from its own descriptor element, or else once from the Unit ID byte
+            bool unitIDAdded = xkd.DescriptorData.Exists(d => d.Name == "UnitID");
 
             foreach (DescriptorInfo dscElem in xkd.DescriptorData)
             {
@@ -189,9 +191,10 @@ namespace MW3r
                     else
                         cRV.Add(cReportRead[dscElem.Byte]);
                 }
-                else if (DescNames.Contains("UnitID"))
+                else if (DescNames.Contains("UnitID") && !unitIDAdded)
                 {
                     cRV.Add(cReportRead[xkd.unitIDByte]);
+                    unitIDAdded = true;
                 }
                 if (dscElem.Name == "Outsize") SizeMSB = cReportRead[dscElem.Byte];
                 if (dscElem.Name == "ReportSize") SizeLSB = cReportRead[dscElem.Byte];
@@ -590,10 +593,13 @@ namespace MW3r
                     xkd.MemoryCapacity = SizeNumber;
             }
 
-            if ((cReportWrite[0] == 0) && (cReportWrite[1] == 214 && (tPIDexception == false)))
+            if ((cReportWrite[0] == 0) && (cReportWrite[1] == 214))
             {
                 PIEdevices[cDevID].callNever = PIERetryFlag;
                 PIEdevices[cDevID].suppressDuplicateReports = PIEDuplicateFlag;
+            }
+            if ((cReportWrite[0] == 0) && (cReportWrite[1] == 214 && (tPIDexception == false)))
+            {
                 xkd.KeyMapStart = cReportRead[4];
                 xkd.Layer2Offset = cReportRead[5];
                 xkd.MaxCols = cReportRead[8];

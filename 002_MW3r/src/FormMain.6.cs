@@ -674,7 +674,7 @@ namespace MW3r
 
             foreach (string s in list)
             {
-                if (Regex.IsMatch(s, "-m[0-9]+m-"))
+                if (Regex.IsMatch(s, "-m[0-9]+m-") && s.Contains("Case "))
                 {
                     Match m = Regex.Match(s, "-m[0-9]+m-");
                     string matched = s.Substring(m.Index, m.Length);
@@ -686,7 +686,7 @@ namespace MW3r
                     if (xkb != null) xkb.MultiKey = matched;
                 }
 
-                if (Regex.IsMatch(s, "-m[0-9]+-"))
+                if (Regex.IsMatch(s, "-m[0-9]+-") && s.Contains("Case "))
                 {
                     Match m = Regex.Match(s, "-m[0-9]+-");
                     string matched = s.Substring(m.Index, m.Length);

@@ -403,7 +403,7 @@ namespace MW3r
 			if (!string.IsNullOrEmpty(deviceName))
 			{
 				DeviceUpdate2(deviceName, plugged: false);
-				for (int i = 0; i < XKdevices.Count(); i++)
+				for (int i = XKdevices.Count() - 1; i >= 0; i--)
 				{
 					if (XKdevices[i].PID != productID || !XKdevices[i].Online || GetUnitID(XKdevices[i]) != -1)
 					{
@@ -761,8 +761,8 @@ namespace MW3r
 						if (uidcountout < 3)
 						{
 							Thread.Sleep(1000);
-							EnumerateXKDevices();
 							uidcountout++;
+							EnumerateXKDevices();
 						}
 						else
 						{

@@ -223,8 +223,18 @@ namespace MW3r
 			{
 				ofd.Filter = "Images (*.png;*.jpg;*.bmp;*.gif)|*.png;*.jpg;*.jpeg;*.bmp;*.gif|All files (*.*)|*.*";
 				if (ofd.ShowDialog(this) != DialogResult.OK) return;
+				Image picked;
+				try
+				{
+					picked = Image.FromStream(new MemoryStream(File.ReadAllBytes(ofd.FileName)));
+				}
+				catch (Exception ex)
+				{
+					MessageBox.Show("Not a valid image file: " + ofd.FileName + Environment.NewLine + ex.Message, "Legend Image", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+					return;
+				}
 				cur.imagepath[0] = ofd.FileName;
-				cur.rawimage[0] = Image.FromStream(new MemoryStream(File.ReadAllBytes(ofd.FileName)));
+				cur.rawimage[0] = picked;
 				cur.applyimage[0] = true;
 				textBoxImage.Text = ofd.FileName;
 				checkBoxApplyImage.Checked = true;

@@ -55,8 +55,11 @@ namespace MW3r
         {
             XKDevice device = MW.GetXKDevice(FormMain.XKdevices, xkd.PID, xkd.UID, xkd.DevID);
 
-            MW.GetXKButton(device, (ushort)cid1).ProgWndOpen = ProgWndOpen1;
-            MW.GetXKButton(device, (ushort)cid2).ProgWndOpen = ProgWndOpen2;
+            if (device != null)
+            {
+                MW.GetXKButton(device, (ushort)cid1).ProgWndOpen = ProgWndOpen1;
+                MW.GetXKButton(device, (ushort)cid2).ProgWndOpen = ProgWndOpen2;
+            }
         }
         public void UpdateButtonState(XKDevice xkd, int cid, bool ProgWndOpen)
         {
@@ -144,7 +147,8 @@ namespace MW3r
         public void PSetLED(XKDevice xkd, int CID, byte state)
         {
             XKDevice device = MW.GetXKDevice(FormMain.XKdevices, xkd.PID, xkd.UID, xkd.DevID);
-            FormMain.LorvarioSetLED(device, CID, state);
+            if (device != null)
+                FormMain.LorvarioSetLED(device, CID, state);
         }
         public void PCleanupIcon()
         {

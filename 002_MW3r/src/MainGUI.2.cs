@@ -56,6 +56,7 @@ namespace MW3r
 				else
 				{
 					MessageBox.Show("Device image could not be loaded for " + xkd.DeviceName, "Device Image Not Found", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+					return;
 				}
 				originalimageheight = IM.Image.Height;
 				originalimagewidth = IM.Image.Width;
@@ -854,7 +855,7 @@ namespace MW3r
 				}
 			}
 			//Process Raw HW macros from Macro List
-			else if ((m.Scriplet == null && m.CustomMacro.Count() == 0 && m.Description.Contains("RawHWMacro")))
+			else if ((m.Scriplet == null && (m.CustomMacro == null || m.CustomMacro.Count() == 0) && m.Description.Contains("RawHWMacro")))
 			{
 				SWCode.Add("'<" + m.Description + ">");
 				SWCode.Add("'HW." + m.Description);

@@ -158,7 +158,7 @@ namespace MW3r
                 core.AddRange(GetScripletCode(_me, _mstate, swmode));
                 return;
             }
-            if (_me.CustomMacro.Count > 0)
+            if (_me.CustomMacro != null && _me.CustomMacro.Count > 0)
             {
                 core.Add("'<" + _me.Description + ">");
                 for (int g = 0; g < _me.CustomMacro.Count; g++)
@@ -275,9 +275,9 @@ namespace MW3r
                                                  ).Match
                                              );
                         int defLoc = skeleton.FindIndex(
-                                                    0,
+                                                    layerLoc + 1,
                                                     new MWLib.stringMatcher(
-                                                        "Else 'Layer Check          [MWTAG16]"
+                                                        "Layer Check"
                                                     ).Match
                                                 );
 
@@ -673,6 +673,7 @@ namespace MW3r
 
                         FormCoreMacro(srcM.MacroElements[me], srcM.MacroState, ref core, isSWMacro);
                         cntr = core.Count();
+                        int elementStart = hexwrloc;
 
 
                         if (!isSWMacro)
@@ -716,8 +717,10 @@ namespace MW3r
                                             Exception e = new Exception();
                                             e.Source = "Bad macro: " + strippedHex + " Macroelement: " + srcM.MacroElements[me].Description.ToString() + " Element#: " + me.ToString();
                                             MWLib.ErrorLog.ErrorRoutine("1", e, true);
-                                            srcM.MacroElements.RemoveAt(me);
+                                            srcM.MacroElements.RemoveAt(me--);
                                             srcHex = srcHex.Substring(0, strlencnt);
+                                            core.RemoveRange(elementStart, cntr - elementStart);
+                                            hexwrloc = elementStart;
                                         }
                                     }
                                 }

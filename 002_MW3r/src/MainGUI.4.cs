@@ -262,7 +262,7 @@ namespace MW3r
 							}
 
 							if (b_larger == false)
-								OpenProgInterface(b_larger_btn.CID);
+								OpenProgInterface((b_larger_btn ?? b).CID);
 						}
 					}
 				}
@@ -602,15 +602,11 @@ namespace MW3r
 				Enew.Description = "Shortcut[" + Enew.ShortcutPath + "]";
 				Enew.Text = Enew.ShortcutPath;
 
-                if (xd.XKControl.XKbutton[keynum].MacroSW.Count > 0)
+				// the pressed macro of the active layer and application
+				Macro Mactive = MW.GetMacroForScope(xd.XKControl.XKbutton[keynum], GUIMode.Simple, scope_active.app, scope_active.layer, MacroState.pressed);
+				if (Mactive != null)
 				{
-					foreach (Macro m in xd.XKControl.XKbutton[keynum].MacroSW)
-					{
-                        if (m.MacroState == MacroState.pressed)
-                        {
-							m.MacroElements.Add(Enew);
-						}
-					}
+					Mactive.MacroElements.Add(Enew);
 				}
 				else
 				{

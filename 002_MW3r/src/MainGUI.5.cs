@@ -304,7 +304,7 @@ namespace MW3r
         private void PCleanupIcon()
         {
             int ix = FormMain.XKdevices.Count();
-            for (int i = 0; i < ix; i++)
+            for (int i = ix - 1; i >= 0; i--)
             {
                 int[] thisArray = new int[3] { FormMain.XKdevices[i].PID, -1, FormMain.XKdevices[i].UID };
                 XKDevice xdev = MW.GetXKDevice(FormMain.XKdevices, thisArray[0], thisArray[2], true);

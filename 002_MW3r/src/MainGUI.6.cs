@@ -540,8 +540,8 @@ namespace MW3r
                             mydw = Convert.ToDouble(tdw, System.Globalization.CultureInfo.InvariantCulture) * 0.0393700787 * zoom;
                             mydh = Convert.ToDouble(tdh, System.Globalization.CultureInfo.InvariantCulture) * 0.0393700787 * zoom;
 
-                            printpanellayouts[0].width[i] = (int)Math.Round(mydw, 0);
-                            printpanellayouts[0].height[i] = (int)Math.Round(mydh, 0);
+                            printpanellayouts[0].width[i] = (float)mydw;
+                            printpanellayouts[0].height[i] = (float)mydh;
                         }
                         //set the unused ones to -1, -1
                         panellabels[0].keywidth[28] = -1;
@@ -593,8 +593,8 @@ namespace MW3r
                             var mydw = Convert.ToDouble(tdw, System.Globalization.CultureInfo.InvariantCulture) * 0.0393700787 * zoom;
                             var mydh = Convert.ToDouble(tdh, System.Globalization.CultureInfo.InvariantCulture) * 0.0393700787 * zoom;
 
-                            printpanellayouts[0].width[i] = (int)Math.Round(mydw, 0);
-                            printpanellayouts[0].height[i] = (int)Math.Round(mydh, 0);
+                            printpanellayouts[0].width[i] = (float)mydw;
+                            printpanellayouts[0].height[i] = (float)mydh;
                         }
 
                         //programmables

@@ -153,7 +153,7 @@ namespace MW3r
                                             int imagedepth = System.Drawing.Image.GetPixelFormatSize(loadimage.PixelFormat);
                                             if (loadimage.Width * loadimage.Height * imagedepth / 8.0 / 1024.0 / 1024.0 > 30.5)
                                             {
-                                                double resizefactor = (30.5 * 1024.0 * 1024.0) / (loadimage.Width * loadimage.Height * imagedepth);
+                                                double resizefactor = (30.5 * 1024.0 * 1024.0) / (loadimage.Width * loadimage.Height * imagedepth / 8.0);
                                                 resizefactor = Math.Sqrt(resizefactor);
 
                                                 int newwidth = (int)((resizefactor) * loadimage.Width + .5);
@@ -438,7 +438,7 @@ namespace MW3r
                         positionkeynum = i;
                     }
 
-                    SetKeySize(mykeysize, positionkeynum);
+                    if (positionkeynum != -1) SetKeySize(mykeysize, positionkeynum);
 
                 }
             }

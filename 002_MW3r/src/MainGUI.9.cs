@@ -660,7 +660,8 @@ namespace MW3r
 				XKButton xkb = xd.XKControl.XKbutton[k];
 				xkb.MacroHW_dev = new List<Macro>();
 				xkb.BlockedHW = false;
-				if (!devmacros.ContainsKey(k)) continue;
+				// a key without macros in the device has its hardware macros in the script rebuilt empty
+				if (!devmacros.ContainsKey(k)) devmacros.Add(k, new List<string[]>());
 				List<Macro> scrmacros = new List<Macro>();
 				foreach (string[] entry in devmacros[k])
 				{

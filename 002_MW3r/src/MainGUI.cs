@@ -1239,11 +1239,15 @@ namespace MW3r
                             }
                             z = z.Trim();
                             HWMacroString = new StringBuilder();
+                            // the whole report stands instead of the entries parsed so far
+                            Macros.Clear();
+                            HW_KeyCode = null;
 
                             string hwcmd = "RawHWMacro(\"" + z + "\")";
                             HWMacroString.Append(hwcmd);
                             HWMacroExecString = "HW.RawHWMacro(\"" + z + "\")";
                             AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
+                            break;
                         }
                     }
                 }

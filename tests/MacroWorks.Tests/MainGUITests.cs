@@ -112,17 +112,17 @@ namespace MacroWorks.Tests
 			return string.Join("\n", lines.GetRange(start, end - start).Select(l => Regex.Replace(l.Trim(), "\\s+", " ")));
 		}
 
-		static Form Dialog() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+		static Form Dialog(string title = null) => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible && (title == null || f.Text == title));
 
 		static void Click(Control box, string text) => box.Controls.OfType<Button>().First(b => b.Text == text).PerformClick();
 
-		// the next dialog or message box is answered as the user would, once it shows
-		void Answer(Action<Form> act)
+		// the next dialog or message box (the one of that title, over another dialog) is answered as the user would, once it shows
+		void Answer(Action<Form> act, string title = null)
 		{
 			Timer t = answer = new Timer() { Interval = 50 };
 			t.Tick += delegate
 			{
-				Form box = Dialog();
+				Form box = Dialog(title);
 				if (box == null) return;
 				t.Dispose();
 				act(box);
@@ -197,6 +197,20 @@ namespace MacroWorks.Tests
 			Assert.Equal("Case 1014 'Key 14\n" + NoMacro, Block(1014));
 			Assert.Equal("Case 1015 'Key 15\n" + NoMacro, Block(1015));
 			Assert.Equal("", Key(1015).MultiKey);
+
+			// a large-key tag without its master key (a script edited by hand): a double click programs the key itself
+			Key(1020).MultiKey = "-m9-";
+			try
+			{
+				typeof(MainGUI).GetMethod("IM_RegionDoubleClick", Private).Invoke(gui, new object[] { 1020 });
+				Form pi = gui.OwnedForms.Single();
+				Assert.Equal("Key 20", ((ControlLib.ProgramInterfaces.iProgram)pi).ButtonName);
+				Find<Button>(pi, "buttonCancel").PerformClick();
+			}
+			finally
+			{
+				Key(1020).MultiKey = "";
+			}
 		}
 
 		[Fact]
@@ -235,6 +249,44 @@ namespace MacroWorks.Tests
 		}
 
 		[Fact]
+		public void Editor_MacroOfAllApplicationsGoesIntoTheElseOfItsLayersAppCheck()
+		{
+			ComboBox layer = Find<ComboBox>(gui, "comboBoxLayer"), app = Find<ComboBox>(gui, "comboBoxApp");
+			// the list offers the applications with a window: this one's among them
+			typeof(MainGUI).GetMethod("comboBoxApp_DropDown", Private).Invoke(gui, new object[] { app, EventArgs.Empty });
+			try
+			{
+				layer.SelectedIndex = 1;
+				app.SelectedIndex = 1;
+				Save(1023, 30);
+				app.SelectedIndex = 0;
+				Save(1023, 48);
+				string block = Block(1023);
+				Assert.InRange(block.IndexOf("Keys[b↓b↑]"), block.IndexOf("Else 'App Check [MWTAG15]"), block.IndexOf("End If 'End App Check"));
+				Assert.InRange(block.IndexOf("Keys[a↓a↑]"), block.IndexOf("If AppName = "), block.IndexOf("Else 'App Check [MWTAG15]"));
+			}
+			finally
+			{
+				app.SelectedIndex = 0;
+				layer.SelectedIndex = 0;
+			}
+		}
+
+		[Fact]
+		public void Editor_AShortcutDroppedOnAKeyJoinsThePressMacroOfTheActiveLayer()
+		{
+			ComboBox layer = Find<ComboBox>(gui, "comboBoxLayer");
+			layer.SelectedIndex = 1;
+			Save(1022, 30);
+			layer.SelectedIndex = 0;
+			// a file dropped on the key (ImageMap's RegionDragDrop)
+			typeof(MainGUI).GetMethod("IM_RegionDragDrop", Private).Invoke(gui, new object[] { 1022, -1, false, "/usr/bin/xterm" });
+			Assert.Equal(new[] { "Layer_2 Keys[a↓a↑]", "Layer_1 Shortcut[/usr/bin/xterm]" },
+				Key(1022).MacroSW.Select(m => m.Layer.DisplayName + " " + string.Join(" ", m.MacroElements.Select(e => e.Description))));
+			Assert.Contains("MW3.RunApp(\"/usr/bin/xterm\",\"\")", Block(1022));
+		}
+
+		[Fact]
 		public void Editor_HardwareModeSavesHardwareBlocks_WriteToDevicePutsThemAtTheKeysPointer_ReadDeviceGivesThemBack()
 		{
 			Menu("hwResidentModeToolStripMenuItem");
@@ -256,6 +308,8 @@ namespace MacroWorks.Tests
 			}
 			int address = memory[Key(1010).ScanCode] * 16;
 			Assert.Equal(new byte[] { 6, 0x04, 0xFE, 0x04, 0x05, 0xFE, 0x05 }, memory.Skip(address).Take(7));
+			// a hardware macro saved after the write is not in the device: Read Device takes it out of the script
+			Save(1019, 30);
 
 			// the key's press and release macros come back from the device as they were written
 			Assert.Equal(new[] { "Pressed 04 FE 04 05", "Released FE 05" }, Key(1012).MacroHW_scr.Select(m => m.MacroState + " " + m.Hex));
@@ -267,6 +321,8 @@ namespace MacroWorks.Tests
 			Menu("ReadDevicetoolStripMenuItem");
 			Assert.Equal(new[] { "Pressed 04 FE 04 05", "Released FE 05" }, Key(1012).MacroHW_scr.Select(m => m.MacroState + " " + m.Hex));
 			Assert.Equal(new[] { "Pressed 04 FE 04 05", "Released FE 05" }, Key(1012).MacroHW_dev.Select(m => m.MacroState + " " + m.Hex));
+			Assert.Empty(Key(1019).MacroHW_scr);
+			Assert.Equal("Case 1019 'Key 19\n" + NoMacro, Block(1019));
 
 			Menu("swModeToolStripMenuItem");
 			Assert.Contains("' Default Mode: Software", MW.GetScriptSource(ScriptPath));
@@ -409,12 +465,52 @@ namespace MacroWorks.Tests
 			Assert.Contains("0_Text1Text=1" + Environment.NewLine, File.ReadAllText(exported));
 
 			Answer(box => Click(box, "&OK"));
-			Menu("clearAllLegendsToolStripMenuItem");
+			// a large-key tag without its master key (a script edited by hand) gives no key size
+			Key(1020).MultiKey = "-m9-";
+			try
+			{
+				Menu("clearAllLegendsToolStripMenuItem");
+			}
+			finally
+			{
+				Key(1020).MultiKey = "";
+			}
 			Assert.Equal("", File.ReadAllText(legends));
 
 			Answer(FileName(exported, "Open"));
 			Menu("importLegendsToolStripMenuItem");
 			Assert.Equal(File.ReadAllText(exported), File.ReadAllText(legends));
+		}
+
+		[Fact]
+		public void Editor_LegendImageThatIsNoPictureIsRefusedAndTheLegendKept()
+		{
+			string notes = Path.Combine(fx.Root, "notes.txt");
+			File.WriteAllText(notes, "no picture");
+			// Mono's file dialog opens on the desktop folder
+			Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
+			string refused = null, image = null;
+			Answer(legend =>
+			{
+				Answer(open =>
+				{
+					Answer(box =>
+					{
+						refused = box.Text;
+						Click(box, "OK");
+					}, "Legend Image");
+					FileName(notes, "Open")(open);
+				}, "Open");
+				Find<Button>(legend, "buttonImage").PerformClick();
+				image = Find<TextBox>(legend, "textBoxImage").Text;
+				Click(legend, "&Cancel");
+			});
+			// a double click on the key in the Labels picture opens its legend
+			typeof(MainGUI).GetMethod("IMFull_RegionDoubleClick", Private).Invoke(gui, new object[] { 1021 });
+			Assert.Equal("Legend Image", refused);
+			Assert.Equal("", image);
+			MainGUI.PANEL_LABELS legend = ((MainGUI.PANEL_LABELS[])typeof(MainGUI).GetField("currentpanellabel", Private).GetValue(gui))[0];
+			Assert.Equal("", legend.imagepath[0] ?? "");
 		}
 
 		[Fact]

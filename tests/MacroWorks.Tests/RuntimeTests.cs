@@ -101,6 +101,8 @@ namespace MacroWorks.Tests
 				xkd.XKControl.XKbutton.Select(b => b.Name + " " + b.CID + " " + b.Byte + "." + b.Bit));
 			Assert.Equal(Path.Combine(MW.MyScriptsPath, "XK-24", "Script_1029_3.mw3"), xkd.ScriptPath.Replace('\\', '/'));
 			Assert.Contains("Dim MyDevice As Integer() = {1029, -1, 3}", MW.GetScriptSource(xkd.ScriptPath));
+			// descriptor values asked for together come back once each: Unit ID 3, firmware version 1
+			Assert.Equal(new[] { 3, 1 }, FormMain.GetDeviceDescriptor(xkd, new List<string> { "UnitID", "Version" }));
 		}
 
 		[Fact]
