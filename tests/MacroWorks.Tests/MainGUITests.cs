@@ -310,6 +310,8 @@ namespace MacroWorks.Tests
 			Assert.Equal(new byte[] { 6, 0x04, 0xFE, 0x04, 0x05, 0xFE, 0x05 }, memory.Skip(address).Take(7));
 			// a hardware macro saved after the write is not in the device: Read Device takes it out of the script
 			Save(1019, 30);
+			// Key 10's macro overwritten in the device with a byte that is no key: it comes back whole as a raw macro
+			FormMain.WriteDeviceData(MainGUI.xd, new List<byte> { 188, (byte)address, (byte)(address >> 8), 3, 0x04, 0xA5, 0x05 });
 
 			// the key's press and release macros come back from the device as they were written
 			Assert.Equal(new[] { "Pressed 04 FE 04 05", "Released FE 05" }, Key(1012).MacroHW_scr.Select(m => m.MacroState + " " + m.Hex));
@@ -322,6 +324,7 @@ namespace MacroWorks.Tests
 			Assert.Equal(new[] { "Pressed 04 FE 04 05", "Released FE 05" }, Key(1012).MacroHW_scr.Select(m => m.MacroState + " " + m.Hex));
 			Assert.Equal(new[] { "Pressed 04 FE 04 05", "Released FE 05" }, Key(1012).MacroHW_dev.Select(m => m.MacroState + " " + m.Hex));
 			Assert.Empty(Key(1019).MacroHW_scr);
+			Assert.Equal("RawHWMacro(\"04 A5 05\")", Key(1010).MacroHW_scr.Single().MacroElements.Single().Description);
 			Assert.Equal("Case 1019 'Key 19\n" + NoMacro, Block(1019));
 
 			Menu("swModeToolStripMenuItem");
