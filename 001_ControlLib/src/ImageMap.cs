@@ -102,7 +102,7 @@ namespace ControlLib
         {
             InitializeComponent();
 
-            components = new System.ComponentModel.Container();
+            components ??= new System.ComponentModel.Container();
 
             _toolTip = new ToolTip(components);
             _toolTip.AutoPopDelay = 5000;
@@ -200,6 +200,7 @@ namespace ControlLib
         public void ImagesInitialize()
         {
             DeviceImages = new List<XImage>();
+            keycapimages.Clear();
         }
 
         public void AddImage(string imgPath)
@@ -353,7 +354,7 @@ namespace ControlLib
             }
 
             if (!string.IsNullOrEmpty(e.ToolTipText))
-                e.Graphics.DrawString(e.ToolTipText, tooltipTitleFont, tooltipBrush, 8, currY);
+                e.Graphics.DrawString(e.ToolTipText, tooltipFont, tooltipBrush, 8, currY);
         }
 
         private string ToolTipBodyTrim(string s)
@@ -1313,7 +1314,7 @@ namespace ControlLib
             e.PageUnit = GraphicsUnit.Pixel;
 
             //First creates the size of the actual Legend to print out
-            Bitmap Legend_Image = PrintKey(legendinfo);
+            using Bitmap Legend_Image = PrintKey(legendinfo);
 
             //changes the size of the Legend image based on the graphic dimensions
             float w = MaxX - MinX;
@@ -1342,7 +1343,7 @@ namespace ControlLib
             Bitmap Key = new Bitmap((int)Math.Round((double)(KeyWidth1 + pdX)), (int)Math.Round((double)(KeyHeight1 + pdY)));
             Key.SetResolution((float)mz3pxlsPerInch, (float)mz3pxlsPerInch);
 
-            Graphics g = Graphics.FromImage(Key);
+            using Graphics g = Graphics.FromImage(Key);
             g.PageUnit = GraphicsUnit.Pixel;
             g.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.HighQuality;
 
@@ -1350,15 +1351,15 @@ namespace ControlLib
             float scalingBorder = 1;
 
             //Creates a pen for drawing the border of the key 
-            Pen borderPen = new Pen(legendinfo.BorderColor);
+            using Pen borderPen = new Pen(legendinfo.BorderColor);
 
             borderPen.Width = legendinfo.PenWidth * scalingKey;
 
-            Pen pen1 = new Pen(Color.LightGray);
+            using Pen pen1 = new Pen(Color.LightGray);
             pen1.Width = 0;
 
             //The rest of the paint event covers the outliner of the key and the character within
-            SolidBrush background = new SolidBrush(legendinfo.BkgColor);
+            using SolidBrush background = new SolidBrush(legendinfo.BkgColor);
 
             float rate;
             rate = (float)((float)legendinfo.Coverage / 100.0);
@@ -1415,7 +1416,7 @@ namespace ControlLib
             }
 
             //Creates a brush for drawing the border of the key 
-            SolidBrush borderBrush = new SolidBrush(legendinfo.BorderColor);
+            using SolidBrush borderBrush = new SolidBrush(legendinfo.BorderColor);
             //Legend printing area of label
             float Printable_Height = (float)((keyHeight) * 0.0393700787 * mz3pxlsPerInch);
             float Printable_Width = (float)((keyWidth) * 0.0393700787 * mz3pxlsPerInch);
@@ -1607,12 +1608,15 @@ namespace ControlLib
                                 break;
                         }
 
-                        g.DrawString(lineToPrint, font, new SolidBrush(legendinfo.TextColors[i]), curStart_x, curStart_y);
+                        using (SolidBrush textBrush = new SolidBrush(legendinfo.TextColors[i]))
+                            g.DrawString(lineToPrint, font, textBrush, curStart_x, curStart_y);
 
 
                     }
                 }
             }
+            foreach (Font f in fonts)
+                f.Dispose();
             return Key;
         }
 
@@ -1681,7 +1685,9 @@ namespace ControlLib
                         }
                     }
                     Image IR = GetImage(imgpath);
-                    g.DrawImage(LorvarioRotateImage(IR, rotate), xmin, ymin, w, h);
+                    Image rotated = LorvarioRotateImage(IR, rotate);
+                    g.DrawImage(rotated, xmin, ymin, w, h);
+                    if (rotated != IR) rotated.Dispose();
                     break;
                 }
             }
@@ -2002,7 +2008,7 @@ namespace ControlLib
         {
             Point point = this.PointToClient(Cursor.Position);
             if (activeIndex == -1)
-            { getActiveIndexAtPoint(point); }
+            { activeIndex = getActiveIndexAtPoint(point); }
 
             if (activeIndex > -1 && RegionDoubleClick != null)
             {

@@ -133,7 +133,7 @@ namespace ControlLib.ProgramInterfaces
                     }
                 }
             }
-            else if (mac_release != null)
+            if (mac_release != null)
             {
                 foreach (MacroElement mex in mac_release.MacroElements)
                 {
@@ -232,7 +232,15 @@ namespace ControlLib.ProgramInterfaces
                 }
 
                 Mac_release.MacroState = MacroState.Release;
-                Mac_release.MacroElements.Add(ML);
+
+                if (insert == -1)
+                {
+                    Mac_release.MacroElements.Add(ML);
+                }
+                else
+                {
+                    Mac_release.MacroElements.Insert(insert, ML);
+                }
 
                 Mac_release.App = P_App;
                 Mac_release.Layer = P_Layer;
@@ -970,6 +978,16 @@ namespace ControlLib.ProgramInterfaces
                 {
                     TextBox tb = ((TextBox)e.Control);
 
+                    // the grid shows the same edit box each time: its handlers are attached once
+                    tb.KeyDown -= new KeyEventHandler(dgw_keyDown);
+                    tb.KeyPress -= new KeyPressEventHandler(dgw_keyPress);
+                    tb.MouseDown -= new MouseEventHandler(dgw_MouseDown);
+                    tb.MouseUp -= new MouseEventHandler(dgw_MouseUp);
+                    tb.MouseMove -= new MouseEventHandler(dgw_MouseMove);
+                    tb.PreviewKeyDown -= new PreviewKeyDownEventHandler(dgw_PreviewKeyDown);
+                    tb.GotFocus -= new EventHandler(dgw_GotFocus);
+                    tb.LostFocus -= new EventHandler(dgw_LostFocus);
+                    tb.MouseWheel -= new MouseEventHandler(dgw_MouseWheel);
                     tb.KeyDown += new KeyEventHandler(dgw_keyDown);
                     tb.KeyPress += new KeyPressEventHandler(dgw_keyPress);
                     tb.MouseDown += new MouseEventHandler(dgw_MouseDown);
@@ -980,7 +998,8 @@ namespace ControlLib.ProgramInterfaces
                     tb.LostFocus += new EventHandler(dgw_LostFocus);
                     tb.MouseWheel += new MouseEventHandler(dgw_MouseWheel);
 
-                    tb.ContextMenu = new System.Windows.Forms.ContextMenu();
+                    if (tb.ContextMenu == null)
+                        tb.ContextMenu = new System.Windows.Forms.ContextMenu();
 
                     this.SelStartLast = -1;
                     this.SelLenLast = 0;

@@ -351,8 +351,6 @@ namespace ControlLib.ProgramInterfaces
         private void dgw_keyDown(object sender, KeyEventArgs e)
         {
             TextBox tb = (TextBox)sender;
-            if (e.Handled)
-                return;     // already handled by an earlier subscription of this handler
             switch (e.KeyCode)
             {
                 case Keys.Left:

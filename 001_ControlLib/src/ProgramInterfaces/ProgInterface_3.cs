@@ -161,6 +161,8 @@ namespace ControlLib.ProgramInterfaces
         private void dataGridView_CellMouseDoubleClick(object sender, DataGridViewCellMouseEventArgs e)
         {
             DataGridView dgv = (DataGridView)sender;
+            if (e.RowIndex < 0)
+                return;     // a column header
             if (e.ColumnIndex == 0)
             {
                 dgv.Tag = "ignore";
@@ -630,7 +632,7 @@ namespace ControlLib.ProgramInterfaces
                                                             foreach (ScripletFunc mlfunc in mL.Functions)
                                                             {
                                                                 if (!mlfunc.FuncName.Equals(m.name))
-                                                                    break;
+                                                                    continue;
                                                                 DisplayFuncControls(p, MW.GetFuncParamValFromIndex(mlfunc, p.order));
                                                                 break;
 
@@ -678,7 +680,7 @@ namespace ControlLib.ProgramInterfaces
                                                             foreach (ScripletFunc mlfunc in mL.Functions)
                                                             {
                                                                 if (!mlfunc.FuncName.Equals(m.name))
-                                                                    break;
+                                                                    continue;
                                                                 DisplayFuncControls(p, MW.GetFuncParamValFromIndex(mlfunc, p.order));
                                                                 break;
 
@@ -752,7 +754,7 @@ namespace ControlLib.ProgramInterfaces
                                                     foreach (ScripletFunc mlfunc in mL.Functions)
                                                     {
                                                         if (!mlfunc.FuncName.Equals(m.name))
-                                                            break;
+                                                            continue;
                                                         DisplayFuncControls(p, MW.GetFuncParamValFromIndex(mlfunc, p.order));
                                                         break;
                                                     }
@@ -789,7 +791,7 @@ namespace ControlLib.ProgramInterfaces
                                                     foreach (ScripletFunc mlfunc in mL.Functions)
                                                     {
                                                         if (!mlfunc.FuncName.Equals(m.name))
-                                                            break;
+                                                            continue;
                                                         DisplayFuncControls(p, MW.GetFuncParamValFromIndex(mlfunc, p.order));
                                                         break;
                                                     }
