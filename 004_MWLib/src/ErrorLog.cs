@@ -42,7 +42,7 @@ namespace MWLib
                         EventLog.CreateEventSource(logName, logName);
                     }
 
-                    EventLog eve = new EventLog();
+                    using EventLog eve = new EventLog();
                     eve.Source = logName;
                     eve.WriteEntry(objException.Message, EventLogEntryType.Error);
                 }

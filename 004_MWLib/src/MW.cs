@@ -899,7 +899,7 @@ namespace MWLib
 						DateTime timeLast = DateTime.Now;
 						List<string> lines = Util.SplitScrLines(xkd.ScriptSource);
 						int index = lines.FindIndex(0, new Predicate<string>((new stringMatcher(MWTAG21)).Match));
-						if (index > 0)
+						if (index >= 0)
 						{
 								lines[index] = "' Last Update: " + timeLast.ToString() + ' ' + MWTAG21;
 						}
@@ -2092,7 +2092,7 @@ namespace MWLib
 						if (!String.IsNullOrEmpty(path) && File.Exists(path))
 						{
 								try { test = ObjectXMLSerializer<AppSettings>.Load(path); }
-								catch (Exception ex) { LogErrorText(ex, true); }
+								catch (Exception ex) { LogErrorText(ex, true); return; }	// the settings passed in stay
 								string fontname = test.Font;
 								if (String.IsNullOrEmpty(fontname))
 								{
@@ -3321,7 +3321,7 @@ namespace MWLib
 										{
 												if (funcParams != null && funcParams.Count == 3)
 												{
-														if (xkd == null) return;
+														if (xkd == null) continue;
 
 														int cid = 0;
 														byte c = 0;
@@ -3349,7 +3349,7 @@ namespace MWLib
 										{
 												if (funcParams != null && funcParams.Count == 6)
 												{
-														if (xkd == null) return;
+														if (xkd == null) continue;
 
 														int cid = 0; byte color = 0;
 														byte whichSet = 0;

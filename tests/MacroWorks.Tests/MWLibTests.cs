@@ -202,6 +202,12 @@ namespace MacroWorks.Tests
 			ObjectXMLSerializer<AppSettings>.Save(new AppSettings() { Font = "Arial", ErrorLog = "7" }, path);
 			MW.LoadUserAppSetting(path, ref font, ref mode, ref errLog, ref hw, ref wizards, ref adv);
 			Assert.Equal(new object[] { "", "1", true, true }, new object[] { mode, errLog, hw, adv });
+
+			// a settings file that is no settings leaves the settings as they were
+			File.WriteAllText(path, "<AppSettings><Font>Ari");
+			mode = "Invisible";
+			MW.LoadUserAppSetting(path, ref font, ref mode, ref errLog, ref hw, ref wizards, ref adv);
+			Assert.Equal(new object[] { "Invisible", "1", true, true }, new object[] { mode, errLog, hw, adv });
 		}
 
 		[Fact]
