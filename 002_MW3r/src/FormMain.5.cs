@@ -162,7 +162,7 @@ namespace MW3r
                 cErrVal = PIEdevices[cDevID].BlockingReadData(ref cReportRead, 100);
             }
 
-            if (cErrVal == 307)
+            if (cErrVal == 307 || cRetryCnt > 1000)
             {
                 if ((cReportWrite[0] == 0) && (cReportWrite[1] == 214))
                 {
@@ -329,7 +329,7 @@ namespace MW3r
                 }
                 PIEdevices[cDevID].callNever = exceptpattiftemp;
 
-                if (buf[12] == 210 && buf[14] != 53)
+                if (timeoutcount <= 1000 && buf[12] == 210 && buf[14] != 53)
                 {
                     Mode mode7 = new Mode();
                     mode7.Default = false;

@@ -270,13 +270,13 @@ namespace MW3r
 
 		public void OnDeviceArrived(object sender, System.EventArgs e)
 		{
-			onarrival = true;
 			PIEHIDerror = 0;
 			uidcountout = 0;
 			if (noarrival)
 			{
 				return;
 			}
+			onarrival = true;
 			int selectedPID = -1;
 			int selectedUID = -1;
 			if (selecteDevice != null)
@@ -655,7 +655,7 @@ namespace MW3r
 				string[] devFiles = Directory.GetFiles(MW.DEVDIRPATH, "*.mw3", SearchOption.AllDirectories);
 				foreach (string file in devFiles)
 				{
-					if (Regex.Match(Path.GetFileName(file), PID.ToString() + "_([0-9]+).mw3").Success)
+					if (Regex.Match(Path.GetFileName(file), "(?<![0-9])" + PID.ToString() + "_([0-9]+).mw3").Success)
 					{
 						pathFromKnown = file;
 						break;
@@ -667,7 +667,7 @@ namespace MW3r
 				string[] scriptFiles = Directory.GetFiles(MW.MyScriptsPath, "*.mw3", SearchOption.AllDirectories);
 				foreach (string file in scriptFiles)
 				{
-					if (Regex.Match(Path.GetFileName(file), PID.ToString() + "_([0-9]+).mw3").Success)
+					if (Regex.Match(Path.GetFileName(file), "(?<![0-9])" + PID.ToString() + "_([0-9]+).mw3").Success)
 					{
 						pathFromKnown = file;
 						break;
@@ -695,7 +695,7 @@ namespace MW3r
 				try
 				{
 					device = ObjectXMLSerializer<Device>.Load(configPath);
-					XmlTextReader xmlTextReader = new XmlTextReader(configPath);
+					using XmlTextReader xmlTextReader = new XmlTextReader(configPath);
 					xmlTextReader.XmlResolver = null;
 					bool inIndexLed = false;
 					string commandValue = "";

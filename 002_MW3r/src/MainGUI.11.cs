@@ -544,14 +544,15 @@ namespace MW3r
 		private void disableSetLEDToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			bool disable = !disableSetLEDToolStripMenuItem.Checked;
-			if (WriteOutputOption(OutputReport.LEDOption, (byte)(disable ? 1 : 0)))
+			// one report holds both options: bit 0 set LED, bit 1 layer indication
+			if (WriteOutputOption(OutputReport.LEDOption, (byte)((disable ? 1 : 0) | (disableLayerIndicationToolStripMenuItem.Checked ? 2 : 0))))
 				disableSetLEDToolStripMenuItem.Checked = disable;
 		}
 
 		private void disableLayerIndicationToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			bool disable = !disableLayerIndicationToolStripMenuItem.Checked;
-			if (WriteOutputOption(OutputReport.LEDOption, (byte)(disable ? 2 : 0)))
+			if (WriteOutputOption(OutputReport.LEDOption, (byte)((disable ? 2 : 0) | (disableSetLEDToolStripMenuItem.Checked ? 1 : 0))))
 				disableLayerIndicationToolStripMenuItem.Checked = disable;
 		}
 

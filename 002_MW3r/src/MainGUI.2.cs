@@ -88,7 +88,7 @@ namespace MW3r
 				startXImage = 0;
 				startYImage = (Convert.ToDouble(IM.Height) - Convert.ToDouble(IM.Image.Size.Height) * ratio) / 2;
 			}
-			else if (widthRatio > heightRatio)
+			else
 			{
 				ratio = heightRatio;
 				startYImage = 0;

@@ -688,7 +688,7 @@ namespace MW3r
 
                                 var srcHexLength = Regex.Split(srcHex, " ").Count();
 
-                                if (srcHexLength > 255)
+                                if (srcHexLength > 255 && !TooLong)
                                 {
                                     MessageBox.Show(
                                         "The macro on the Release of the key is too long.  Click Pause and edit the Release macro.",

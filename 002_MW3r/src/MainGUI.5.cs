@@ -636,9 +636,12 @@ namespace MW3r
                                 wresult = PIdevices[xd.DevID].BlockingReadData(ref IngBuf, 100);
                             }
                             //have response r,g,b
-                            savergbRed = (int)IngBuf[4];
-                            savergbGreen = (int)IngBuf[5];
-                            savergbBlue = (int)IngBuf[6];
+                            if (wresult == 0 && IngBuf[2] == 0xA7)
+                            {
+                                savergbRed = (int)IngBuf[4];
+                                savergbGreen = (int)IngBuf[5];
+                                savergbBlue = (int)IngBuf[6];
+                            }
 
                             PIdevices[xd.DevID].suppressDuplicateReports = suppressDupl;
                             PIdevices[xd.DevID].callNever = never;

@@ -52,7 +52,7 @@ namespace MW3r
 
                 if (!imagerotationexists)
                 {
-                    ScriptLines.Insert(stopline - 1, "' Image Rotation: " + rotationDegree.ToString());
+                    ScriptLines.Insert(Math.Max(stopline - 1, startline + 1), "' Image Rotation: " + rotationDegree.ToString());
                     string script = "";
                     MWLib.MW.ScriptLinesToString(ScriptLines, ref script);
                     xd.ScriptSource = script;
@@ -222,7 +222,7 @@ namespace MW3r
             }
 
 
-            Pen p = new Pen(Color.LightGray);
+            using Pen p = new Pen(Color.LightGray);
             p.Width = 1.0F / 64.0F;
             if (precutsheets != 0)
             {
@@ -233,10 +233,12 @@ namespace MW3r
             myLogo = new System.Drawing.Bitmap(LegendMaker._lm.pbLogo.Image);
             //draw in the logo
             e.Graphics.DrawImage(myLogo, o_marginx, 0.25F, 1.5F, 0.54F);
+            myLogo.Dispose();
 
             RectangleF logorect = new RectangleF((float)5.0, (float)0.55, (float)(6.0), (float)(0.5));
 
-            e.Graphics.DrawString("Cut along grey gridline", new Font("Arial", 12), Brushes.Black, logorect);
+            using Font cutFont = new Font("Arial", 12);
+            e.Graphics.DrawString("Cut along grey gridline", cutFont, Brushes.Black, logorect);
 
 
             while (this_x < maxx && printthiskey < MAXKEYS)

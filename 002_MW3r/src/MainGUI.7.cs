@@ -28,7 +28,7 @@ namespace MW3r
 
             if (File.Exists(legendfilename))
             {
-                StreamReader lgdread = File.OpenText(legendfilename);
+                using StreamReader lgdread = File.OpenText(legendfilename);
 
                 string lstring = "";
 
