@@ -978,7 +978,7 @@ namespace ControlLib.ProgramInterfaces
                 {
                     TextBox tb = ((TextBox)e.Control);
 
-                    // the grid shows the same edit box each time: its handlers are attached once
+                    // the grid may show the same edit box again: its handlers are attached once
                     tb.KeyDown -= new KeyEventHandler(dgw_keyDown);
                     tb.KeyPress -= new KeyPressEventHandler(dgw_keyPress);
                     tb.MouseDown -= new MouseEventHandler(dgw_MouseDown);
