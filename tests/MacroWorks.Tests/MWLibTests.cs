@@ -26,7 +26,19 @@ namespace MacroWorks.Tests
 
 		public void Dispose()
 		{
-			Directory.Delete(tmp, true);
+			// an error logged (MW.LogErrorText) is written into the folder from a thread of its own, maybe still now
+			for (int i = 0; ; i++)
+			{
+				try
+				{
+					Directory.Delete(tmp, true);
+					return;
+				}
+				catch (IOException) when (i < 50)
+				{
+					System.Threading.Thread.Sleep(100);
+				}
+			}
 		}
 
 		static Device LoadXK24()
