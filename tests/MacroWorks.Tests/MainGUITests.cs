@@ -101,6 +101,15 @@ namespace MacroWorks.Tests
 			Find<Button>(pi, "buttonSave").PerformClick();
 		}
 
+		// Save with Layer_2 selected in the layer list, then Layer_1 selected again
+		void SaveInLayer2(int cid, params int[] scancodes)
+		{
+			ComboBox layer = Find<ComboBox>(gui, "comboBoxLayer");
+			layer.SelectedIndex = 1;
+			Save(cid, scancodes);
+			layer.SelectedIndex = 0;
+		}
+
 		string ScriptPath => MainGUI.xd.ScriptPath.Replace('\\', '/');
 
 		// the key's Case block in the script file: trimmed lines, white space inside as one space
@@ -232,10 +241,7 @@ namespace MacroWorks.Tests
 		[Fact]
 		public void Editor_MacroOfAnotherLayerGoesIntoItsLayerCheck_AndBothAreReadWhenTheEditorOpensAgain()
 		{
-			ComboBox layer = Find<ComboBox>(gui, "comboBoxLayer");
-			layer.SelectedIndex = 1;
-			Save(1009, 30);
-			layer.SelectedIndex = 0;
+			SaveInLayer2(1009, 30);
 			Save(1009, 48);
 			Assert.Equal("Case 1009 'Key 9\nIf Layer_2 = 1 'Layer Check [MWTAG16]\nIf State 'Pressed [MWTAG10]\n'<Keys[a↓a↑]>\n"
 				+ "MW3.sendScanCode(\"30:1,30:0\")\n'</Keys[a↓a↑]>\nElse 'Released [MWTAG11]\nEnd If 'Press-Release [/MWTAG10/MWTAG11]\n"
@@ -275,10 +281,7 @@ namespace MacroWorks.Tests
 		[Fact]
 		public void Editor_AShortcutDroppedOnAKeyJoinsThePressMacroOfTheActiveLayer()
 		{
-			ComboBox layer = Find<ComboBox>(gui, "comboBoxLayer");
-			layer.SelectedIndex = 1;
-			Save(1022, 30);
-			layer.SelectedIndex = 0;
+			SaveInLayer2(1022, 30);
 			// a file dropped on the key (ImageMap's RegionDragDrop)
 			typeof(MainGUI).GetMethod("IM_RegionDragDrop", Private).Invoke(gui, new object[] { 1022, -1, false, "/usr/bin/xterm" });
 			Assert.Equal(new[] { "Layer_2 Keys[a↓a↑]", "Layer_1 Shortcut[/usr/bin/xterm]" },
@@ -573,17 +576,14 @@ namespace MacroWorks.Tests
 		[Fact]
 		public void Editor_MacroListDoubleClickOpensTheKeyInTheLayerOfTheRow()
 		{
-			ComboBox layer = Find<ComboBox>(gui, "comboBoxLayer");
-			layer.SelectedIndex = 1;
-			Save(1018, 30);
-			layer.SelectedIndex = 0;
+			SaveInLayer2(1018, 30);
 			Menu("MacroListViewToolStripMenuItem");
 			DataGridView list = Find<DataGridView>(gui, "dgwList");
 			int row = list.Rows.Cast<DataGridViewRow>().Single(r => (int)r.Tag == 1018).Index;
 			typeof(MainGUI).GetMethod("dgwList_CellMouseDoubleClick", Private).Invoke(gui, new object[] { list,
 				new DataGridViewCellMouseEventArgs(0, row, 0, 0, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0)) });
 			Form pi = gui.OwnedForms.Single();
-			Assert.Equal("Layer_2", layer.Text);
+			Assert.Equal("Layer_2", Find<ComboBox>(gui, "comboBoxLayer").Text);
 			Assert.Equal("a↓a↑", Find<DataGridView>(pi, "gridPress").Rows[0].Cells[1].Value);
 			Find<Button>(pi, "buttonCancel").PerformClick();
 		}
