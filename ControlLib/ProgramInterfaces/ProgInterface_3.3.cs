@@ -388,8 +388,8 @@ namespace ControlLib.ProgramInterfaces
             {
                 if (gkh != null)
                 {
-                    gkh.PattiKeyDown -= gkh_PattiKeyDown;
-                    gkh.PattiKeyUp -= gkh_PattiKeyUp;
+                    gkh.KeyDown -= gkh_KeyDown;
+                    gkh.KeyUp -= gkh_KeyUp;
                     gkh.unhook();
                     gkh = null;
                     GC.Collect();
@@ -449,8 +449,8 @@ namespace ControlLib.ProgramInterfaces
             {
                 if (gkh != null)
                 {
-                    gkh.PattiKeyDown -= gkh_PattiKeyDown;
-                    gkh.PattiKeyUp -= gkh_PattiKeyUp;
+                    gkh.KeyDown -= gkh_KeyDown;
+                    gkh.KeyUp -= gkh_KeyUp;
                     gkh.unhook();
                     gkh = null;
                     GC.Collect();
@@ -458,8 +458,8 @@ namespace ControlLib.ProgramInterfaces
                 }
                 /////create the kb hook
                 gkh = new globalKeyboardHook();
-                gkh.PattiKeyDown += gkh_PattiKeyDown;
-                gkh.PattiKeyUp += gkh_PattiKeyUp;
+                gkh.KeyDown += gkh_KeyDown;
+                gkh.KeyUp += gkh_KeyUp;
 
                 EnableOnScreen(true);
 
@@ -474,8 +474,8 @@ namespace ControlLib.ProgramInterfaces
                 ////disable KB hook
                 if (gkh != null)
                 {
-                    gkh.PattiKeyDown -= gkh_PattiKeyDown;
-                    gkh.PattiKeyUp -= gkh_PattiKeyUp;
+                    gkh.KeyDown -= gkh_KeyDown;
+                    gkh.KeyUp -= gkh_KeyUp;
                     gkh.unhook();
                     gkh = null;
                     GC.Collect();

@@ -321,12 +321,12 @@ namespace ControlLib.ProgramInterfaces
             MakeBreakSepActive = checkBoxMakeBreak.Checked;
         }
 
-        private void gkh_PattiKeyDown(object sender, KeyEventArgs e)
+        private void gkh_KeyDown(object sender, KeyEventArgs e)
         {
             HookKeyEvent(e, 1);
         }
 
-        private void gkh_PattiKeyUp(object sender, KeyEventArgs e)
+        private void gkh_KeyUp(object sender, KeyEventArgs e)
         {
             HookKeyEvent(e, 0);
         }

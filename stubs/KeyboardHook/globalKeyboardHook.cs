@@ -1,4 +1,4 @@
-// Stand-in for EminentSoftware.KeyboardHook.globalKeyboardHook: raises PattiKeyDown/PattiKeyUp for the keys typed in this process's windows.
+// Stand-in for EminentSoftware.KeyboardHook.globalKeyboardHook: raises KeyDown/KeyUp for the keys typed in this process's windows.
 using System;
 using System.Windows.Forms;
 
@@ -6,7 +6,7 @@ namespace EminentSoftware.KeyboardHook
 {
     /// <summary>
     /// Keyboard hook: while it is hooked, every key pressed or released in a window of this process is
-    /// reported through PattiKeyDown/PattiKeyUp (as a low-level hook reports it: left/right modifiers kept apart)
+    /// reported through KeyDown/KeyUp (as a low-level hook reports it: left/right modifiers kept apart)
     /// before the window receives it; a handler that sets Handled swallows the key.
     /// </summary>
     public class globalKeyboardHook : IMessageFilter
@@ -23,10 +23,10 @@ namespace EminentSoftware.KeyboardHook
         bool hooked;
 
         /// <summary>Occurs when a key is pressed.</summary>
-        public event KeyEventHandler PattiKeyDown;
+        public event KeyEventHandler KeyDown;
 
         /// <summary>Occurs when a key is released.</summary>
-        public event KeyEventHandler PattiKeyUp;
+        public event KeyEventHandler KeyUp;
 
         /// <summary>Installs the hook.</summary>
         public globalKeyboardHook()
@@ -68,10 +68,10 @@ namespace EminentSoftware.KeyboardHook
                 key = keycode == KEY_RIGHTALT ? Keys.RMenu : Keys.LMenu;
 
             KeyEventArgs kea = new KeyEventArgs(key);
-            if (down && PattiKeyDown != null)
-                PattiKeyDown(this, kea);
-            else if (up && PattiKeyUp != null)
-                PattiKeyUp(this, kea);
+            if (down && KeyDown != null)
+                KeyDown(this, kea);
+            else if (up && KeyUp != null)
+                KeyUp(this, kea);
             return kea.Handled;
         }
     }
