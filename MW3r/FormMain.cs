@@ -415,7 +415,7 @@ namespace MW3r
 						-1,
 						XKdevices[i].UID
 					};
-					XKDevice device = MW.GetXKDevice(XKdevices, change[0], change[2], isndis: true);
+					XKDevice device = MW.GetXKDevice(XKdevices, change[0], change[2], connected: true);
 					if (device != null)
 					{
 						if (device.ScriptInterface != null)
@@ -589,7 +589,7 @@ namespace MW3r
 				{
 					if (PIEdevices[j].HidUsagePage == 12)
 					{
-						int hwMode = MW.isMW2HWModeDev(PIEdevices[j].Pid);
+						int hwMode = MW.GetHWModeDevType(PIEdevices[j].Pid);
 						if (PIEdevices[j].ReadLength > 3)
 						{
 							PIEdevices[j].SetupInterface();
@@ -600,13 +600,13 @@ namespace MW3r
 							PIEdevices[j].suppressDuplicateReports = true;
 							InitializeDevice(PIEdevices[j].Pid, j, PIEdevices[j].Version);
 						}
-						else if (hwMode == 2 && PIEdevices[j].WriteLength > 0)
+						else if (hwMode == (int)DevType.MK3 && PIEdevices[j].WriteLength > 0)
 						{
 							PIEdevices[j].SetupInterface();
 							InitializeHWDevice(PIEdevices[j].Pid, j);
 						}
 					}
-					else if (PIEdevices[j].WriteLength == 2 && MW.isMW2HWModeDev(PIEdevices[j].Pid) == 1)
+					else if (PIEdevices[j].WriteLength == 2 && MW.GetHWModeDevType(PIEdevices[j].Pid) == (int)DevType.Pro1)
 					{
 						InitializeHWDevice(PIEdevices[j].Pid, j);
 					}
@@ -855,7 +855,7 @@ namespace MW3r
 				LoadDeviceElements_1(ref newDevice, device);
 				if (newDevice.DeviceMode == DeviceMode.NORMAL || newDevice.DeviceMode == DeviceMode.MW2)
 				{
-					XKDevice existing = MW.GetXKDevice2(XKdevices, newDevice.PID, newDevice.UID, isndis: true);
+					XKDevice existing = MW.GetXKDevice2(XKdevices, newDevice.PID, newDevice.UID, connected: true);
 					if (existing != null)
 					{
 						newDevice = existing;

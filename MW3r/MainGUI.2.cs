@@ -834,7 +834,7 @@ namespace MW3r
 					for (int i = 0; i < tempsw.Count(); i++)
 					{
 						tempsw[i] = tempsw[i].TrimStart(new char[] { ' ' });
-						if (!MWLib.Util.ContainNothingButSpacesOrEmpty(tempsw[i]))
+						if (!MWLib.Util.ContainsSomethingButSpaces(tempsw[i]))
 						{
 							tempsw.RemoveAt(i);
 							i--;

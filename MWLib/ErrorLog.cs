@@ -42,20 +42,18 @@ namespace MWLib
                         EventLog.CreateEventSource(logName, logName);
                     }
 
-                    using EventLog eve = new EventLog();
-                    eve.Source = logName;
-                    eve.WriteEntry(objException.Message, EventLogEntryType.Error);
+                    using EventLog eventLog = new EventLog();
+                    eventLog.Source = logName;
+                    eventLog.WriteEntry(objException.Message, EventLogEntryType.Error);
                 }
                 else if(logType == "1")
                 {
-                    bool logErr = CustomErrorRoutine(objException, handled);
-                    if (!logErr)
+                    if (!CustomErrorRoutine(objException, handled))
                         return false;
                 }
                 else
                 {
-                    bool logErr = CustomErrorRoutineLorvario(objException.Message);
-                    if (!logErr)
+                    if (!CustomMessageRoutine(objException.Message))
                         return false;
                 }
                 
@@ -93,12 +91,7 @@ namespace MWLib
                 strPathName = strLogFilePath;
             }
 
-            bool success = true;
-            if (!WriteErrorLog(strPathName, objException, handled))
-            {
-                success = false;
-            }
-            return success;
+            return WriteErrorLog(strPathName, objException, handled);
         }
 
         /// <summary>
@@ -117,25 +110,25 @@ namespace MWLib
                 sw = new StreamWriter(strPathName, true);
                 if (null != objException.Source)
                 {
-                    sw.WriteLine("Source       : " + objException.Source.ToString().Trim());
+                    sw.WriteLine("Source       : " + objException.Source.Trim());
                 }
                 if (objException.TargetSite != null)
                 {
-                    sw.WriteLine("Method      : " + objException.TargetSite.Name.ToString());
+                    sw.WriteLine("Method      : " + objException.TargetSite.Name);
                 }
 
                 sw.WriteLine("Date          : " + System.DateTime.Now.ToShortDateString());
                 sw.WriteLine("Time          : " + System.DateTime.Now.ToLongTimeString());
-                sw.WriteLine("Computer   : " + System.Net.Dns.GetHostName().ToString());
+                sw.WriteLine("Computer   : " + System.Net.Dns.GetHostName());
                 if (null != objException.Message)
                 {
-                    sw.WriteLine("Error          : " + objException.Message.ToString().Trim());
+                    sw.WriteLine("Error          : " + objException.Message.Trim());
                 }
                 sw.WriteLine("MW3          : v." + MW.APPVERSION);
                 sw.WriteLine("Handled     : " + Convert.ToString(handled).Trim());
                 if (null != objException.StackTrace)
                 {
-                    sw.WriteLine("Stack Trace : " + objException.StackTrace.ToString().Trim());
+                    sw.WriteLine("Stack Trace : " + objException.StackTrace.Trim());
                 }
                 if (null != objException.Message)
                 {
@@ -159,7 +152,7 @@ namespace MWLib
         /// </summary>
         /// <param name="message">Message that will be logged.</param>
         /// <returns>Returns boolean</returns>
-        private static bool CustomErrorRoutineLorvario(string message)
+        private static bool CustomMessageRoutine(string message)
         {
             string strPathName = string.Empty;
             if (strLogFilePath.Equals(string.Empty))
@@ -179,12 +172,7 @@ namespace MWLib
                 strPathName = strLogFilePath;
             }
 
-            bool success = true;
-            if (!WriteErrorLogLorvario(strPathName, message))
-            {
-                success = false;
-            }
-            return success;
+            return WriteMessageLog(strPathName, message);
         }
 
         /// <summary>
@@ -193,7 +181,7 @@ namespace MWLib
         /// <param name="strPathName">Path where the LOG file resides.</param>
         /// <param name="message">Message that will be logged.</param>
         /// <returns></returns>
-        private static bool WriteErrorLogLorvario(string strPathName, string message)
+        private static bool WriteMessageLog(string strPathName, string message)
         {
             bool bReturn = false;
             string strLogText = string.Empty;
@@ -203,7 +191,7 @@ namespace MWLib
                 sw = new StreamWriter(strPathName, true);
                 sw.WriteLine("Date          : " + System.DateTime.Now.ToShortDateString());
                 sw.WriteLine("Time          : " + System.DateTime.Now.ToLongTimeString());
-                sw.WriteLine("Computer   : " + System.Net.Dns.GetHostName().ToString());
+                sw.WriteLine("Computer   : " + System.Net.Dns.GetHostName());
                 sw.WriteLine("MW3          : v." + MW.APPVERSION);
                 sw.WriteLine("Message : " + message);
                 sw.WriteLine("<<--------------------------------------------------------------------------------------------------->>");
@@ -286,7 +274,7 @@ namespace MWLib
         {
             try
             {
-                string strBasePath = AppDomain.CurrentDomain.BaseDirectory.ToString();
+                string strBasePath = AppDomain.CurrentDomain.BaseDirectory;
                 int iPos = strBasePath.LastIndexOf(@"\");
 
                 string strModPath = string.Empty;

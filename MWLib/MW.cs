@@ -942,9 +942,9 @@ namespace MWLib
 						PRLines.Add(MW.ENDIF_PRESS_RELEASE.AddTabTo(3));
 						dataLines.Add("" + Environment.NewLine);
 						strDataLines.Add("" + Environment.NewLine);
-						int test = tLines.FindIndex(0, new Predicate<string>((new stringMatcher(MWTAG8)).Match));
-						tLines.RemoveAt(test);
-						tLines.Insert(test, "\tDim MyDevice As Integer() = {" + xkd.PID + ", " + (-1) + ", " + xkd.UID + "} 'Device Descriptor " + MW.MWTAG8);
+						int myDeviceIndex = tLines.FindIndex(0, new Predicate<string>((new stringMatcher(MWTAG8)).Match));
+						tLines.RemoveAt(myDeviceIndex);
+						tLines.Insert(myDeviceIndex, "\tDim MyDevice As Integer() = {" + xkd.PID + ", " + (-1) + ", " + xkd.UID + "} 'Device Descriptor " + MW.MWTAG8);
 						DateTime timeLast = DateTime.Now;
 						int index = tLines.FindIndex(0, new Predicate<string>((new stringMatcher(MWTAG20)).Match));
 						if (index >= 0)
@@ -1021,32 +1021,32 @@ namespace MWLib
 						PRLines.Add(MW.ENDIF_PRESS_RELEASE.AddTabTo(3));
 						dataLines.Add("" + Environment.NewLine);
 						strDataLines.Add("" + Environment.NewLine);
-						int test = tLines.FindIndex(0, new Predicate<string>((new stringMatcher(MWTAG8)).Match));
-						if (test >= 0)
+						int myDeviceIndex = tLines.FindIndex(0, new Predicate<string>((new stringMatcher(MWTAG8)).Match));
+						if (myDeviceIndex >= 0)
 						{
-								tLines.RemoveAt(test);
-								tLines.Insert(test, "\tDim MyDevice As Integer() = {" + PiD + ", " + -1 + ", " + UID + "} 'Device Descriptor " + MWTAG8);
+								tLines.RemoveAt(myDeviceIndex);
+								tLines.Insert(myDeviceIndex, "\tDim MyDevice As Integer() = {" + PiD + ", " + -1 + ", " + UID + "} 'Device Descriptor " + MWTAG8);
 						}
-						int test3 = tLines.FindIndex(0, new Predicate<string>((new stringMatcher(MW.MWTAG1_)).Match));
+						int headerEndIndex = tLines.FindIndex(0, new Predicate<string>((new stringMatcher(MW.MWTAG1_)).Match));
 
 						DateTime timeLast = DateTime.Now;
-						int test1 = tLines.FindIndex(0, new Predicate<string>((new stringMatcher(MWTAG20)).Match));
-						if(test1>=0)
+						int startDateIndex = tLines.FindIndex(0, new Predicate<string>((new stringMatcher(MWTAG20)).Match));
+						if(startDateIndex>=0)
 						{
-						tLines.RemoveAt(test1);
-						tLines.Insert(test1, "' Start Date: " + timeLast.ToString() + ' ' + MWTAG20);
+						tLines.RemoveAt(startDateIndex);
+						tLines.Insert(startDateIndex, "' Start Date: " + timeLast.ToString() + ' ' + MWTAG20);
 						}
-						else if(test1 == -1 && test3>-1)
-						   tLines.Insert(test3, "' Start Date: " + timeLast.ToString() + ' ' + MWTAG20);
+						else if(startDateIndex == -1 && headerEndIndex>-1)
+						   tLines.Insert(headerEndIndex, "' Start Date: " + timeLast.ToString() + ' ' + MWTAG20);
 
-						int test2 = tLines.FindIndex(0, new Predicate<string>((new stringMatcher(MWTAG21)).Match));
-						if(test2>=0)
+						int lastUpdateIndex = tLines.FindIndex(0, new Predicate<string>((new stringMatcher(MWTAG21)).Match));
+						if(lastUpdateIndex>=0)
 						{
-						tLines.RemoveAt(test2);
-						tLines.Insert(test2, "' Last Update: " + timeLast.ToString() + ' ' + MWTAG21);
+						tLines.RemoveAt(lastUpdateIndex);
+						tLines.Insert(lastUpdateIndex, "' Last Update: " + timeLast.ToString() + ' ' + MWTAG21);
 						}
-						else if(test2 ==-1 && test3>-1)
-						   tLines.Insert(test3, "' Last Update: " + timeLast.ToString() + ' ' + MWTAG21);
+						else if(lastUpdateIndex ==-1 && headerEndIndex>-1)
+						   tLines.Insert(headerEndIndex, "' Last Update: " + timeLast.ToString() + ' ' + MWTAG21);
 
 						if (!TemplateFileExists)
 						{
@@ -1308,11 +1308,9 @@ namespace MWLib
 
 				public static string ScriptLinesToString(List<string> ScriptLines)
 				{
-						string source = "";
 						StringBuilder SB = new StringBuilder();
 						foreach (string s in ScriptLines) SB.Append(s).Append("\r\n");
-						source = SB.ToString();
-						return source.Trim();
+						return SB.ToString().Trim();
 				}
 
 				public static string LookupDeviceImage(string devFolderPath)
@@ -1332,7 +1330,7 @@ namespace MWLib
 												select el;
 										foreach (XElement el in elements)
 										{
-												imageName = (string)el.LastAttribute.Value;
+												imageName = el.LastAttribute.Value;
 										}
 								}
 						}
@@ -1343,7 +1341,7 @@ namespace MWLib
 				{
 						HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 						request.Proxy = null;
-						try { HttpWebResponse response = (HttpWebResponse)request.GetResponse(); return true; }
+						try { request.GetResponse(); return true; }
 						catch { return false; }
 				}
 
@@ -1352,7 +1350,7 @@ namespace MWLib
 				/// </summary>
 				/// <param name="PID">Product ID</param>
 				/// <returns>Returns the device type 2 or 1 from the device configuration, otherwise -1</returns>
-				public static int isMW2HWModeDev(int PID)
+				public static int GetHWModeDevType(int PID)
 				{
 						if (Directory.Exists(Path.Combine(STARTDIR, DEVICEDIR)))
 						{
@@ -1373,11 +1371,11 @@ namespace MWLib
 														{
 																if (doc.Attribute("Type").Value == "2")
 																{
-																		return 2;
+																		return (int)DevType.MK3;
 																}
 																else if (doc.Attribute("Type").Value == "1")
 																{
-																		return 1; // mw II
+																		return (int)DevType.Pro1; // mw II
 																}
 
 														}
@@ -1413,7 +1411,7 @@ namespace MWLib
 				/// <returns></returns> Returns the device name, if found, otherwise null.
 				public static string GetDeviceName(int PID)
 				{
-						string testdevname = null;
+						string deviceName = null;
 						if (Directory.Exists(Path.Combine(STARTDIR, DEVICEDIR)))
 						{
 								string[] folderpaths = Directory.GetDirectories(Path.Combine(STARTDIR, DEVICEDIR), "*", SearchOption.TopDirectoryOnly);
@@ -1430,7 +1428,7 @@ namespace MWLib
 												{
 														if (c.Attribute("PID").Value == PID.ToString())
 														{
-																testdevname = doc.Attribute("Name").Value;
+																deviceName = doc.Attribute("Name").Value;
 																break;
 														}
 												}
@@ -1438,7 +1436,7 @@ namespace MWLib
 										}
 								}
 						}
-						return testdevname;
+						return deviceName;
 				}
 
 				/// <summary>
@@ -1491,14 +1489,12 @@ namespace MWLib
 
 				public static int getAppElse(List<string> scriptLines)
 				{
-						int index = scriptLines.FindLastIndex(new Predicate<string>((new stringMatcher(MWTAG15)).Match));
-						return index;
+						return scriptLines.FindLastIndex(new Predicate<string>((new stringMatcher(MWTAG15)).Match));
 				}
 
 				public static int getLayerElse(List<string> scriptLines)
 				{
-						int index = scriptLines.FindLastIndex(new Predicate<string>((new stringMatcher(MWTAG16)).Match));
-						return index;
+						return scriptLines.FindLastIndex(new Predicate<string>((new stringMatcher(MWTAG16)).Match));
 				}
 
 				public static List<string> GetExistingMacroBlock_App_noLayer(List<string> scriptLines, int cid_start, int cid_end)
@@ -1742,11 +1738,11 @@ namespace MWLib
 				}
 				//This is needed for connected devices, some devices are connected to same computer, they may have device ids
 				//same but product ids different, therefore get xkd canot be based on device id alone
-				public static XKDevice GetXKDevice(List<XKDevice> XKdevices, int DevPID, int DevUID, bool isndis)
+				public static XKDevice GetXKDevice(List<XKDevice> XKdevices, int DevPID, int DevUID, bool connected)
 				{
 						XKDevice xkd = null;
 						if (XKdevices == null || XKdevices.Count() == 0) return xkd;
-						if (isndis)
+						if (connected)
 						{
 								foreach (XKDevice t in XKdevices)
 								{
@@ -2069,14 +2065,14 @@ namespace MWLib
 						return xkbt;
 				}
 
-				public static XKDevice GetXKDevice2(List<XKDevice> XKdevices, int DevPID, int DevUID, bool isndis)
+				public static XKDevice GetXKDevice2(List<XKDevice> XKdevices, int DevPID, int DevUID, bool connected)
 				{
 						XKDevice xkd = null;
 						if (XKdevices == null || XKdevices.Count() == 0) return xkd;
 
 						foreach (XKDevice t in XKdevices)
 						{
-								if (t.PID == DevPID && t.UID == DevUID && t.Online == isndis)
+								if (t.PID == DevPID && t.UID == DevUID && t.Online == connected)
 								{
 										xkd = t;
 										break;
@@ -2088,36 +2084,36 @@ namespace MWLib
 				public static void LoadUserAppSetting(string path, ref Font font, ref string progMode, ref string errLogMode, ref bool HWModeEnabled,
 							ref bool WizardsEnabled, ref bool AdvEditorEnabled)
 				{
-						AppSettings test = null;
+						AppSettings settings = null;
 						if (!String.IsNullOrEmpty(path) && File.Exists(path))
 						{
-								try { test = ObjectXMLSerializer<AppSettings>.Load(path); }
+								try { settings = ObjectXMLSerializer<AppSettings>.Load(path); }
 								catch (Exception ex) { LogErrorText(ex, true); return; }	// the settings passed in stay
-								string fontname = test.Font;
+								string fontname = settings.Font;
 								if (String.IsNullOrEmpty(fontname))
 								{
-										test.Font = "+"; // a space will do, but + is more visible
-										ObjectXMLSerializer<AppSettings>.Save(test, path);
+										settings.Font = "+"; // a space will do, but + is more visible
+										ObjectXMLSerializer<AppSettings>.Save(settings, path);
 										fontname = "Arial";
 								}
 								else
 								{
 										font = new Font(fontname, 8.25f);
 								}
-								progMode = test.Mode;
+								progMode = settings.Mode;
 
-								if (String.IsNullOrEmpty(test.ErrorLog))
+								if (String.IsNullOrEmpty(settings.ErrorLog))
 								{
-										test.ErrorLog = "1";
-										ObjectXMLSerializer<AppSettings>.Save(test, path);
+										settings.ErrorLog = "1";
+										ObjectXMLSerializer<AppSettings>.Save(settings, path);
 										errLogMode = "1";
 								}
-								else if (test.ErrorLog != "0" && test.ErrorLog != "1")
+								else if (settings.ErrorLog != "0" && settings.ErrorLog != "1")
 										errLogMode = "1";
 								else
-										errLogMode = test.ErrorLog;
+										errLogMode = settings.ErrorLog;
 
-								if (test.EnableHWMode.Equals("0"))
+								if (settings.EnableHWMode.Equals("0"))
 								{
 										HWModeEnabled = false;
 								}
@@ -2125,7 +2121,7 @@ namespace MWLib
 								{
 										HWModeEnabled = true;
 								}
-								if (test.EnableWizards.Equals("0"))
+								if (settings.EnableWizards.Equals("0"))
 								{
 										WizardsEnabled = false;
 								}
@@ -2133,7 +2129,7 @@ namespace MWLib
 								{
 										WizardsEnabled = true;
 								}
-								if (test.EnableAdvancedEditor.Equals("0"))
+								if (settings.EnableAdvancedEditor.Equals("0"))
 								{
 										AdvEditorEnabled = false;
 								}
@@ -2292,8 +2288,7 @@ namespace MWLib
 						more += "mailto:tech@vendor.example" + Environment.NewLine;
 						more += Environment.NewLine;
 
-						string MYDOC = ERRORLOG;
-						more += "Error Log location: " + MYDOC + Environment.NewLine;
+						more += "Error Log location: " + ERRORLOG + Environment.NewLine;
 
 						AboutBox abox = new AboutBox();
 						abox.AppMoreInfo += more;
@@ -2302,19 +2297,19 @@ namespace MWLib
 
 				public static bool isButtonsRestricted(List<XKButton> selButts, bool allKeys)
 				{
-						List<bool> press = new List<bool>();
+						List<bool> restricted = new List<bool>();
 						foreach (XKButton xkb in selButts)
 						{
 								if (xkb.Restricted)
 								{
-										press.Add(true);
+										restricted.Add(true);
 								}
 						}
-						if (press.Count() > 0 && press.Count() == selButts.Count())
+						if (restricted.Count() > 0 && restricted.Count() == selButts.Count())
 						{
 								return true;
 						}
-						if (press.Count() > 0 && press.Count() < selButts.Count() && !allKeys)
+						if (restricted.Count() > 0 && restricted.Count() < selButts.Count() && !allKeys)
 						{
 								return true;
 						}
@@ -3329,7 +3324,7 @@ namespace MWLib
 														{
 																byte whichSet = 0;
 																whichSet = Convert.ToByte(Convert.ToInt16(Util.CleanInput(funcParams[1])));
-																cid = ((int)Convert.ToInt16(Util.CleanInput(funcParams[0]))) + 10000;
+																cid = Convert.ToInt16(Util.CleanInput(funcParams[0])) + 10000;
 																if (whichSet == 1) cid = 11000 + Convert.ToInt16(Util.CleanInput(funcParams[0]));
 																foreach (XKBacklight b in xkd.XKControl.XKbacklight)
 																		if (b.CID == cid)
@@ -3356,7 +3351,7 @@ namespace MWLib
 														try
 														{
 																whichSet = Convert.ToByte(Convert.ToInt16(Util.CleanInput(funcParams[1])));
-																cid = ((int)Convert.ToInt16(Util.CleanInput(funcParams[0]))) + 10000;
+																cid = Convert.ToInt16(Util.CleanInput(funcParams[0])) + 10000;
 																if (whichSet == 1) cid = 11000 + Convert.ToInt16(Util.CleanInput(funcParams[0]));
 																for (int j = 0; j < xkd.OutputType.OutputReport.Count; j++)
 																{
@@ -3769,11 +3764,11 @@ namespace MWLib
 																}
 																catch { }
 
-																string mine = "";
+																string delayCodes = "";
 																for (int j = 0; j < div; j++)
-																		mine += "E9 ";
-																mine = mine.Trim();
-																t += mine + ' ';
+																		delayCodes += "E9 ";
+																delayCodes = delayCodes.Trim();
+																t += delayCodes + ' ';
 														}
 												}
 												else if (funcName == "LayerToggle")

@@ -118,7 +118,7 @@ namespace MWLib
 				/// <summary>
 				/// True when the line holds something besides blanks; false for an empty or blank line.
 				/// </summary>
-				public static bool ContainNothingButSpacesOrEmpty(string s)
+				public static bool ContainsSomethingButSpaces(string s)
 				{
 						return !String.IsNullOrWhiteSpace(s);
 				}

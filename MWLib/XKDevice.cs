@@ -51,11 +51,11 @@ namespace MWLib
     		set { _xkbacklight = value; }
     	}
     	
-    	private List<XKString> _xkascii = new List<XKString>();
+    	private List<XKString> _xkstring = new List<XKString>();
     	[DataMember]
     	public List<XKString> XKString {
-    		get { return _xkascii; }
-    		set { _xkascii = value; }
+    		get { return _xkstring; }
+    		set { _xkstring = value; }
     	}
     	
     	private List<XKLCD> _xklcd = new List<XKLCD>();
