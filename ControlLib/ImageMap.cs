@@ -74,9 +74,9 @@ namespace ControlLib
         private List<XImage> DeviceImages = new List<XImage>();
         List<Image> keycapimages = new List<Image>();
 
-        private Dictionary<int, bool> pattirestrictedkeys = new Dictionary<int, bool>();
-        private Dictionary<int, bool> pattiblockedkeys = new Dictionary<int, bool>();
-        private Dictionary<int, bool> pattiwholekeys = new Dictionary<int, bool>();
+        private Dictionary<int, bool> restrictedKeys = new Dictionary<int, bool>();
+        private Dictionary<int, bool> blockedKeys = new Dictionary<int, bool>();
+        private Dictionary<int, bool> wholeKeys = new Dictionary<int, bool>();
 
         private bool mouseDown;
         private MouseEventArgs lastMouseDownEventArgs;
@@ -589,9 +589,9 @@ namespace ControlLib
 
             Graphics g = GraphicsHighQ(e.Graphics);
 
-            pattiblockedkeys.Clear();
-            pattirestrictedkeys.Clear();
-            pattiwholekeys.Clear();
+            blockedKeys.Clear();
+            restrictedKeys.Clear();
+            wholeKeys.Clear();
 
             foreach (ButtonLayout bdata in DeviceLayout)
             {
@@ -660,9 +660,9 @@ namespace ControlLib
 
                         if (Blocked & Selected)
                         {
-                            if (!pattiblockedkeys.ContainsKey(bdata.CID))
+                            if (!blockedKeys.ContainsKey(bdata.CID))
                             {
-                                pattiblockedkeys.Add(bdata.CID, true);
+                                blockedKeys.Add(bdata.CID, true);
                             }
                             if (multikArr.Count() == 0)
                             {
@@ -686,9 +686,9 @@ namespace ControlLib
                         }
                         else if (Blocked & !Selected)
                         {
-                            if (!pattiblockedkeys.ContainsKey(bdata.CID))
+                            if (!blockedKeys.ContainsKey(bdata.CID))
                             {
-                                pattiblockedkeys.Add(bdata.CID, true);
+                                blockedKeys.Add(bdata.CID, true);
                             }
                             if (multikArr.Count() == 0)
                             {
@@ -722,9 +722,9 @@ namespace ControlLib
 
                         if (Restricted && imageLib.ContainsKey(RestrictedKey) && imageLib[RestrictedKey] != null)
                         {
-                            if (!pattirestrictedkeys.ContainsKey(bdata.CID))
+                            if (!restrictedKeys.ContainsKey(bdata.CID))
                             {
-                                pattirestrictedkeys.Add(bdata.CID, true);
+                                restrictedKeys.Add(bdata.CID, true);
                             }
                             Image imgR = GetImage(imageLib[RestrictedKey]);
 
@@ -743,7 +743,7 @@ namespace ControlLib
 
                             bool bSW = false, bHW_scr = false, bHW_dev = false;
                             bool bequalscript = false;
-                            bool bScopeMarco = false;
+                            bool bScopeMacro = false;
 
                             if (MacroExists(macroSW)) { bSW = true; }
                             if (MacroExists(macroHW_scr)) { bHW_scr = true; }
@@ -754,16 +754,15 @@ namespace ControlLib
                                 if (macroHW_scr.Count == macroHW_dev.Count)
                                 {
                                     int ccount = macroHW_scr.Count;
-                                    List<bool> eqeX = new List<bool>();
+                                    List<bool> sameMacros = new List<bool>();
                                     for (int i = 0; i < ccount; i++)
                                     {
-                                        bool aindex = IsMacroSame(macroHW_scr[i], macroHW_dev[i]);
-                                        if (aindex)
+                                        if (IsMacroSame(macroHW_scr[i], macroHW_dev[i]))
                                         {
-                                            eqeX.Add(true);
+                                            sameMacros.Add(true);
                                         }
                                     }
-                                    if (eqeX.Count == ccount)
+                                    if (sameMacros.Count == ccount)
                                     {
                                         bequalscript = true;
                                     }
@@ -771,16 +770,15 @@ namespace ControlLib
                                 else if (multikeys.Count() > 0 && macroHW_dev.Count > macroHW_scr.Count)
                                 {
                                     int ccount = macroHW_scr.Count;
-                                    List<bool> eqeX = new List<bool>();
+                                    List<bool> sameMacros = new List<bool>();
                                     for (int i = 0; i < ccount; i++)
                                     {
-                                        bool aindex = IsMacroSame(macroHW_scr[i], macroHW_dev[i + 1]);
-                                        if (aindex)
+                                        if (IsMacroSame(macroHW_scr[i], macroHW_dev[i + 1]))
                                         {
-                                            eqeX.Add(true);
+                                            sameMacros.Add(true);
                                         }
                                     }
-                                    if (eqeX.Count == ccount)
+                                    if (sameMacros.Count == ccount)
                                     {
                                         bequalscript = true;
                                     }
@@ -793,7 +791,7 @@ namespace ControlLib
                                 {
                                     if (macro.Layer.DisplayName.Equals(selectedLayer) && macro.App.ProcessName.Equals(selectedApp))
                                     {
-                                        bScopeMarco = true;
+                                        bScopeMacro = true;
                                         break;
                                     }
                                 }
@@ -804,21 +802,21 @@ namespace ControlLib
                                 {
                                     if (macro.Layer.DisplayName.Equals(selectedLayer) && macro.App.ProcessName.Equals(selectedApp))
                                     {
-                                        bScopeMarco = true;
+                                        bScopeMacro = true;
                                         break;
                                     }
                                 }
                             }
 
                             Image imgMc = null;
-                            if (!bScopeMarco)
+                            if (!bScopeMacro)
                             {
                                 if (imageLib.ContainsKey(ButtonProgrammed) && imageLib[ButtonProgrammed] != null)
                                 {
                                     imgMc = GetImage(imageLib[ButtonProgrammed]);
                                 }
                             }
-                            else if (bScopeMarco)
+                            else if (bScopeMacro)
                             {
                                 if (imageLib.ContainsKey(ButtonProgrammedForSelectedScope) && imageLib[ButtonProgrammedForSelectedScope] != null)
                                 {
@@ -1152,11 +1150,11 @@ namespace ControlLib
             TextLocation.X = xmin;
             TextLocation.Y = ymin;
 
-            float w = ymax - ymin;
-            float h = xmax - xmin;
+            float height = ymax - ymin;
+            float width = xmax - xmin;
 
             PointF BoundaryLocation = new PointF(xmin, ymin);
-            SizeF BoundarySize = new SizeF(h, w);
+            SizeF BoundarySize = new SizeF(width, height);
 
             PointF TopLeftPosition = new PointF(BoundaryLocation.X + 10, BoundaryLocation.Y + 10);
             SizeF TopRightSize = new SizeF(BoundarySize.Width - 8, BoundarySize.Height - 8);
@@ -1170,7 +1168,7 @@ namespace ControlLib
             int maxC = MaxChars('.', BoundarySize.Width);
 
             float lineHeight = ZoomViewFont.GetHeight(g);
-            float maxLines = w / lineHeight;
+            float maxLines = height / lineHeight;
 
             if (maxLines == 0)
             {
@@ -1340,7 +1338,7 @@ namespace ControlLib
             float KeyHeight1 = ((float)((keyHeight * 0.0393700787) * mz3pxlsPerInch));
 
             //Creates the output bitmap by incorporation any padding which has been added
-            Bitmap Key = new Bitmap((int)Math.Round((double)(KeyWidth1 + pdX)), (int)Math.Round((double)(KeyHeight1 + pdY)));
+            Bitmap Key = new Bitmap((int)Math.Round(KeyWidth1 + pdX), (int)Math.Round(KeyHeight1 + pdY));
             Key.SetResolution((float)mz3pxlsPerInch, (float)mz3pxlsPerInch);
 
             using Graphics g = Graphics.FromImage(Key);
@@ -1361,8 +1359,7 @@ namespace ControlLib
             //The rest of the paint event covers the outliner of the key and the character within
             using SolidBrush background = new SolidBrush(legendinfo.BkgColor);
 
-            float rate;
-            rate = (float)((float)legendinfo.Coverage / 100.0);
+            float rate = (float)(legendinfo.Coverage / 100.0);
 
             //Draws the inside of the label keys
             float GraphicWidth = KeyWidth1 * rate * scalingKey - 2 * borderPen.Width;
@@ -1399,7 +1396,7 @@ namespace ControlLib
                 int ImageWidth = temp_img.Size.Width;
                 int ImageHeight = temp_img.Size.Height;
 
-                double originalRatio = ((double)ImageHeight) / ((double)ImageWidth);
+                double originalRatio = (double)ImageHeight / ImageWidth;
                 double subImageRatio = Height / Width;
 
                 if (subImageRatio > originalRatio)
@@ -1489,9 +1486,7 @@ namespace ControlLib
 
                         System.Drawing.ContentAlignment alignment = legendinfo.Alignments[i];
 
-                        SizeF lineSize = new SizeF();
-
-                        lineSize = g.MeasureString(lineToPrint, font);
+                        SizeF lineSize = g.MeasureString(lineToPrint, font);
                         if (lineSize.Width > Printable_Width)
                         {
                             while (g.MeasureString(lineToPrint, font).Width > Printable_Width)
@@ -1685,7 +1680,7 @@ namespace ControlLib
                         }
                     }
                     Image IR = GetImage(imgpath);
-                    Image rotated = LorvarioRotateImage(IR, rotate);
+                    Image rotated = RotateImage(IR, rotate);
                     g.DrawImage(rotated, xmin, ymin, w, h);
                     if (rotated != IR) rotated.Dispose();
                     break;
@@ -1693,7 +1688,7 @@ namespace ControlLib
             }
         }
 
-        private System.Drawing.Image LorvarioRotateImage(System.Drawing.Image pimage, int rotate)
+        private System.Drawing.Image RotateImage(System.Drawing.Image pimage, int rotate)
         {
             if (rotate == 0)
             {
@@ -1707,7 +1702,7 @@ namespace ControlLib
                 presult.RotateFlip(RotateFlipType.Rotate90FlipNone);
             }
 
-            return (System.Drawing.Image)presult;
+            return presult;
         }
 
         public bool ValidateLargeKey(List<XKButton> SelectedCids)
@@ -1742,17 +1737,17 @@ namespace ControlLib
             float ymax = Util.MaxValue(py);
             float ymin = Util.MinValue(py);
 
-            float w = ymax - ymin;
-            float h = xmax - xmin;
+            float height = ymax - ymin;
+            float width = xmax - xmin;
 
-            if (((w >= 2 * oneH && w < 3 * oneH) && (h == oneW)) || ((h >= 2 * oneW && h < 3 * oneW) && (w == oneH)))
+            if (((height >= 2 * oneH && height < 3 * oneH) && (width == oneW)) || ((width >= 2 * oneW && width < 3 * oneW) && (height == oneH)))
             {
                 if (SelectedCids.Count() == 2)
                 {
                     ok2edit = true;
                 }
             }
-            if ((w >= 2 * oneH && w < 3 * oneH) && (h >= 2 * oneW && h < 3 * oneW) && SelectedCids.Count() == 4)
+            if ((height >= 2 * oneH && height < 3 * oneH) && (width >= 2 * oneW && width < 3 * oneW) && SelectedCids.Count() == 4)
             {
                 ok4edit = true;
             }
@@ -1795,12 +1790,10 @@ namespace ControlLib
 
         private int MaxChars(char c, float maxwidth)
         {
-            string sc = c.ToString();
             Graphics g = this.CreateGraphics();
-            float pdp = g.MeasureString(sc, ZoomViewFont).Width;
+            float pdp = g.MeasureString(c.ToString(), ZoomViewFont).Width;
             g.Dispose();
-            int maxchar = (int)(maxwidth / pdp);
-            return maxchar;
+            return (int)(maxwidth / pdp);
         }
 
         private void pictureBox_MouseLeave(object sender, EventArgs e)
@@ -1871,14 +1864,14 @@ namespace ControlLib
 
                 bool blocked = false;
                 bool restricted = false;
-                foreach (KeyValuePair<int, bool> kv in pattiblockedkeys)
+                foreach (KeyValuePair<int, bool> kv in blockedKeys)
                 {
                     if (kv.Key == cDragToCID)
                     {
                         blocked = true;
                     }
                 }
-                foreach (KeyValuePair<int, bool> kv in pattirestrictedkeys)
+                foreach (KeyValuePair<int, bool> kv in restrictedKeys)
                 {
                     if (kv.Key == cDragToCID)
                     {

@@ -182,7 +182,7 @@ namespace ControlLib.ProgramInterfaces
             this.gridPress.CellMouseDown += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dataGridView_CellMouseDown);
             this.gridPress.CurrentCellChanged += new System.EventHandler(this.dataGridView_CurrentCellChanged);
             this.gridPress.EditingControlShowing += new System.Windows.Forms.DataGridViewEditingControlShowingEventHandler(this.dataGridView_EditingControlShowing);
-            this.gridPress.MouseWheel += new System.Windows.Forms.MouseEventHandler(this.gridPress_MouseWheel);
+            this.gridPress.MouseWheel += new System.Windows.Forms.MouseEventHandler(this.dataGridView_MouseWheel);
             // 
             // gridRelease
             // 
@@ -208,7 +208,7 @@ namespace ControlLib.ProgramInterfaces
             this.gridRelease.CellMouseDown += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dataGridView_CellMouseDown);
             this.gridRelease.CurrentCellChanged += new System.EventHandler(this.dataGridView_CurrentCellChanged);
             this.gridRelease.EditingControlShowing += new System.Windows.Forms.DataGridViewEditingControlShowingEventHandler(this.dataGridView_EditingControlShowing);
-            this.gridRelease.MouseWheel += new System.Windows.Forms.MouseEventHandler(this.gridPress_MouseWheel);
+            this.gridRelease.MouseWheel += new System.Windows.Forms.MouseEventHandler(this.dataGridView_MouseWheel);
             // 
             // tabControlMacroType
             // 
@@ -838,7 +838,7 @@ namespace ControlLib.ProgramInterfaces
             this.Name = "ProgInterface_3";
             this.ShowInTaskbar = false;
             this.Text = "Program Key";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ButtonInterface_FormClosing);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ProgInterface_3_FormClosing);
             this.Load += new System.EventHandler(this.ProgInterface_3_Load);
             ((System.ComponentModel.ISupportInitialize)(this.gridPress)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.gridRelease)).EndInit();

@@ -305,7 +305,7 @@ namespace ControlLib.ProgramInterfaces
         {
             Cursor = Cursors.WaitCursor;
 
-            first = 0;
+            keyRecorded = 0;
 
             //always turn off
             ignoreAlt = false;
@@ -381,7 +381,7 @@ namespace ControlLib.ProgramInterfaces
 
         #region CLOSE FORM
 
-        private void ButtonInterface_FormClosing(object sender, FormClosingEventArgs e)
+        private void ProgInterface_3_FormClosing(object sender, FormClosingEventArgs e)
         {
 
             try
@@ -574,17 +574,13 @@ namespace ControlLib.ProgramInterfaces
                 //dont add time delays for repeat events
                 if ((lastcode != SCinterpreted || (lastcode == SCinterpreted && isBreak == true)))
                 {
-                    if (first == 1)
+                    if (keyRecorded == 1)
                     {
                         //record a time delay
                         string sx = numericUpDownDelay.Value.ToString();
 
-                        MacroElement mldynamic = null;
-
-                        mldynamic = new MacroElement();
-
                         //we have ot use the clone here otherwise we are creating a new pointer and losing the original for the next time we clone
-                        mldynamic = ObjectCopier.Clone(MLTimeDelay);
+                        MacroElement mldynamic = ObjectCopier.Clone(MLTimeDelay);
 
                         mldynamic.Description = "Delay[" + sx + "]";
                         mldynamic.Text = "Delay[" + sx + "]";
@@ -608,7 +604,7 @@ namespace ControlLib.ProgramInterfaces
             }
 
             //flag starter
-            first = 1;
+            keyRecorded = 1;
 
             lastcode = SCinterpreted;
 
@@ -804,7 +800,7 @@ namespace ControlLib.ProgramInterfaces
 
                     List<int[]> templist = new List<int[]>();
 
-                    int relaaseop = -1;
+                    int lastPressIndex = -1;
 
                     templist.AddRange(MLPRESS.ScanCodes);
                     templist.RemoveAt(MLPRESS.ScanCodes.Count - 1);
@@ -830,39 +826,39 @@ namespace ControlLib.ProgramInterfaces
                         //seek the last press
                         if (templist[i][1] == 1)
                         {
-                            relaaseop = i;
+                            lastPressIndex = i;
                             break;
                         }
                     }
 
 
-                    if (relaaseop >= 0)
+                    if (lastPressIndex >= 0)
                     {
                         MacroElement MLPress = null;
                         MacroElement MLRelease = null;
 
-                        List<int[]> upscs = templist.ToList();
-                        upscs.RemoveRange(relaaseop + 1, upscs.Count() - (relaaseop + 1));
+                        List<int[]> pressScanCodes = templist.ToList();
+                        pressScanCodes.RemoveRange(lastPressIndex + 1, pressScanCodes.Count() - (lastPressIndex + 1));
 
 
-                        List<int[]> dnscs = templist.ToList();
-                        dnscs.RemoveRange(0, (relaaseop + 1));
+                        List<int[]> releaseScanCodes = templist.ToList();
+                        releaseScanCodes.RemoveRange(0, (lastPressIndex + 1));
 
-                        if (upscs.Count() > 0)
+                        if (pressScanCodes.Count() > 0)
                         {
                             MLPress = new MacroElement();
 
                             MLPress.isKeycaptureMacro = true;
-                            MLPress.ScanCodes = upscs;
+                            MLPress.ScanCodes = pressScanCodes;
                             MLPress.Text = BuildTextFromSC(MLPress.ScanCodes);
                             MLPress.Description = "Keys[" + MLPress.Text + "]";
                         }
 
-                        if (dnscs.Count() > 0)
+                        if (releaseScanCodes.Count() > 0)
                         {
                             MLRelease = new MacroElement();
                             MLRelease.isKeycaptureMacro = true;
-                            MLRelease.ScanCodes = dnscs;
+                            MLRelease.ScanCodes = releaseScanCodes;
                             MLRelease.Text = BuildTextFromSC(MLRelease.ScanCodes);
                             MLRelease.Description = "Keys[" + MLRelease.Text + "]";
                         }
@@ -956,7 +952,7 @@ namespace ControlLib.ProgramInterfaces
         }
 
         //force a refresh, so the CURSOR move and REFRESH is only in 1 place
-        private void gridPress_MouseWheel(object sender, MouseEventArgs e)
+        private void dataGridView_MouseWheel(object sender, MouseEventArgs e)
         {
             DataGridView DGV = (DataGridView)sender;
 
@@ -1161,10 +1157,8 @@ namespace ControlLib.ProgramInterfaces
                 return;
             }
 
-            int newSelStart = positionCaret(ref tb, true);
-
             //remove any selection
-            tb.SelectionStart = newSelStart;
+            tb.SelectionStart = positionCaret(ref tb, true);
         }
 
 

@@ -151,11 +151,11 @@ namespace ControlLib.ProgramInterfaces
                 {
                     if (paramVal.Length > 1)
                     {
-                        string sq = "\"";
-                        if (paramVal.Substring(0, 1) == sq)
+                        string dq = "\"";
+                        if (paramVal.Substring(0, 1) == dq)
                             paramVal = paramVal.Remove(0, 1);
 
-                        if (paramVal.Substring(paramVal.Length - 1, 1) == sq)
+                        if (paramVal.Substring(paramVal.Length - 1, 1) == dq)
                             paramVal = paramVal.Remove(paramVal.Length - 1, 1);
                     }
                     txtFunctionText.Text = paramVal;
@@ -167,11 +167,11 @@ namespace ControlLib.ProgramInterfaces
                     {
                         if (s.Length > 1)
                         {
-                            string sq = "\"";
-                            if (s.Substring(0, 1) == sq)
+                            string dq = "\"";
+                            if (s.Substring(0, 1) == dq)
                                 s = s.Remove(0, 1);
 
-                            if (s.Substring(s.Length - 1, 1) == sq)
+                            if (s.Substring(s.Length - 1, 1) == dq)
                                 s = s.Remove(s.Length - 1, 1);
                         }
                     }
@@ -191,11 +191,11 @@ namespace ControlLib.ProgramInterfaces
                 {
                     if (paramVal.Length > 1)
                     {
-                        string sq = "\"";
-                        if (paramVal.Substring(0, 1) == sq)
+                        string dq = "\"";
+                        if (paramVal.Substring(0, 1) == dq)
                             paramVal = paramVal.Remove(0, 1);
 
-                        if (paramVal.Substring(paramVal.Length - 1, 1) == sq)
+                        if (paramVal.Substring(paramVal.Length - 1, 1) == dq)
                             paramVal = paramVal.Remove(paramVal.Length - 1, 1);
                     }
                     txtFunctionText2.Text = paramVal;
@@ -207,11 +207,11 @@ namespace ControlLib.ProgramInterfaces
                     {
                         if (s.Length > 1)
                         {
-                            string sq = "\"";
-                            if (s.Substring(0, 1) == sq)
+                            string dq = "\"";
+                            if (s.Substring(0, 1) == dq)
                                 s = s.Remove(0, 1);
 
-                            if (s.Substring(s.Length - 1, 1) == sq)
+                            if (s.Substring(s.Length - 1, 1) == dq)
                                 s = s.Remove(s.Length - 1, 1);
                         }
                     }
@@ -472,8 +472,7 @@ namespace ControlLib.ProgramInterfaces
 
         string getDefaultBrowser()
         {
-            string browser = string.Empty;
-            return browser;
+            return string.Empty;
         }
 
         private static bool CheckForDuplicate(List<MWLib.Browser> Browserlist, string nameToCheck)
@@ -819,8 +818,7 @@ namespace ControlLib.ProgramInterfaces
                 return;
             }
 
-            bool valid = IsValidHttpUri(textBoxShortcut.Text);
-            if (valid)
+            if (IsValidHttpUri(textBoxShortcut.Text))
             {
                 //enable the controls
                 foreach (var control in groupBoxURL.Controls)
@@ -937,9 +935,9 @@ namespace ControlLib.ProgramInterfaces
             else if (e.Data.GetDataPresent("UniformResourceLocator"))
             {
                 byte[] urlBytes = (e.Data.GetData("UniformResourceLocator") as MemoryStream).ToArray();
-                string chromedlurl = Encoding.ASCII.GetString(urlBytes);
-                if (chromedlurl.Length > 0)
-                    tbox.Text = chromedlurl;
+                string droppedUrl = Encoding.ASCII.GetString(urlBytes);
+                if (droppedUrl.Length > 0)
+                    tbox.Text = droppedUrl;
             }
         }
 
