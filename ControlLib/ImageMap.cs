@@ -1460,14 +1460,14 @@ namespace ControlLib
             g.MeasureString(legendinfo.Lines[2], adjustedFont);
             Third_height = adjustedFont.GetHeight(g);
 
-            float PDXL1 = Printable_Height / 4;
-            float _40_y = PDXL1 - FirstLine_Height / 2;
-            float _60_y = 2 * PDXL1 - Second_Height / 2;
-            float _80_y = 3 * PDXL1 - Third_height / 2;
+            float lineSpacing = Printable_Height / 4;
+            float threeLinesY1 = lineSpacing - FirstLine_Height / 2;
+            float threeLinesY2 = 2 * lineSpacing - Second_Height / 2;
+            float threeLinesY3 = 3 * lineSpacing - Third_height / 2;
 
-            PDXL1 = Printable_Height / 3;
-            float Col_80_y = PDXL1 - FirstLine_Height / 2;
-            float Col_60_y = PDXL1 * 2 - Second_Height / 2;
+            lineSpacing = Printable_Height / 3;
+            float twoLinesY1 = lineSpacing - FirstLine_Height / 2;
+            float twoLinesY2 = lineSpacing * 2 - Second_Height / 2;
 
             //Prints out the text lines of the legend
 
@@ -1506,11 +1506,11 @@ namespace ControlLib
                                 }
                                 else if (y_line == 2)
                                 {
-                                    curStart_y = ActualStartY + Col_80_y;
+                                    curStart_y = ActualStartY + twoLinesY1;
                                 }
                                 else if (y_line == 3)
                                 {
-                                    curStart_y = ActualStartY + _40_y;
+                                    curStart_y = ActualStartY + threeLinesY1;
                                 }
                                 break;
                             case System.Drawing.ContentAlignment.TopCenter:
@@ -1521,11 +1521,11 @@ namespace ControlLib
                                 }
                                 else if (y_line == 2)
                                 {
-                                    curStart_y = ActualStartY + Col_80_y;
+                                    curStart_y = ActualStartY + twoLinesY1;
                                 }
                                 else if (y_line == 3)
                                 {
-                                    curStart_y = ActualStartY + _40_y;
+                                    curStart_y = ActualStartY + threeLinesY1;
                                 }
                                 break;
                             case System.Drawing.ContentAlignment.TopRight:
@@ -1536,65 +1536,65 @@ namespace ControlLib
                                 }
                                 else if (y_line == 2)
                                 {
-                                    curStart_y = ActualStartY + Col_80_y;
+                                    curStart_y = ActualStartY + twoLinesY1;
                                 }
                                 else if (y_line == 3)
                                 {
-                                    curStart_y = ActualStartY + _40_y;
+                                    curStart_y = ActualStartY + threeLinesY1;
                                 }
                                 break;
                             case System.Drawing.ContentAlignment.MiddleLeft:
                                 curStart_x = ActualStartX;
                                 if (y_line == 2)
                                 {
-                                    curStart_y = ActualStartY + Col_60_y;
+                                    curStart_y = ActualStartY + twoLinesY2;
                                 }
                                 else if (y_line == 3)
                                 {
-                                    curStart_y = ActualStartY + _60_y;
+                                    curStart_y = ActualStartY + threeLinesY2;
                                 }
                                 break;
                             case System.Drawing.ContentAlignment.MiddleCenter:
                                 curStart_x = (Printable_Width - lineSize.Width) / 2 + ActualStartX;
                                 if (y_line == 2)
                                 {
-                                    curStart_y = ActualStartY + Col_60_y;
+                                    curStart_y = ActualStartY + twoLinesY2;
                                 }
                                 else if (y_line == 3)
                                 {
-                                    curStart_y = ActualStartY + _60_y;
+                                    curStart_y = ActualStartY + threeLinesY2;
                                 }
                                 break;
                             case System.Drawing.ContentAlignment.MiddleRight:
                                 curStart_x = ActualStartX + (Printable_Width - lineSize.Width);
                                 if (y_line == 2)
                                 {
-                                    curStart_y = ActualStartY + Col_60_y;
+                                    curStart_y = ActualStartY + twoLinesY2;
                                 }
                                 else if (y_line == 3)
                                 {
-                                    curStart_y = ActualStartY + _60_y;
+                                    curStart_y = ActualStartY + threeLinesY2;
                                 }
                                 break;
                             case System.Drawing.ContentAlignment.BottomLeft:
                                 curStart_x = ActualStartX;
                                 if (y_line == 3)
                                 {
-                                    curStart_y = ActualStartY + _80_y;
+                                    curStart_y = ActualStartY + threeLinesY3;
                                 }
                                 break;
                             case System.Drawing.ContentAlignment.BottomCenter:
                                 curStart_x = (Printable_Width - lineSize.Width) / 2 + ActualStartX;
                                 if (y_line == 3)
                                 {
-                                    curStart_y = ActualStartY + _80_y;
+                                    curStart_y = ActualStartY + threeLinesY3;
                                 }
                                 break;
                             case System.Drawing.ContentAlignment.BottomRight:
                                 curStart_x = ActualStartX + (Printable_Width - lineSize.Width);
                                 if (y_line == 3)
                                 {
-                                    curStart_y = ActualStartY + _80_y;
+                                    curStart_y = ActualStartY + threeLinesY3;
                                 }
                                 break;
                             default:
