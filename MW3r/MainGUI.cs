@@ -1,1279 +1,1154 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Globalization;
+using System.IO;
 using System.Linq;
-using System.Runtime.ConstrainedExecution;
-using System.Security.Cryptography;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Timers;
 using System.Windows.Forms;
+using ControlLib;
+using ControlLib.ProgramInterfaces;
 using MWLib;
+using PIEHid32Net;
+using Button = System.Windows.Forms.Button;
 
 namespace MW3r
 {
-    public partial class MainGUI : Form
-    {
-        private List<string> AddHWMacro_Pi3(string rawmacro, KeyState keyState, bool forScript, ref bool blocker, ref List<byte> LargeKey)  //precondition rawmacro != null
-        {
-            if (string.IsNullOrEmpty(rawmacro))
-                return null;
-
-            List<string> Macros = new List<string>();
-
-            string[] commands = Regex.Split(rawmacro, " ");
-            StringBuilder HWMacroString = null;
-            StringBuilder HW_KeyCode = null;
-            string HWMacroExecString = null;
-
-            Boolean KeyUp = false;
-            Boolean autorepeat = false;
-
-            string autoRepeatText = "";
-            try
-            {
-                for (int i = 0; i < commands.Count(); i++)
-                {
-                    if (commands[i] == "FC")
-                    {
-                        if (HW_KeyCode != null)
-                        {
-                            AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                        }
-                        byte numberofbytes = Util.HexToBin(commands[i + 1]);
-                        List<string> bytePayload = new List<string>();
-                        string z = "FC " + commands[i + 1];
-                        for (int j = 0; j < numberofbytes; j++)
-                        {
-                            bytePayload.Add(commands[i + 2 + j]);
-                            z += " " + commands[i + 2 + j];
-                        }
-                        Boolean isExtKey = false;
-                        int pointer;
-
-                        pointer = 0;
-                        if (bytePayload[pointer] == "D5")
-                        {
-                            if (bytePayload[pointer + 1] == "00")  //Layer LCD Green
-                            {
-                                HWMacroString = new StringBuilder();
-                                HWMacroString.Append("Device Layer_1");
-                                HWMacroExecString = "HW.LayerToggle(\"green\")";
-                                isExtKey = true;
-
-                                AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                                i += 1 + numberofbytes;
-                                continue;
-
-                            }
-                            else if (bytePayload[pointer + 1] == "01")  //Layer Red
-                            {
-                                HWMacroString = new StringBuilder();
-                                HWMacroString.Append("Device Layer_2");
-                                HWMacroExecString = "HW.LayerToggle(\"red\")";
-                                isExtKey = true;
-
-                                AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                                i += 1 + numberofbytes;
-                                continue;
-                            }
-                        }
-                        else if (bytePayload[pointer] == "AA")  //HID Codes
-                        {
-                            isExtKey = true;
-
-                            byte b1 = Util.HexToBin(bytePayload[pointer + 1]);
-
-                            if (b1 == 0x01 || b1 == 0x03)
-                            {
-                                switch (Util.HexToBin(bytePayload[pointer + 1]))
-                                {
-                                    case 0x1:   //HID Report
-                                        {
-                                            for (int j = 2; j < 4; j++)
-                                            {
-                                                LargeKey.Add(Util.HexToBin(bytePayload[j]));
-                                            }
-                                        }
-                                        break;
-                                    case 0x3:   //HID Report
-                                        {
-                                            for (int j = 2; j < 6; j++)
-                                            {
-                                                LargeKey.Add(Util.HexToBin(bytePayload[j]));
-                                            }
-                                        }
-                                        break;
-                                }
-                                i += 1 + numberofbytes;
-
-                                continue;
-                            }
-                            else if (Util.HexToBin(bytePayload[pointer + 1]) == 0x02)   //FC AA 02 macro semipasssthroug id break, ignore rest of macro
-                            {
-                                blocker = true;
-                                break;
-                            }
-                        }
-                        else if (bytePayload[pointer] == "A0")  //VK_ codes
-                        {
-                            isExtKey = true;
-                            int bytecount = Util.HexToBin(bytePayload[pointer + 1]);
-                            for (int j = 0; j < bytecount; j++)
-                            {
-                                if (!LargeKey.Contains(Util.HexToBin(bytePayload[pointer + 2 + j])))
-                                {
-                                    LargeKey.Add(Util.HexToBin(bytePayload[pointer + 2 + j]));
-                                }
-                            }
-
-                            i += 1 + numberofbytes;
-
-                            continue;
-                        }
-                        else if (bytePayload[pointer] == "BA")  //Activate LED
-                        {
-                            if (bytePayload[pointer + 1] == "40")
-                            {
-                                HWMacroString = new StringBuilder();
-                                HWMacroString.Append("Device LED Green");
-                                HWMacroExecString = "HW.SetLED(\"green\")";
-                                isExtKey = true;
-
-                                AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                                i += 1 + numberofbytes;
-                                continue;
-
-                            }
-                            else if (bytePayload[pointer + 1] == "80")
-                            {
-                                HWMacroString = new StringBuilder();
-                                HWMacroString.Append("Device LED Red");
-                                HWMacroExecString = "HW.SetLED(\"red\")";
-                                isExtKey = true;
-
-                                AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                                i += 1 + numberofbytes;
-                                continue;
-                            }
-
-                        }
-
-                        else if (bytePayload[pointer] == "B3")  //Set indicator color
-                        {
-                            if (bytePayload[pointer + 1] == "06")
-                            {
-                                HWMacroString = new StringBuilder();
-                                HWMacroString.Append("Set Green LED[" + bytePayload[pointer + 2].ToString() + "]");
-                                HWMacroExecString = "HW.SetGreenLED(" + bytePayload[pointer + 2].ToString() + ")";
-                                isExtKey = true;
-
-                                AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                                i += 1 + numberofbytes;
-                                continue;
-
-                            }
-                            else if (bytePayload[pointer + 1] == "07")
-                            {
-                                HWMacroString = new StringBuilder();
-                                HWMacroString.Append("Set Red LED[" + bytePayload[pointer + 2].ToString() + "]");
-                                HWMacroExecString = "HW.SetRedLED(" + bytePayload[pointer + 2].ToString() + ")";
-                                isExtKey = true;
-
-                                AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                                i += 1 + numberofbytes;
-                                continue;
-                            }
-                        }
-                        else if (bytePayload[pointer] == "CE")   //Write LCD
-                        {
-                            if (!(numberofbytes == 0x13))  // LCD report has 19 bytes
-                            {
-                                continue;
-                            }
-                            string text = "";
-                            Boolean isEmptyLCD = true;
-
-                            for (int j = 0; j < 16; j++)
-                            {
-                                if (bytePayload[j + 3] != "20")//" "
-                                {
-                                    isEmptyLCD = false;
-                                }
-                                Char c = Convert.ToChar(Util.HexToBin(bytePayload[j + 3]));
-                                string cc = c.ToString();
-                                text = text + cc;
-                            }
-
-                            byte LCDLine = Util.HexToBin(bytePayload[pointer + 1]);
-                            byte LCDCol = Util.HexToBin(bytePayload[pointer + 2]);
-
-                            HWMacroString = new StringBuilder();
-                            string DQuote = "\"";
-                            if (!isEmptyLCD)
-                            {
-                                HWMacroString.Append("Write LCD[" + DQuote + text + DQuote + "," + LCDLine.ToString() + "," + LCDCol.ToString() + "]");
-                                HWMacroExecString = "HW.WriteLCD(" + DQuote + text + DQuote + "," + LCDLine.ToString() + "," + LCDCol.ToString() + ")";
-                            }
-                            else
-                            {
-                                HWMacroString.Append("Clear LCD[" + LCDLine.ToString() + "," + LCDCol.ToString() + "]");
-                                HWMacroExecString = "HW.ClearLCD(" + LCDLine.ToString() + "," + LCDCol.ToString() + ")";
-                            }
-                            isExtKey = true;
-
-                            AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                            i += 1 + numberofbytes;
-
-                            continue;
-                        }
-                        else if (bytePayload[pointer] == "F1")  //Add to HW Buffer
-                        {
-                            byte bufferlen = Util.HexToBin(bytePayload[pointer + 1]);
-
-                            int bufferKeyInfo = 0;// offset for shifted keys
-                            int lastKeyPressed = 0;
-
-                            autoRepeatText = "";
-
-                            if (bufferlen == 0x01 && bytePayload[pointer + 2] == "AB")
-                            {
-                                autoRepeatText = "";
-                            }
-                            else
-                                for (int j = 0; j < bufferlen; j++)
-                                {
-                                    int KeyCode = Util.HexToBin(bytePayload[j + 2]);
-                                    if (KeyCode < 0xe8)
-                                    {
-                                        if (KeyCode == 0xe1 || KeyCode == 0xe5)
-                                        {
-                                            bufferKeyInfo = 0xed;
-
-                                            if (lastKeyPressed == 0xfe)
-                                            {
-                                                bufferKeyInfo = 0x00;
-                                            }
-                                        }
-                                        else if (lastKeyPressed != 0xfe && lastKeyPressed != 0xfd)  //process regardless of shift state(non proc if 1st key shift)
-                                        {
-                                            int theascii = MWLib.Util.HidToAscii(bufferKeyInfo + KeyCode);
-                                            string theChar = "■";
-                                            if (theascii != -1)
-                                            {
-                                                theChar = Char.ConvertFromUtf32(MWLib.Util.HidToAscii(bufferKeyInfo + KeyCode));
-                                            }
-                                            autoRepeatText = autoRepeatText + theChar;
-                                        }
-                                    }
-                                    lastKeyPressed = KeyCode;
-                                }
-                            isExtKey = true;
-                            i += 1 + numberofbytes;
-                        }
-                        else if (bytePayload[pointer] == "F2")  //Save Buffer as Macro
-                        {
-                            byte buflen = Util.HexToBin(bytePayload[pointer + 1]);
-                            byte mnum = Util.HexToBin(bytePayload[pointer + 3]);
-
-                            string todisplay = "";
-                            for (int j = 0; j < buflen - 2; j++)
-                            {
-                                if (bytePayload[pointer + 4 + j] != "AB")
-                                {
-                                    byte thebuf = Util.HexToBin(bytePayload[pointer + 4 + j]);
-                                    todisplay += (char)thebuf;
-                                }
-                                else
-                                    todisplay = "";
-                            }
-                            string DQuote = "\"";
-                            HWMacroString = new StringBuilder();
-
-                            HWMacroString.Append("Save Buffer[" + DQuote + todisplay + DQuote + "," + DQuote + autoRepeatText + DQuote + "," + mnum.ToString() + "]");
-
-                            HWMacroExecString = "HW.SaveBuffer(" + DQuote + todisplay + DQuote + "," + DQuote + autoRepeatText + DQuote + "," + mnum.ToString() + ")";
-
-                            isExtKey = true;
-
-                            AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                            i += 1 + numberofbytes;
-
-                            continue;
-
-                        }
-                        else if (bytePayload[pointer] == "D0")  //Backspace Buffer
-                        {
-                            int byteres = Util.HexToBin(bytePayload[pointer + 2]);
-                            HWMacroString = new StringBuilder();
-
-                            HWMacroString.Append("Backspace Buffer[" + byteres.ToString() + "]");
-                            HWMacroExecString = "HW.BackspaceBuffer(" + byteres.ToString() + ")";
-
-                            isExtKey = true;
-
-                            AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                            i += 1 + numberofbytes;
-                            continue;
-                        }
-                        else if (bytePayload[pointer] == "D1")  //Clear Buffer
-                        {
-                            HWMacroString = new StringBuilder();
-
-                            HWMacroString.Append("Clear Buffer[]");
-                            HWMacroExecString = "HW.ClearBuffer()";
-
-                            isExtKey = true;
-                            AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);   //ClearBuffer
-
-                            i += 1 + numberofbytes;
-                            continue;
-                        }
-                        else if (bytePayload[pointer] == "CF")   //Send Buffer
-                        {
-                            HWMacroString = new StringBuilder();
-
-                            HWMacroString.Append("Send Buffer[]");
-                            HWMacroExecString = "HW.SendBuffer()";
-
-                            isExtKey = true;
-                            AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);   //SendBuffer
-                            i += 1 + numberofbytes;
-                            continue;
-                        }
-
-                        else if (bytePayload[pointer] == "B4")   //Set LED Frequency
-                        {
-                            byte ledFreq = Util.HexToBin(bytePayload[pointer + 1]);
-
-                            HWMacroString = new StringBuilder();
-
-                            HWMacroString.Append("Set Flash Frequency[" + ledFreq.ToString() + "]");
-                            HWMacroExecString = "HW.SetFlashFrequency(" + ledFreq.ToString() + ")";
-
-                            isExtKey = true;
-                            AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);   //SetFlashFrequency
-                            i += 1 + numberofbytes;
-                            continue;
-                        }
-
-                        else if (bytePayload[pointer] == "B6")   //Backlight LED - step 1
-                        {
-                            if (numberofbytes == 3)  //report size check keeping it simple fc b6 ? ?
-                            {
-                                if (bytePayload[pointer + 1] == "00")  //All off
-                                {
-
-                                    if (bytePayload[pointer + 2] == "00")  //All off
-                                    {
-                                        HWMacroString = new StringBuilder();
-
-                                        HWMacroString.Append("Set All Backlights[0, 0]");
-                                        HWMacroExecString = "HW.SetAllBacklightLED(0, 0)";
-                                        isExtKey = true;
-
-                                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);   //SetAllBacklightLED
-
-                                        i += 1 + numberofbytes;
-                                        continue;
-                                    }
-                                    if (bytePayload[pointer + 2] == "FF")  //All off
-                                    {
-                                        HWMacroString = new StringBuilder();
-
-                                        HWMacroString.Append("Set All Backlights[0, 1]");
-                                        HWMacroExecString = "HW.SetAllBacklightLED(0, 1)";
-                                        isExtKey = true;
-
-                                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);   //SetAllBacklightLED
-                                        i += 1 + numberofbytes;
-                                        continue;
-                                    }
-                                    else
-                                    {
-                                        byte rowNum = Util.HexToBin(bytePayload[pointer + 2]);
-                                        string rown = rowNum.ToString();
-                                        HWMacroString = new StringBuilder();
-
-                                        HWMacroString.Append("Set Rows Backlights[0, " + rown + "]");
-
-                                        HWMacroExecString = "HW.SetRowsBacklightLED(0, " + rown + ")";
-
-                                        isExtKey = true;
-
-                                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                                        i += 1 + numberofbytes;
-                                        continue;
-                                    }
-
-
-
-                                }
-                                else if (bytePayload[pointer + 1] == "01")  //All on
-                                {
-                                    if (bytePayload[pointer + 2] == "00")  //All off
-                                    {
-                                        HWMacroString = new StringBuilder();
-
-                                        HWMacroString.Append("Set All Backlights[1, 0]");
-                                        HWMacroExecString = "HW.SetAllBacklightLED(1, 0)";
-                                        isExtKey = true;
-
-                                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);   //SetAllBacklightLED
-
-                                        i += 1 + numberofbytes;
-                                        continue;
-                                    }
-                                    if (bytePayload[pointer + 2] == "FF")  //All on
-                                    {
-                                        HWMacroString = new StringBuilder();
-
-                                        HWMacroString.Append("Set All Backlights[1, 1]");
-                                        HWMacroExecString = "HW.SetAllBacklightLED(1, 1)";
-                                        isExtKey = true;
-
-                                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);   //SetAllBacklightLED
-
-                                        i += 1 + numberofbytes;
-                                        continue;
-                                    }
-                                    else
-                                    {
-                                        byte rowNum = Util.HexToBin(bytePayload[pointer + 2]);
-                                        string rown = rowNum.ToString();
-
-                                        HWMacroString = new StringBuilder();
-
-                                        HWMacroString.Append("Set Rows Backlights[1, " + rown + "]");
-                                        HWMacroExecString = "HW.SetRowsBacklightLED(1, " + rown + ")";
-
-                                        isExtKey = true;
-
-                                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros); //SetRowsBacklightLED
-
-                                        i += 1 + numberofbytes;
-                                        continue;
-                                    }
-                                }
-                            }
-
-                        }
-                        else if (bytePayload[pointer] == "BB")   //Backlight LED - step 2
-                        {
-                            if (bytePayload.Count == 3)  //report size check keeping it simple fc bb ? ?
-                            {
-                                byte brightness = Util.HexToBin(bytePayload[pointer + 1]);
-                                byte keyBrightness = Util.HexToBin(bytePayload[pointer + 2]);
-
-                                HWMacroString = new StringBuilder();
-
-                                HWMacroString.Append("Set Backlight Intensity[" + brightness.ToString() + ", " + keyBrightness.ToString() + "]");
-                                HWMacroExecString = "HW.SetBacklightIntensity(" + brightness.ToString() + ", " + keyBrightness.ToString() + ")";
-
-                                isExtKey = true;
-
-                                AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                                i += 1 + numberofbytes;
-                            }
-                        }
-
-                        else if (bytePayload[pointer] == "AD")   //Backlight LED - step 3 incremental intensity ramp
-                        {
-                            if (bytePayload.Count == 4)  //report size check keeping it simple fc ad ? ? ?
-                            {
-                                byte time = Util.HexToBin(bytePayload[pointer + 1]);
-                                byte startIntensity = Util.HexToBin(bytePayload[pointer + 2]);
-                                byte endIntensity = Util.HexToBin(bytePayload[pointer + 3]);
-
-                                HWMacroString = new StringBuilder();
-
-                                HWMacroString.Append("Incremental Intensity[" + time.ToString() + ", " + startIntensity.ToString() + ", " + endIntensity.ToString() + "]");
-                                HWMacroExecString = "HW.IncrementalIntensity(" + time.ToString() + ", " + startIntensity.ToString() + ", " + endIntensity.ToString() + ")";
-
-                                isExtKey = true;
-
-                                AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                                i += 1 + numberofbytes;
-                            }
-                        }
-                        else if (bytePayload[pointer] == "B5")   //Set single backlight intensity
-                        {
-
-
-                            byte blVal = Util.HexToBin(bytePayload[pointer + 1]);
-                            byte intensity = Util.HexToBin(bytePayload[pointer + 2]);
-
-                            int bl = -1;
-                            int isCorner = -1;
-
-                            if (tempsingleton != null)
-                                foreach (MWLib.XKBacklight XKBL in tempsingleton.XKControl.XKbacklight)
-                                {
-                                    if (XKBL.Val == blVal)
-                                    {
-                                        if (XKBL.CID > 10999)
-                                        {
-                                            isCorner = 1;
-                                            bl = XKBL.CID - 11000;
-                                        }
-                                        else
-                                        {
-                                            isCorner = 0;
-                                            bl = XKBL.CID - 10000;
-                                        }
-                                        break;
-                                    }
-                                }
-
-                            if (bl != -1)   // only when a backlight entry matched
-                            {
-                                HWMacroString = new StringBuilder();
-
-                                HWMacroString.Append("Single Backlight[" + bl.ToString() + ", " + isCorner.ToString() + ", " + intensity.ToString() + "]");
-                                HWMacroExecString = "HW.SetSingleBacklightLED(" + bl.ToString() + ", " + isCorner.ToString() + ", " + intensity.ToString() + ")";
-
-                                isExtKey = true;
-
-                                AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                                i += 1 + numberofbytes;
-
-                                continue;
-                            }
-                        }
-                        else if (bytePayload[pointer] == "A5")   //SetSingleRGBBacklightLED
-                        {
-                            byte blVal = Util.HexToBin(bytePayload[pointer + 1]);
-                            byte r = Util.HexToBin(bytePayload[pointer + 2]);
-                            byte g = Util.HexToBin(bytePayload[pointer + 3]);
-                            byte b = Util.HexToBin(bytePayload[pointer + 4]);
-                            byte isCorner = Util.HexToBin(bytePayload[pointer + 5]);
-                            byte rate = Util.HexToBin(bytePayload[pointer + 6]);
-                            int bl;
-
-                            bl = -1;
-                            if (tempsingleton != null)
-                                foreach (MWLib.XKBacklight XKBL in tempsingleton.XKControl.XKbacklight)
-                                {
-                                    if (XKBL.Val == blVal)
-                                    {
-                                        if (XKBL.CID > 10999)
-                                        {
-                                            bl = XKBL.CID - 11000;
-                                        }
-                                        else
-                                        {
-                                            bl = XKBL.CID - 10000;
-                                        }
-                                        break;
-                                    }
-                                }
-                            if (bl != -1)   // only when a backlight entry matched
-                            {
-                                HWMacroString = new StringBuilder();
-
-                                HWMacroString.Append("Single RGB Backlight[" + bl.ToString() + ", " + r.ToString() + ", " + g.ToString() + ", " + b.ToString() + ", " + isCorner.ToString() + ", " + rate.ToString() + "]");
-                                HWMacroExecString = "HW.SetSingleRGBBacklightLED(" + bl.ToString() + ", " + r.ToString() + ", " + g.ToString() + ", " + b.ToString() + ", " + isCorner.ToString() + ", " + rate.ToString() + ")";
-
-                                isExtKey = true;
-
-                                AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                                i += 1 + numberofbytes;
-
-                                continue;
-                            }
-                        }
-                        else if (bytePayload[pointer] == "A4")   //Set RGB Backlight Intensity
-                        {
-                            byte brightness = Util.HexToBin(bytePayload[pointer + 1]);
-                            byte backlightBrightness = Util.HexToBin(bytePayload[pointer + 2]);
-
-                            HWMacroString = new StringBuilder();
-                            HWMacroString.Append("Set RGB Backlight Intensity[" + brightness.ToString() + ", " + backlightBrightness.ToString() + "]");
-                            HWMacroExecString = "HW.SetRGBBacklightIntensity(" + brightness.ToString() + ", " + backlightBrightness.ToString() + ")";
-
-                            isExtKey = true;
-
-                            AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                            i += 1 + numberofbytes;
-                        }
-                        else if (bytePayload[pointer] == "A6")   //Set All RGB Backlights
-                        {
-                            byte r = Util.HexToBin(bytePayload[pointer + 1]);
-                            byte g = Util.HexToBin(bytePayload[pointer + 2]);
-                            byte b = Util.HexToBin(bytePayload[pointer + 3]);
-                            byte isCorner = Util.HexToBin(bytePayload[pointer + 4]);
-
-                            HWMacroString = new StringBuilder();
-
-                            HWMacroString.Append("Set All RGB Backlights[" + r.ToString() + ", " + g.ToString() + ", " + b.ToString() + ", " + isCorner.ToString() + "]");
-                            HWMacroExecString = "HW.SetAllRGBBacklightLED(" + r.ToString() + ", " + g.ToString() + ", " + b.ToString() + ", " + isCorner.ToString() + ")";
-
-                            isExtKey = true;
-
-                            AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                            i += 1 + numberofbytes;
-                        }
-
-                        else if (bytePayload[pointer] == "E1")   //Multimedia reflector
-                        {
-                            byte extCode = Util.HexToBin(bytePayload[pointer + 1]);
-                            byte extVal = Util.HexToBin(bytePayload[pointer + 2]);
-
-                            HWMacroString = new StringBuilder();
-
-                            HWMacroString.Append("Multimedia Reflector[" + extCode.ToString() + ", " + extVal.ToString() + "]");
-                            HWMacroExecString = "HW.sendReflectorMultimedia(" + extCode.ToString() + ", " + extVal.ToString() + ")";
-
-                            isExtKey = true;
-
-                            AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                            i += 1 + numberofbytes;
-                        }
-                        else if (bytePayload[pointer] == "C8")   //Beep
-                        //FC,05,[C8] [00/01] [lo hb]:[00]=none,[01]=none  [02]=[00]off:[01]on  [lo hb]frequency hz  [lo hb]:[00]=none,[01]=none  [02]=[00]off:frequency:duration  
-                        {
-                            byte onoff = Util.HexToBin(bytePayload[pointer + 1]);
-                            byte beeplo = Util.HexToBin(bytePayload[pointer + 2]);
-                            byte beephi = Util.HexToBin(bytePayload[pointer + 3]);
-                            byte onepsec = Util.HexToBin(bytePayload[pointer + 4]);
-                            int bp = 256 * beephi + beeplo;
-
-                            HWMacroString = new StringBuilder();
-                            if (onoff == 0x00)
-                            {
-                                HWMacroString.Append("Beep Off[" + onoff.ToString() + ", " + bp.ToString() + ", " + onepsec.ToString() + "]");
-                                HWMacroExecString = "HW.SetAnnunciatorBeep(0, 0, 0)";
-                            }
-                            else
-                            {
-                                if (onepsec == 0x00)
-                                {
-                                    HWMacroString.Append("Beep On[" + onoff.ToString() + ", " + bp.ToString() + ", " + onepsec.ToString() + "]");
-                                }
-                                else
-                                {
-                                    HWMacroString.Append("Beep OnOff[" + onoff.ToString() + ", " + bp.ToString() + ", " + onepsec.ToString() + "]");
-                                }
-                                HWMacroExecString = "HW.SetAnnunciatorBeep(" + onoff.ToString() + ", " + bp.ToString() + ", " + onepsec.ToString() + ")";
-                            }
-                            isExtKey = true;
-
-                            AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                            i += 1 + numberofbytes;
-                        }
-
-                        if (isExtKey == false)
-                        {
-                            HWMacroString = new StringBuilder();
-
-                            string hwcmd = "RawHWMacro(\"" + z + "\")";
-                            HWMacroString.Append(hwcmd);
-                            HWMacroExecString = "HW.RawHWMacro(\"" + z + "\")";
-
-                            AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                            i += 1 + numberofbytes;
-                        }
-                    }
-                    else if (commands[i] == "FE")
-                    {
-                        KeyUp = true;
-                    }
-                    else if (commands[i] == "FB")
-                    {
-                        autorepeat = true;
-                    }
-                    else if (commands[i] == "FD")
-                    {
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                        byte hwDelayNum = Util.HexToBin(commands[i + 1]);
-                        if (forScript)
-                        {
-                            Macros.Add("<Delay[" + (hwDelayNum * 10).ToString() + "]>");
-                            Macros.Add("HW.insertDelay(" + (hwDelayNum * 10).ToString() + ")");
-                            Macros.Add("</Delay[" + (hwDelayNum * 10).ToString() + "]>");
-                        }
-                        else
-                        {
-                            Macros.Add("Delay[" + (hwDelayNum * 10).ToString() + "]");
-                        }
-                        i++;
-                    }
-                    else if (commands[i] == "F0")//mouse buttons
-                    {
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                        if (commands[i + 1] == "00")
-                        {
-                            if (HWMacroString == null)
-                            {
-                                HWMacroString = new StringBuilder();
-                            }
-                            if (i > 0)
-                            {
-                                if (commands[i - 1] == "FE")
-                                {
-                                    HWMacroString.Append("Mouse Left Up");
-                                    HWMacroExecString = "HW.sendMouseClick(\"Left\",false)";
-                                }
-                                else
-                                {
-                                    HWMacroString.Append("Mouse Left Down");
-                                    HWMacroExecString = "HW.sendMouseClick(\"Left\",true)";
-                                }
-                            }
-                            else
-                            {
-                                HWMacroString.Append("Mouse Left Down");
-                                HWMacroExecString = "HW.sendMouseClick(\"Left\",true)";
-                            }
-                            i++;
-                        }
-                        else if (commands[i + 1] == "01")
-                        {
-                            if (HWMacroString == null)
-                            {
-                                HWMacroString = new StringBuilder();
-                            }
-                            if (i > 0)
-                            {
-                                if (commands[i - 1] == "FE")
-                                {
-                                    HWMacroString.Append("Mouse Right Up");
-                                    HWMacroExecString = "HW.sendMouseClick(\"Right\",false)";
-                                }
-                                else
-                                {
-                                    HWMacroString.Append("Mouse Right Down");
-                                    HWMacroExecString = "HW.sendMouseClick(\"Right\",true)";
-                                }
-                            }
-                            else
-                            {
-                                HWMacroString.Append("Mouse Right Down");
-                                HWMacroExecString = "HW.sendMouseClick(\"Right\",true)";
-                            }
-                            i++;
-                        }
-                        else if (commands[i + 1] == "02")
-                        {
-                            if (HWMacroString == null)
-                            {
-                                HWMacroString = new StringBuilder();
-                            }
-                            if (i > 0)
-                            {
-                                if (commands[i - 1] == "FE")
-                                {
-                                    HWMacroString.Append("Mouse Middle Up");
-                                    HWMacroExecString = "HW.sendMouseClick(\"Middle\",false)";
-                                }
-                                else
-                                {
-                                    HWMacroString.Append("Mouse Middle Down");
-                                    HWMacroExecString = "HW.sendMouseClick(\"Middle\",true)";
-                                }
-                            }
-                            else
-                            {
-                                HWMacroString.Append("Mouse Middle Down");
-                                HWMacroExecString = "HW.sendMouseClick(\"Middle\",true)";
-                            }
-                            i++;
-                        }
-                        else if (commands[i + 1] == "03")
-                        {
-                            if (HWMacroString == null)
-                            {
-                                HWMacroString = new StringBuilder();
-                            }
-                            if (i > 0)
-                            {
-                                if (commands[i - 1] == "FE")
-                                {
-                                    HWMacroString.Append("Mouse XButton1 Up");
-                                    HWMacroExecString = "HW.sendMouseClick(\"XButton1\",false)";
-                                }
-                                else
-                                {
-                                    HWMacroString.Append("Mouse XButton1 Down");
-                                    HWMacroExecString = "HW.sendMouseClick(\"XButton1\",true)";
-                                }
-                            }
-                            else
-                            {
-                                HWMacroString.Append("Mouse XButton1 Down");
-                                HWMacroExecString = "HW.sendMouseClick(\"XButton1\",true)";
-                            }
-                            i++;
-                        }
-                        else if (commands[i + 1] == "04")
-                        {
-                            if (HWMacroString == null)
-                            {
-                                HWMacroString = new StringBuilder();
-                            }
-                            if (i > 0)
-                            {
-                                if (commands[i - 1] == "FE")
-                                {
-                                    HWMacroString.Append("Mouse XButton2 Up");
-                                    HWMacroExecString = "HW.sendMouseClick(\"XButton2\",false)";
-                                }
-                                else
-                                {
-                                    HWMacroString.Append("Mouse XButton2 Down");
-                                    HWMacroExecString = "HW.sendMouseClick(\"XButton2\",true)";
-                                }
-                            }
-                            else
-                            {
-                                HWMacroString.Append("Mouse XButton2 Down");
-                                HWMacroExecString = "HW.sendMouseClick(\"XButton2\",true)";
-                            }
-                            i++;
-                        }
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                    }
-                    else if (commands[i] == "F3")//Absolute move
-                    {
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                        if (HWMacroString == null)
-                        {
-                            HWMacroString = new StringBuilder();
-                        }
-                        byte startindex = Util.HexToBin(commands[i + 1]);
-                        int xCoord = Util.HexToBin(commands[i + 7]) * 256 + Util.HexToBin(commands[i + 6]);
-                        int yCoord = Util.HexToBin(commands[i + 9]) * 256 + Util.HexToBin(commands[i + 8]);
-                        HWMacroString.Append("Mouse Move Absolute HW[" + xCoord.ToString() + ", " + yCoord.ToString() + "]");
-                        HWMacroExecString = "HW.MouseMoveAbsoluteHW(" + xCoord.ToString() + ", " + yCoord.ToString() + ")";
-                        i++;
-                        i++;
-                        i++;
-                        i++;
-                        i++;
-                        i++;
-                        i++;
-                        i++;
-                        i++;
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                    }
-
-                    else if (commands[i] == "F4")//Relative move
-                    {
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                        int cleanup = 0;
-                        string pattern = "HW.MouseMoveRelative\\(0,(-[0-9]+|[0-9]+)\\)";
-
-                        if (HWMacroString != null && HWMacroString.ToString().Length > 0)
-                        {
-                            if (forScript)
-                            {
-                                if (!string.IsNullOrEmpty(HWMacroExecString))
-                                {
-                                    if (Regex.IsMatch(HWMacroExecString, pattern))
-                                    {
-                                        cleanup = Convert.ToInt32(Regex.Match(HWMacroExecString, pattern).Groups[1].Value);
-                                    }
-                                    else
-                                    {
-                                        Macros.Add("<" + HWMacroString.ToString() + ">");
-                                        Macros.Add(HWMacroExecString);
-                                        Macros.Add("</" + HWMacroString.ToString() + ">");
-                                    }
-                                }
-                            }
-                            else
-                            {
-                                if (Regex.IsMatch(HWMacroExecString, pattern))
-                                {
-                                    cleanup = Convert.ToInt32(Regex.Match(HWMacroExecString, pattern).Groups[1].Value);
-                                }
-                                else
-                                {
-                                    Macros.Add(HWMacroString.ToString());
-                                }
-                            }
-                            HW_KeyCode = null;
-                            HWMacroString = null;
-                            HWMacroExecString = null;
-                        }
-
-                        if (HWMacroString == null)
-                        {
-                            HWMacroString = new StringBuilder();
-                            if (i + 2 < commands.Count())
-                            {
-                                if (commands[i + 2] == "F5")
-                                {
-                                    cleanup = (sbyte)Util.HexToBin(commands[i + 3]);
-
-                                    sbyte xdelt = (sbyte)Util.HexToBin(commands[i + 1]);
-
-                                    HWMacroString.Append("Mouse Move Relative[" + xdelt.ToString() + "," + cleanup.ToString() + "]");
-                                    HWMacroExecString = "HW.MouseMoveRelative(" + xdelt.ToString() + "," + cleanup.ToString() + ")";
-                                    i++;
-                                    i++;
-                                    i++;
-                                    i++;
-                                    i++;
-                                    i++;
-                                    i++;
-                                }
-                                else if (i + 1 < commands.Count())
-                                {
-                                    string hwcmd = "F4 " + commands[i + 1];
-                                    HWMacroString = new StringBuilder();
-
-                                    string hwcmd2 = "RawHWMacro(\"" + hwcmd + "\")";
-                                    HWMacroString.Append(hwcmd2);
-                                    HWMacroExecString = "HW.RawHWMacro(\"" + hwcmd + "\")";
-                                    AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                                    i++;
-                                }
-                            }
-                            else if (i + 1 < commands.Count())
-                            {
-                                string hwcmd = "F4 " + commands[i + 1];
-                                HWMacroString = new StringBuilder();
-
-                                string hwcmd2 = "RawHWMacro(\"" + hwcmd + "\")";
-                                HWMacroString.Append(hwcmd2);
-                                HWMacroExecString = "HW.RawHWMacro(\"" + hwcmd + "\")";
-                                AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                                i++;
-                            }
-                        }
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                    }
-
-                    else if (commands[i] == "F5")//relative move
-                    {
-                        //Reserved for future expansion
-                        if (i + 1 < commands.Count())
-                        {
-                            string hwcmd = "F5 " + commands[i + 1];
-                            HWMacroString = new StringBuilder();
-
-                            string hwcmd2 = "RawHWMacro(\"" + hwcmd + "\")";
-                            HWMacroString.Append(hwcmd2);
-                            HWMacroExecString = "HW.RawHWMacro(\"" + hwcmd + "\")";
-                            AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                            i++;
-                        }
-                    }
-
-                    else if (commands[i] == "F6")//Relative joystick HAT
-                    {
-                        //Reserved for future expansion
-                        if (i + 1 < commands.Count())
-                        {
-                            string hwcmd = "F6 " + commands[i + 1];
-                            HWMacroString = new StringBuilder();
-
-                            string hwcmd2 = "RawHWMacro(\"" + hwcmd + "\")";
-                            HWMacroString.Append(hwcmd2);
-                            HWMacroExecString = "HW.RawHWMacro(\"" + hwcmd + "\")";
-                            AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                            i++;
-                        }
-                    }
-
-                    else if (commands[i] == "F7")//scroll wheel
-                    {
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-                        if (HWMacroString == null)
-                        {
-                            HWMacroString = new StringBuilder();
-                        }
-
-                        sbyte displacement = (sbyte)Util.HexToBin(commands[i + 1]);
-                        HWMacroString.Append("Mouse Scroll[" + displacement.ToString() + "]");
-
-                        HWMacroExecString = "HW.sendMouseWheel(" + displacement.ToString() + ")";
-                        i++;
-
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                    }
-
-                    else if (commands[i] == "E8")//Button
-                    {
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                        if (Util.HexToBin(commands[i + 1]) < 128)
-                        {
-                            if (HWMacroString == null)
-                            {
-                                HWMacroString = new StringBuilder();
-                            }
-                            sbyte buttonNum = (sbyte)(Util.HexToBin(commands[i + 1]) + 1);
-                            HWMacroString.Append("Game Button[" + buttonNum.ToString() + ", 1]");
-                            HWMacroExecString = "HW.sendJoystickButton(" + buttonNum.ToString() + ", 1)";
-                        }
-                        else
-                        {
-                            if (HWMacroString == null)
-                            {
-                                HWMacroString = new StringBuilder();
-                            }
-                            sbyte buttonNum = (sbyte)(Util.HexToBin(commands[i + 1]) - 128 + 1);
-                            HWMacroString.Append("Game Button[" + buttonNum.ToString() + ", 0]");
-
-                            HWMacroExecString = "HW.sendJoystickButton(" + buttonNum.ToString() + ", 0)";
-                        }
-                        i++;
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                    }
-
-                    else if (commands[i] == "E9")//X and Y
-                    {
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                        if (HWMacroString == null)
-                        {
-                            HWMacroString = new StringBuilder();
-                        }
-                        sbyte xpos = (sbyte)Util.HexToBin(commands[i + 1]);
-                        sbyte ypos = (sbyte)Util.HexToBin(commands[i + 2]);
-                        HWMacroString.Append("Joystick XY[" + xpos.ToString() + ", " + ypos.ToString() + "]");
-                        HWMacroExecString = "HW.sendJoystickXY(" + xpos.ToString() + ", " + ypos.ToString() + ")";
-                        i++;
-                        i++;
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                    }
-
-                    else if (commands[i] == "EA")//Zr
-                    {
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                        if (HWMacroString == null)
-                        {
-                            HWMacroString = new StringBuilder();
-                        }
-                        sbyte zr = (sbyte)Util.HexToBin(commands[i + 1]);
-
-                        HWMacroString.Append("Joystick Zr[" + zr.ToString() + "]");
-                        HWMacroExecString = "HW.sendJoystickZr(" + zr.ToString() + ")";
-                        i++;
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                    }
-
-                    else if (commands[i] == "EB")//Hat
-                    {
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                        if (HWMacroString == null)
-                        {
-                            HWMacroString = new StringBuilder();
-                        }
-                        sbyte hatnum = (sbyte)Util.HexToBin(commands[i + 1]);
-
-                        if (hatnum == 8)
-                        {
-                            hatnum = 0;
-                        }
-                        else
-                        {
-                            hatnum++;
-
-                        }
-
-                        HWMacroString.Append("Hat[" + hatnum.ToString() + "]");
-
-                        HWMacroExecString = "HW.sendJoystickHat(" + hatnum.ToString() + ")";
-                        i++;
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                    }
-
-                    else if (commands[i] == "EC")//Joystick delta X and Y OBSOLETE
-                    {
-                        sbyte dx = (sbyte)Util.HexToBin(commands[i + 1]);
-                        sbyte dy = (sbyte)Util.HexToBin(commands[i + 2]);
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                        if (HWMacroString == null)
-                        {
-                            HWMacroString = new StringBuilder();
-                        }
-
-                        HWMacroString.Append("Joystick Delta XY[" + dx.ToString() + ", " + dy.ToString() + "]");
-                        HWMacroExecString = "HW.sendJoystickDeltaXY(" + dx.ToString() + ", " + dy.ToString() + ")";
-                        i = i + 2;
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                    }
-
-                    else if (commands[i] == "ED")//Zr OBSOLETE
-                    {
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                        if (HWMacroString == null)
-                        {
-                            HWMacroString = new StringBuilder();
-                        }
-                        sbyte zr = (sbyte)Util.HexToBin(commands[i + 1]);
-
-                        HWMacroString.Append("Joystick Delta Z Rotation[" + zr.ToString() + "]");
-
-                        HWMacroExecString = "HW.sendJoystickDeltaZr(" + zr.ToString() + ")";
-                        i++;
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                    }
-
-                    else if (commands[i] == "EE")//Zx OBSOLETE
-                    {
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                        if (HWMacroString == null)
-                        {
-                            HWMacroString = new StringBuilder();
-                        }
-
-                        sbyte zx = (sbyte)Util.HexToBin(commands[i + 1]);
-
-                        HWMacroString.Append("Joystick Z[" + zx.ToString() + "]");
-
-                        HWMacroExecString = "HW.sendJoystickZ(" + zx.ToString() + ")";
-                        i++;
-
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                    }
-
-                    else if (commands[i] == "EF")//Slider	//OBSOLETE
-                    {
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                        if (HWMacroString == null)
-                        {
-                            HWMacroString = new StringBuilder();
-                        }
-
-                        sbyte slider = (sbyte)Util.HexToBin(commands[i + 1]);
-
-                        HWMacroString.Append("Joystick Slider[" + slider.ToString() + "]");
-
-                        HWMacroExecString = "HW.sendJoystickSlider(" + slider.ToString() + ")";
-                        i++;
-
-                        AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                    }
-
-                    else
-                    {
-                        int keyCodeNum = MW.hidtoscan[Util.HexToBin(commands[i])];
-                        if (keyCodeNum > 0)  //Key code found in list
-                        {
-                            if (HWMacroString == null)
-                            {
-                                HWMacroString = new StringBuilder();
-                            }
-
-                            string modKey = string.Empty;
-
-                            modKey = MW.scantochar[keyCodeNum];
-
-                            if (modKey.Length > 1)  //more than +1 key
-                            {
-                                if (modKey.Contains("Shift") || modKey.Contains("Alt") || modKey.Contains("Ctrl"))
-                                {
-                                    modKey = "[" + modKey + "]";
-                                }
-                                else
-                                {
-                                    modKey = "<" + modKey + ">";
-                                }
-                            }
-
-                            if (!KeyUp)
-                            {
-                                HWMacroString.Append(modKey);
-                                if (HW_KeyCode == null)
-                                    HW_KeyCode = new StringBuilder();
-                                HW_KeyCode.Append(keyCodeNum.ToString() + ":1,");  //a 1 denotes key down #HW_CODED#
-                            }
-                            else
-                            {
-                                KeyUp = false;
-                                try
-                                {
-                                    if (!string.IsNullOrEmpty(HWMacroString.ToString()))
-                                    {
-                                        char c = HWMacroString.ToString()[HWMacroString.Length - 1];
-                                        if (c.ToString() != modKey)
-                                        {
-                                            HWMacroString.Append(modKey);
-                                        }
-                                    }
-
-                                    if (string.IsNullOrEmpty(HWMacroString.ToString()))
-                                        HWMacroString.Append(modKey);
-                                }
-                                catch
-                                {
-
-                                }
-                                if (HW_KeyCode == null)
-                                    HW_KeyCode = new StringBuilder();
-                                HW_KeyCode.Append(keyCodeNum.ToString() + ":0,");  //a 0 denotes key up #HW_CODED#
-                            }
-                        }
-                        else  //Pass the whole report as a raw macro
-                        {
-                            int numitems = commands.Count();
-                            string z = "";
-
-                            for (int j = 0; j < numitems; j++)
-                            {
-                                z = z + commands[j] + " ";
-                            }
-                            z = z.Trim();
-                            HWMacroString = new StringBuilder();
-                            // the whole report stands instead of the entries parsed so far
-                            Macros.Clear();
-                            HW_KeyCode = null;
-
-                            string hwcmd = "RawHWMacro(\"" + z + "\")";
-                            HWMacroString.Append(hwcmd);
-                            HWMacroExecString = "HW.RawHWMacro(\"" + z + "\")";
-                            AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-                            break;
-                        }
-                    }
-                }
-            }
-
-            catch
-            {
-            }
-
-            AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
-
-            if (autorepeat)
-            {
-                if (forScript)
-                {
-                    Macros.Add("<Auto Repeat>");
-                    Macros.Add("HW.Repeat");
-                    Macros.Add("</Auto Repeat>");
-                }
-                else
-                {
-                    Macros.Add("Auto Repeat");
-                }
-            }
-
-            return Macros;
-        }
-    }
+	public partial class MainGUI : Form
+	{
+		[DllImport("user32.dll")]
+		private static extern int RegisterWindowMessage(string lpString);
+
+		public static XKDevice xd = null;
+		XKDevice tempsingleton = null;
+		static bool programming = false;
+		static Point MacroWindLastLoc = new Point(0, 0);
+		static Size MacroWindLastSize = new Size(0, 0);
+		static DataGridViewCell pattithiscell = null;
+		static int pattirow = -1;
+		static bool pattidclick = false;
+		bool pattitrigger = false;
+		static System.Threading.Timer FlashLedTimer = null;
+		private Control c;
+		public bool TooLong = false;
+		bool passwordmacro = false;
+		internal int keynum = 0;
+		internal List<string> keynames = new List<string>();
+		internal List<string> keywidths = new List<string>();
+		internal List<string> keyheights = new List<string>();
+		internal string lastkeyname = "";
+		internal int cidforlegend = -1;
+		internal bool truelargekey = false;
+		bool lprogramming = false;
+		internal PANEL_LABELS[] panellabels;
+		internal PANEL_LABELS[] currentpanellabel;
+		PANEL_LAYOUTS[] printpanellayouts;
+		int printthiskey = 0;
+		int precutsheets = 0;
+		List<int> tootall = new List<int>();
+		bool tootallflag = false;
+		bool nofillprintpanel = false;
+		internal Color lastselectedbackground = Color.Transparent;
+		internal Color lastselectedborder = Color.Black;
+		internal Color lastselectedfontcolor = Color.Black;
+		internal int lastselectedpenwidth = 0;
+		internal Font lastselectedfont = new Font("Arial", 8);
+		int savergbRed = -1, savergbGreen = -1, savergbBlue = -1;
+		bool backuphwmacros = false;
+		int blockersremoved = -1;
+		int largekeyremoved = -1;
+		List<Layer> layers = new List<Layer>();
+		List<App> apps = new List<App>();
+		List<bool> lastpressed = new List<bool>();
+		bool listviewfilling = false;
+
+		// the runtime's device operations
+		private static readonly MW3rPipe pipe = new MW3rPipe();
+
+		private static PIEDevice[] PIdevices
+		{
+			get { return FormMain.PIEdevices; }
+		}
+
+		private TabView ActiveView
+		{
+			get { return (TabView)Math.Max(0, tabControlDevice.SelectedIndex); }
+		}
+
+		public MainGUI()
+		{
+			fm = this;
+			InitializeComponent();
+			LegendMaker._lm = new LegendMaker();
+			// bound empty, so that no device is selected before MainGUI_Load reads FormMain.selecteDevice
+			DevList.Clear();
+			comboBoxDevice.DataSource = DevList;
+		}
+
+		/// <summary>
+		/// New list of connected devices from FormMain (after an enumeration).
+		/// </summary>
+		public static void UpdateDevList(List<DevItem> items)
+		{
+			if (fm != null && fm.IsHandleCreated && fm.InvokeRequired)
+			{
+				fm.Invoke(new Action<List<DevItem>>(UpdateDevList), items);
+				return;
+			}
+			XKDevice sel = xd;
+			DevList.Clear();
+			foreach (DevItem di in items)
+			{
+				DevList.Add(di);
+			}
+			if (fm == null || fm.IsDisposed)
+				return;
+			int index = -1;
+			if (sel != null)
+			{
+				for (int i = 0; i < DevList.Count; i++)
+				{
+					if (DevList[i].Pid == sel.PID && DevList[i].UnitID == sel.UID)
+					{
+						index = i;
+						break;
+					}
+				}
+			}
+			if (index == -1 && DevList.Count > 0)
+				index = 0;
+			if (fm.comboBoxDevice.SelectedIndex != index)
+				fm.comboBoxDevice.SelectedIndex = index;
+			else if (index == -1)
+				fm.SelectDevice(null);
+		}
+
+		private void SetMouseCursor(Control c, Cursor cur)
+		{
+			if (c.InvokeRequired)
+			{
+				SetCursorCallback d = SetMouseCursor;
+				Invoke(d, new object[] { c, cur });
+			}
+			else
+			{
+				c.Cursor = cur;
+			}
+		}
+
+		internal void ImageMapsRefresh()
+		{
+			IM.PaintUpdate();
+			IMFull.PaintUpdate();
+		}
+
+		private int WriteDeviceDatas(XKDevice xkd, List<byte> data)
+		{
+			return pipe.WriteDeviceDatas(xkd, data);
+		}
+
+		/// <summary>
+		/// Hands the edited device back to the runtime: recompiles and saves the script when it changed, and rereads the key flags from the script.
+		/// </summary>
+		private static void LorvarioUpdateSelectedDevice(XKButton xkb, bool scriptUpdated)
+		{
+			if (xd != null)
+				pipe.UpdateSelectedDevice(xd, scriptUpdated);
+		}
+
+		/// <summary>
+		/// The editor ends (its window closes); the runtime goes on.
+		/// </summary>
+		private void TerminateApp()
+		{
+			iProgram pinterface = GetCurrProgInterface();
+			if (pinterface != null)
+				pinterface.FormClose();
+			programming = false;
+			FormMain.IsProgramming = false;
+			GUIFocused = false;
+			FormMain.IsGUIFocused = false;
+			if (FlashLedTimer != null)
+			{
+				ignoreMe = false;
+				FlashLedTimer.Dispose();
+				FlashLedTimer = null;
+			}
+			if (FormMain.selecteDevice != null)
+				FormMain.selecteDevice.GUIOpen = false;
+		}
+
+		private int Delete4thPID(int pid, int fversion)
+		{
+			if ((pid == (int)DevPID.P1 || pid == (int)DevPID.P2 || pid == (int)DevPID.P3) && fversion < 37 && xd.Modes.Count > 3)
+				return xd.Modes[3].PID;
+			return -1;
+		}
+
+		#region Script information
+
+		private void UpdateScriptInfo()
+		{
+			labelScrName.Text = "Script Name:";
+			labelstartdate.Text = "Start Date:";
+			labellastupdated.Text = "Last Update:";
+			labelScrDesc.Text = "Script Description:";
+			if (xd == null) return;
+			labelScrName.Text = "Script Name: " + Path.GetFileName(xd.ScriptPath);
+			foreach (string line in Util.SplitScrLines(xd.ScriptSource))
+			{
+				if (line.Contains(MW.MWTAG20))
+					labelstartdate.Text = line.Substring(0, line.IndexOf(MW.MWTAG20)).Trim(new char[] { ' ', '\'' });
+				else if (line.Contains(MW.MWTAG21))
+					labellastupdated.Text = line.Substring(0, line.IndexOf(MW.MWTAG21)).Trim(new char[] { ' ', '\'' });
+				else if (line.Contains(MW.MWTAG19))
+					labelScrDesc.Text = line.Substring(0, line.IndexOf(MW.MWTAG19)).Trim(new char[] { ' ', '\'' });
+			}
+			toolStripStatusLabelMode.Text = GetScriptMode(xd);
+			toolStripStatusLabel1.Text = xd.ScriptPath;
+			if (ActiveView == TabView.macrolist)
+				HandleButtonsForListView();
+		}
+
+		private void UpdateUnitData()
+		{
+			if (xd == null)
+			{
+				labelName.Text = "Name:";
+				labelPID.Text = "PID:";
+				labelUID.Text = "Unit ID:";
+				labelFirmware.Text = "Firmware:";
+				labelSiliconID.Text = "Silicon ID:";
+				return;
+			}
+			labelName.Text = "Name: " + xd.DeviceName;
+			labelPID.Text = "PID: " + xd.PID.ToString() + " (0x" + xd.PID.ToString("X4") + ")";
+			labelUID.Text = "Unit ID: " + xd.UID.ToString();
+			labelFirmware.Text = "Firmware: " + xd.FVersion.ToString();
+			int siliconid = xd.DevID >= 0 ? FormMain.GetDeviceDescriptor(xd, "SiliconID") : -1;
+			labelSiliconID.Text = "Silicon ID: " + (siliconid >= 0 ? siliconid.ToString() : "-");
+
+			Label[] eplabels = new Label[] { labelEndpoint1, labelEndpoint2, labelEndpoint3, labelEndpoint4, labelEndpoint5, labelEndpoint6 };
+			int n = 0;
+			foreach (Mode m in xd.Modes)
+			{
+				if (m.PID != xd.PID) continue;
+				foreach (Endpoint ep in m.Endpoints)
+				{
+					if (n < eplabels.Length)
+						eplabels[n++].Text = ep.ID + ": " + ep.Name;
+				}
+				break;
+			}
+			for (; n < eplabels.Length; n++)
+				eplabels[n].Text = "";
+			labelEndPointDesc.Text = "Endpoints of PID " + xd.PID.ToString() + ":";
+
+			groupBoxBacklight.Enabled = xd.XKControl.XKbacklight.Count > 0;
+			pattitrigger = true;
+			foreach (XKBacklight bl in xd.XKControl.XKbacklight)
+			{
+				if (bl.CID == 10000) checkBoxBank1.Checked = bl.LS == LedState.On;
+				if (bl.CID == 10001) checkBoxBank2.Checked = bl.LS == LedState.On;
+			}
+			pattitrigger = false;
+		}
+
+		#endregion
+
+		#region Device selection
+
+		/// <summary>
+		/// Shows the device in the editor: legends, macros from its script, layers, applications, mode, picture.
+		/// </summary>
+		private void SelectDevice(XKDevice xkd)
+		{
+			if (xd != null && xd != xkd)
+				xd.GUIOpen = false;
+			xd = xkd;
+			tempsingleton = xkd;
+			FormMain.selecteDevice = xkd;
+			if (xd == null)
+			{
+				IM.ClearGraphics();
+				IMFull.ClearGraphics();
+				IM.Image = null;
+				IMFull.Image = null;
+				dgwList.Rows.Clear();
+				UpdateUnitData();
+				UpdateScriptInfo();
+				this.Text = MW.APPNAME;
+				return;
+			}
+			xd.GUIOpen = true;
+			this.Text = MW.APPNAME + " - " + xd.DeviceName + " | ID: " + xd.UID.ToString();
+
+			InitKeySizes();
+			ClearOutLegends(-1);
+			ReadLegendFile("");
+
+			FormMain.InitializeMultiKeys(ref xd);
+			FormMain.InitializeRestrictedKeys(ref xd);
+			FormMain.InitializeKeyBlockers(ref xd);
+			LoadLayersAndApps();
+			LoadMacros_SW();
+			LoadMacros_HW_Script();
+
+			string mode = GetScriptMode(xd);
+			swModeToolStripMenuItem.Checked = mode != "Hardware";
+			hwResidentModeToolStripMenuItem.Checked = mode == "Hardware";
+			hwResidentModeToolStripMenuItem.Enabled = HWModeEnabled && xd.Type != (byte)HardwareType.Keypad;
+			SetGUIMode();
+			bool showselect = GetShowSelectMode(xd);
+			toolStripMenuItem2.Checked = showselect;
+			toolStripMenuItem3.Checked = !showselect;
+			RotatetoolStripMenuItem.Enabled = xd.Rotatable;
+
+			xd.Images.RemoveAll(p => p.StartsWith(AppDomain.CurrentDomain.BaseDirectory + "Images"));
+			LoadDeviceGUI(xd, true);
+			panelLabelView.AutoScrollMinSize = IMFull.Image.Size;
+			lastpressed.Clear();
+			UpdateUnitData();
+			UpdateScriptInfo();
+			HandleButtonsForListView();
+			ImageMapsRefresh();
+
+			if (xd.Type != (byte)HardwareType.Keypad && HWModeEnabled)
+			{
+				ReadDevice(false, false, false, false);
+				CompareHWMacrosForDifferences(true);
+			}
+		}
+
+		/// <summary>
+		/// guimode from the Mode menu and the selected layer.
+		/// </summary>
+		private void SetGUIMode()
+		{
+			bool deflayer = scope_active.layer == null || scope_active.layer.DisplayName == Scope.LayerDefault_SW.DisplayName;
+			if (hwResidentModeToolStripMenuItem.Checked)
+				guimode = deflayer ? GUIMode.hard_std : GUIMode.hard_layering;
+			else
+				guimode = deflayer ? GUIMode.soft_std : GUIMode.soft_layering;
+			toolStripStatusLabelMode.Text = hwResidentModeToolStripMenuItem.Checked ? "Hardware" : "Software";
+		}
+
+		private void LoadLayersAndApps()
+		{
+			layers = new List<Layer>();
+			layers.Add(Scope.LayerDefault_SW);
+			Layer layer2 = new Layer();
+			layer2.DisplayName = "Layer_2";
+			layer2.VarName = "Layer_2";
+			layers.Add(layer2);
+
+			apps = new List<App>();
+			apps.Add(Scope.AppDefault_SW);
+
+			foreach (string line in Util.SplitScrLines(xd.ScriptSource))
+			{
+				if (line.Contains(MW.MWTAG16))
+					LayerOfCheckLine(line);
+				if (line.Contains(MW.MWTAG15))
+					AppOfCheckLine(line);
+			}
+
+			comboBoxLayer.DataSource = null;
+			comboBoxLayer.DataSource = layers;
+			comboBoxLayer.SelectedIndex = 0;
+			comboBoxApp.DataSource = null;
+			comboBoxApp.DataSource = apps;
+			comboBoxApp.SelectedIndex = 0;
+			scope_active = new Scope(layers[0], apps[0]);
+		}
+
+		/// <summary>
+		/// The layer whose VarName (byVarName) or DisplayName is name; a new layer with both names when there is none.
+		/// </summary>
+		private Layer LayerByName(string name, bool byVarName)
+		{
+			foreach (Layer l in layers)
+			{
+				if ((byVarName ? l.VarName : l.DisplayName) == name)
+					return l;
+			}
+			Layer layer = new Layer();
+			layer.DisplayName = name;
+			layer.VarName = name;
+			layers.Add(layer);
+			return layer;
+		}
+
+		/// <summary>
+		/// The layer of a Layer Check line: "If|Else If &lt;VarName&gt; = 1 'Layer Check [MWTAG16]" gives that layer, "Else" the default one.
+		/// </summary>
+		private Layer LayerOfCheckLine(string line)
+		{
+			if (!line.Contains(" = 1 "))
+				return Scope.LayerDefault_SW;
+			string var = line.Substring(line.IndexOf("If ") + 3);
+			return LayerByName(var.Substring(0, var.IndexOf(" = 1")).Trim(), true);
+		}
+
+		/// <summary>
+		/// The application of an App Check line: "If|Else If AppName = \"&lt;process&gt;\" 'App Check [MWTAG15]" gives that application, "Else" the default one.
+		/// </summary>
+		private App AppOfCheckLine(string line)
+		{
+			if (!line.Contains("AppName = \""))
+				return Scope.AppDefault_SW;
+			return AppByProcessName(Regex.Match(line, "\"(?<InQuote>[^\"]*)\"").Groups[1].Value);
+		}
+
+		private App AppByProcessName(string processname)
+		{
+			foreach (App a in apps)
+			{
+				if (a.ProcessName == processname)
+					return a;
+			}
+			App app = new App();
+			app.ProcessName = processname;
+			app.DisplayName = processname;
+			apps.Add(app);
+			return app;
+		}
+
+		#endregion
+
+		#region Macros from the script
+
+		/// <summary>
+		/// Reads the software macros of every key from the script (Layer/App/State blocks with '&lt;desc&gt; ... '&lt;/desc&gt; elements).
+		/// </summary>
+		private void LoadMacros_SW()
+		{
+			if (xd == null) return;
+			List<string> lines = Util.SplitScrLines(xd.ScriptSource);
+			foreach (XKButton xkb in xd.XKControl.XKbutton)
+			{
+				xkb.MacroSW = new List<Macro>();
+				int start = -1, end = -1;
+				if (!MW.UpdateSectionIndexes(null, xd, lines, xkb.CID, ref start, ref end)) continue;
+
+				Layer layer = Scope.LayerDefault_SW;
+				App app = Scope.AppDefault_SW;
+				bool instate = false;
+				MacroState state = MacroState.Pressed;
+				string desc = null;
+				List<string> body = null;
+				for (int i = start + 1; i <= end && i < lines.Count; i++)
+				{
+					string s = lines[i].Trim();
+					if (s.Contains("[HWTAG")) continue;
+					if (s.Contains(MW.MWTAG16_))
+					{
+						layer = Scope.LayerDefault_SW;
+						continue;
+					}
+					if (s.Contains(MW.MWTAG16))
+					{
+						layer = LayerOfCheckLine(s);
+						continue;
+					}
+					if (s.Contains(MW.MWTAG15_))
+					{
+						app = Scope.AppDefault_SW;
+						continue;
+					}
+					if (s.Contains(MW.MWTAG15))
+					{
+						app = AppOfCheckLine(s);
+						continue;
+					}
+					if (s.Contains(MW.MWTAG10_11_))
+					{
+						instate = false;
+						continue;
+					}
+					if (s.Contains(MW.MWTAG10))
+					{
+						instate = true;
+						state = MacroState.Pressed;
+						continue;
+					}
+					if (s.Contains(MW.MWTAG11))
+					{
+						instate = true;
+						state = MacroState.Released;
+						continue;
+					}
+					if (instate)
+						ElementFromScriptLine(s, xkb, GUIMode.Software, layer, app, state, ref desc, ref body);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Reads the hardware macros of every key from the script (the commented [HWTAGn] block of each key) and their hex.
+		/// </summary>
+		private void LoadMacros_HW_Script()
+		{
+			if (xd == null) return;
+			List<string> lines = Util.SplitScrLines(xd.ScriptSource);
+			foreach (XKButton xkb in xd.XKControl.XKbutton)
+			{
+				xkb.MacroHW_scr = new List<Macro>();
+				int start = -1, end = -1;
+				if (!MW.UpdateSectionIndexes(null, xd, lines, xkb.CID, ref start, ref end)) continue;
+
+				Layer layer = null;
+				bool instate = false;
+				MacroState state = MacroState.Pressed;
+				string desc = null;
+				List<string> body = null;
+				for (int i = start + 1; i <= end && i < lines.Count; i++)
+				{
+					string s = lines[i].Trim();
+					if (s.Contains(MW.MWTAG10) || s.Contains(MW.MWTAG15) || s.Contains(MW.MWTAG16))
+						break;
+					if (s.Contains(MW.HWTAG1))
+					{
+						layer = LayerByName(s.Substring(0, s.IndexOf(MW.HWTAG1)).Trim(new char[] { ' ', '\t', '\'' }), false);
+						instate = false;
+						continue;
+					}
+					if (s.Contains(MW.HWTAG2) || s.Contains(MW.HWTAG3))
+					{
+						instate = layer != null;
+						state = s.Contains(MW.HWTAG2) ? MacroState.Pressed : MacroState.Released;
+						continue;
+					}
+					if (instate)
+						ElementFromScriptLine(s, xkb, GUIMode.Hardware, layer, Scope.AppDefault_SW, state, ref desc, ref body);
+				}
+
+				foreach (Macro m in xkb.MacroHW_scr)
+				{
+					string hex = "";
+					List<string> core = new List<string>();
+					int hexwrloc = 0;
+					foreach (MacroElement me in m.MacroElements)
+					{
+						FormCoreMacro(me, m.MacroState, ref core, false);
+						BuildMacroHex(me, core, ref hex, hexwrloc, core.Count());
+						hexwrloc = core.Count();
+					}
+					m.Hex = hex.Trim();
+				}
+			}
+		}
+
+		// one line of a macro block: '<desc> starts an element, its code lines follow, '</desc> adds it to the key's macro of that scope
+		private void ElementFromScriptLine(string s, XKButton xkb, GUIMode gm, Layer layer, App app, MacroState state, ref string desc, ref List<string> body)
+		{
+			if (s.StartsWith("'</") && body != null)
+			{
+				AddElementToScope(xkb, gm, layer, app, state, MacroElementFromScript(desc, body, gm == GUIMode.Hardware));
+				body = null;
+			}
+			else if (s.StartsWith("'<") && s.EndsWith(">"))
+			{
+				desc = s.Substring(2, s.Length - 3);
+				body = new List<string>();
+			}
+			else if (body != null)
+			{
+				body.Add(s);
+			}
+		}
+
+		// the element goes to the key's macro of that scope (gm: Software = MacroSW, Hardware = MacroHW_scr), a new one when missing
+		private void AddElementToScope(XKButton xkb, GUIMode gm, Layer layer, App app, MacroState state, MacroElement me)
+		{
+			Macro target = MW.GetMacroForScope(xkb, gm, app, layer, state);
+			if (target == null)
+			{
+				target = new Macro();
+				target.Layer = layer;
+				target.App = app;
+				target.MacroState = state;
+				target.Hex = "";
+				MW.GetMacroForScope(xkb, gm).Add(target);
+			}
+			target.MacroElements.Add(me);
+		}
+
+		/// <summary>
+		/// One macro element from its script tag and code lines (as FormCoreMacro writes them).
+		/// </summary>
+		private MacroElement MacroElementFromScript(string desc, List<string> body, bool hw)
+		{
+			MacroElement me = new MacroElement();
+			me.Description = desc;
+			me.Text = desc;
+			me.CustomMacro = new List<string>();
+			string code = body.Count == 1 ? body[0].TrimStart('\'') : "";
+			string inner = (desc.IndexOf('[') > -1 && desc.EndsWith("]")) ? desc.Substring(desc.IndexOf('[') + 1, desc.Length - desc.IndexOf('[') - 2) : desc;
+
+			if (desc.StartsWith("Keys[") && (code.StartsWith("MW3.sendScanCode(\"") || code.StartsWith("HW.sendScanCode(\"")))
+			{
+				me.isKeycaptureMacro = true;
+				me.Text = inner;
+				me.ScanCodes = new List<int[]>();
+				string codes = code.Substring(code.IndexOf('"') + 1);
+				codes = codes.Substring(0, codes.LastIndexOf('"'));
+				foreach (string kp in codes.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					string[] parts = kp.Split(':');
+					me.ScanCodes.Add(new int[] { Convert.ToInt32(parts[0]), Convert.ToInt32(parts[1]) });
+				}
+				return me;
+			}
+			if (!hw && desc.StartsWith("Text[") && code.StartsWith("MW3.sendUnicodeString(\"") && code.EndsWith("\")"))
+			{
+				me.isTextMacro = true;
+				me.Text = code.Substring(23, code.Length - 25);
+				return me;
+			}
+			if (!hw && desc.StartsWith("Shortcut[") && code.StartsWith("MW3.RunApp(") && code.EndsWith(")"))
+			{
+				me.isShortcutMacro = true;
+				Match m = Regex.Match(code, "^MW3\\.RunApp\\((?<first>\"[^\"]*\"|[^,]*),\"(?<second>[^\"]*)\"\\)$");
+				if (m.Success && m.Groups["second"].Value == "")
+				{
+					me.ShortcutPath = m.Groups["first"].Value.Trim('"');
+					me.Text = me.ShortcutPath;
+					return me;
+				}
+				if (m.Success)
+				{
+					me.WebBrowser = m.Groups["first"].Value;
+					me.URL = m.Groups["second"].Value;
+					me.ShortcutPath = me.URL;
+					me.Text = inner;
+					return me;
+				}
+				me.isShortcutMacro = false;
+			}
+			me.isFunctionMacro = true;
+			foreach (string line in body)
+			{
+				me.CustomMacro.Add(hw && !line.StartsWith("'") ? "'" + line : line);
+			}
+			return me;
+		}
+
+		#endregion
+
+		#region Hardware macros in the device
+
+		/// <summary>
+		/// Reads the hardware macros from the device memory into XKButton.MacroHW_dev.
+		/// toScript: also writes them into the script as the keys' hardware macros; confirm: tells the user when done;
+		/// blockers / largekeys: also take the device's key blockers / large keys into the script.
+		/// When backuphwmacros is set, the macros read are first saved as text beside the script (ScriptPath + "bk").
+		/// </summary>
+		private void ReadDevice(bool toScript, bool confirm, bool blockers, bool largekeys)
+		{
+			if (xd == null || xd.DevID < 0) return;
+			SortedList<int, List<string[]>> devmacros = ReadDeviceMacros();
+			if (devmacros == null) return;
+
+			StringBuilder backup = new StringBuilder();
+			int group = 0;
+			for (int k = 0; k < xd.XKControl.XKbutton.Count; k++)
+			{
+				XKButton xkb = xd.XKControl.XKbutton[k];
+				xkb.MacroHW_dev = new List<Macro>();
+				xkb.BlockedHW = false;
+				// a key without macros in the device has its hardware macros in the script rebuilt empty
+				if (!devmacros.ContainsKey(k)) devmacros.Add(k, new List<string[]>());
+				List<Macro> scrmacros = new List<Macro>();
+				foreach (string[] entry in devmacros[k])
+				{
+					Layer layer = LayerByName(entry[0], false);
+					MacroState state = entry[1] == "1" ? MacroState.Released : MacroState.Pressed;
+					bool blocker = false;
+					List<byte> largekey = new List<byte>();
+					List<string> lines = AddHWMacro_Pi3(entry[2], KeyState.None, false, ref blocker, ref largekey);
+					Macro m = new Macro();
+					m.Layer = layer;
+					m.App = Scope.AppDefault_SW;
+					m.MacroState = state;
+					m.Hex = entry[2];
+					foreach (string line in lines)
+					{
+						MacroElement me = new MacroElement();
+						me.Description = line;
+						me.Text = line;
+						m.MacroElements.Add(me);
+						backup.AppendLine(xkb.Name + "\t" + layer.DisplayName + "\t" + state.ToString() + "\t" + line);
+					}
+					xkb.MacroHW_dev.Add(m);
+					if (blocker) xkb.BlockedHW = true;
+					if (largekey.Count > 0 && string.IsNullOrEmpty(xkb.MultiKeyHW))
+					{
+						group++;
+						xkb.MultiKeyHW = "-m" + group.ToString() + "m-";
+						foreach (byte mate in largekey)
+						{
+							if (mate < xd.XKControl.XKbutton.Count && mate != k)
+								xd.XKControl.XKbutton[mate].MultiKeyHW = "-m" + group.ToString() + "-";
+						}
+					}
+
+					if (toScript)
+					{
+						bool blocker2 = false;
+						List<byte> largekey2 = new List<byte>();
+						List<string> scrlines = AddHWMacro_Pi3(entry[2], KeyState.None, true, ref blocker2, ref largekey2);
+						Macro ms = new Macro();
+						ms.Layer = layer;
+						ms.App = Scope.AppDefault_SW;
+						ms.MacroState = state;
+						ms.Hex = entry[2];
+						for (int i = 0; i + 2 < scrlines.Count; i += 3)
+						{
+							string desc = scrlines[i].Substring(1, scrlines[i].Length - 2);
+							ms.MacroElements.Add(MacroElementFromScript(desc, new List<string>() { scrlines[i + 1] }, true));
+						}
+						scrmacros.Add(ms);
+					}
+				}
+				if (toScript)
+				{
+					xkb.MacroHW_scr = scrmacros;
+					if (blockers) xkb.Blocked = xkb.BlockedHW;
+					ConstructScript(ref xkb);
+				}
+			}
+
+			if (toScript)
+			{
+				List<string> lines = Util.SplitScrLines(xd.ScriptSource);
+				foreach (XKButton xkb in xd.XKControl.XKbutton)
+				{
+					int index = lines.FindIndex(0, new stringMatcher("Case " + xkb.CID.ToString()).Match);
+					if (index < 0) continue;
+					if (blockers && !xkb.Blocked)
+						lines[index] = lines[index].Replace(" -blocked-", "").Replace("-blocked-", "");
+					if (largekeys)
+					{
+						lines[index] = Regex.Replace(lines[index], " ?-m[0-9]+m?-", "");
+						if (!string.IsNullOrEmpty(xkb.MultiKeyHW))
+							lines[index] = lines[index].TrimEnd() + " " + xkb.MultiKeyHW;
+					}
+				}
+				xd.ScriptSource = MW.ScriptLinesToString(lines);
+				LorvarioUpdateSelectedDevice(null, true);
+			}
+
+			if (backuphwmacros)
+			{
+				File.WriteAllText(xd.ScriptPath + "bk", backup.ToString(), Encoding.Unicode);
+				backuphwmacros = false;
+			}
+			blockersremoved = -1;
+			largekeyremoved = -1;
+			UpdateScriptInfo();
+			ImageMapsRefresh();
+			if (confirm)
+				MyMessageBox.ShowBox("The hardware macros were read from the device.", "Read Device", "", "", "", "&OK");
+		}
+
+		/// <summary>
+		/// The hardware macros in the device memory, by key index: { layer name, "0" press / "1" release, hex }.
+		/// PI3 firmware (Type 2), as FormMain.WriteDeviceBuffer_pi3 writes it: in the key map of each layer and state at scan code
+		/// the macro address / 16 (0 = none) of a record [length][bytes]. MW II firmware (Type 1): FormMain.WriteDeviceBuffer_mw2's packing.
+		/// </summary>
+		private SortedList<int, List<string[]>> ReadDeviceMacros()
+		{
+			SortedList<int, List<string[]>> result = new SortedList<int, List<string[]>>();
+			List<int> programmable = new List<int>();
+			for (int k = 0; k < xd.XKControl.XKbutton.Count; k++)
+			{
+				if (xd.XKControl.XKbutton[k].HWModeProgrammable)
+					programmable.Add(k);
+			}
+			if (programmable.Count == 0) return result;
+
+			if (xd.Type == 2)
+			{
+				int keymapstart = 0, layer2offset = 0;
+				byte[] buffer = FormMain.ReadDeviceBuffer_pi3(xd.DevID, ref keymapstart, ref layer2offset);
+				if (buffer == null) return null;
+				int maxScan = programmable.Max(k => xd.XKControl.XKbutton[k].ScanCode);
+				int layers = layer2offset > maxScan ? 2 : 1;
+				int mapSize = FormMain.PI3KeyMapSize(layer2offset, maxScan);
+				foreach (int k in programmable)
+				{
+					for (int map = 0; map < 2 * layers; map++)
+					{
+						int layer = map / 2, state = map % 2;	// in the order of the script: layer 1 press, release, layer 2 ...
+						int pointer = keymapstart + (state * layers + layer) * mapSize + xd.XKControl.XKbutton[k].ScanCode;
+						if (pointer >= buffer.Length || buffer[pointer] == 0) continue;
+						int address = buffer[pointer] << 4;
+						if (address >= buffer.Length) continue;
+						int length = buffer[address];
+						if (length == 0 || address + length >= buffer.Length) continue;
+						AddDeviceMacro(result, k, layer, state, buffer, address + 1, length);
+					}
+				}
+			}
+			else if (xd.Type == 1)
+			{
+				byte[] buffer = FormMain.ReadDeviceBuffer_mw2(xd.DevID);
+				if (buffer == null) return null;
+				int layerStride = (xd.XKControl.XKbutton[programmable[programmable.Count - 1]].ScanCode + 15) & 0xFF0;
+				if (layerStride < 80) layerStride = 80;
+				if (layerStride == 96) layerStride = 128;
+				foreach (int k in programmable)
+				{
+					for (int mwlayer = 0; mwlayer < 4; mwlayer++)
+					{
+						int pointer = xd.XKControl.XKbutton[k].ScanCode + mwlayer * layerStride;
+						if (pointer >= buffer.Length || buffer[pointer] == 0) continue;
+						int address = buffer[pointer] << 4;
+						if (address >= buffer.Length) continue;
+						int length = 0;
+						if (buffer[address] > 239)
+						{
+							length = 2;
+						}
+						else
+						{
+							while (address + length < buffer.Length && buffer[address + length] != 0)
+							{
+								if (buffer[address + length] == 236) length++;
+								length++;
+							}
+						}
+						AddDeviceMacro(result, k, mwlayer / 2, mwlayer % 2, buffer, address, Math.Min(length, buffer.Length - address));
+					}
+				}
+			}
+			return result;
+		}
+
+		private void AddDeviceMacro(SortedList<int, List<string[]>> result, int key, int layer, int state, byte[] buffer, int address, int length)
+		{
+			StringBuilder hex = new StringBuilder();
+			for (int i = 0; i < length; i++)
+			{
+				hex.Append(Util.BinToHex(buffer[address + i]));
+				hex.Append(' ');
+			}
+			if (!result.ContainsKey(key))
+				result.Add(key, new List<string[]>());
+			result[key].Add(new string[] { layer == 0 ? "Layer_1" : "Layer_2", state.ToString(), hex.ToString().Trim() });
+		}
+
+		/// <summary>
+		/// Flushes the key codes or function collected by AddHWMacro_Pi3 into its list: the display text, or for the
+		/// script the tagged code ('&lt;desc&gt;, HW.xxx(...), '&lt;/desc&gt;), and starts a new item.
+		/// </summary>
+		private void AddtoMacros(ref StringBuilder text, ref StringBuilder keyCodes, ref string execString, bool forScript, ref List<string> macros)
+		{
+			if (text != null && text.Length > 0)
+			{
+				string desc = text.ToString();
+				string code = execString;
+				if (keyCodes != null && keyCodes.Length > 0)
+				{
+					desc = "Keys[" + desc + "]";
+					code = "HW.sendScanCode(\"" + keyCodes.ToString().TrimEnd(',') + "\")";
+				}
+				if (forScript)
+				{
+					if (!string.IsNullOrEmpty(code))
+					{
+						macros.Add("<" + desc + ">");
+						macros.Add(code);
+						macros.Add("</" + desc + ">");
+					}
+				}
+				else
+				{
+					macros.Add(desc);
+				}
+			}
+			text = null;
+			keyCodes = null;
+			execString = null;
+		}
+
+		#endregion
+
+		#region Key drawing
+
+		private void InitKeySizes()
+		{
+			keynames = new List<string>() { "Standard Single", "Standard Wide", "Standard Tall", "Standard Quad", "NevWear Single", "NevWear Wide", "NevWear Tall", "NevWear Quad" };
+			keywidths = new List<string>() { "14", "33", "14", "33", "12.7", "31.75", "12.7", "31.75" };
+			keyheights = new List<string>() { "13", "13", "32", "32", "12.7", "12.7", "31.75", "31.75" };
+			lastkeyname = "";
+		}
+
+		/// <summary>
+		/// Region of a control on IM (zoomed picture): image coordinates scaled by ratio and moved by the picture's offset.
+		/// </summary>
+		private void DrawShape(List<ushort> coords, ushort cid, double ratio, double startX, double startY)
+		{
+			if (coords == null || coords.Count < 4) return;
+			IM.DeviceLayout.Add(new ButtonLayout() { CID = cid, PathData = ShapePath(coords, ratio, startX, startY) });
+		}
+
+		/// <summary>
+		/// Region of a control on IMFull (picture at its own size).
+		/// </summary>
+		private void DrawShape2(List<ushort> coords, ushort cid)
+		{
+			if (coords == null || coords.Count < 4) return;
+			IMFull.DeviceLayout.Add(new ButtonLayout() { CID = cid, PathData = ShapePath(coords, 1, 0, 0) });
+		}
+
+		// the image coordinates (x, y pairs) scaled by ratio and moved by startX, startY;
+		// two points: left-top and right-bottom of a rectangle; more: a polygon
+		private GraphicsPath ShapePath(List<ushort> coords, double ratio, double startX, double startY)
+		{
+			List<PointF> points = new List<PointF>();
+			for (int i = 0; i + 1 < coords.Count; i += 2)
+			{
+				points.Add(new PointF((float)(startX + coords[i] * ratio), (float)(startY + coords[i + 1] * ratio)));
+			}
+			GraphicsPath path = new GraphicsPath();
+			if (points.Count == 2)
+			{
+				path.AddRectangle(RectangleF.FromLTRB(Math.Min(points[0].X, points[1].X), Math.Min(points[0].Y, points[1].Y), Math.Max(points[0].X, points[1].X), Math.Max(points[0].Y, points[1].Y)));
+			}
+			else
+			{
+				path.AddPolygon(points.ToArray());
+			}
+			return path;
+		}
+
+		private void IM_RegionPaint(int cid, ref string controlType, ref SortedDictionary<string, string> imageLib, ref List<Macro> macroSW,
+			ref List<Macro> macroHW_scr, ref List<Macro> macroHW_dev, ref SortedList<int, bool> multikeys,
+			ref SortedList<int, bool> multikeysHW, ref bool ProgWndOpen, ref bool Pressed, ref bool Virtualbutton,
+			ref bool Selected, ref bool Restricted, ref bool Blocked, ref bool BlockedHW, ref string selectedLayer,
+			ref string selectedApp, ref int rotate, ref Legend legendinfo)
+		{
+			if (xd == null) return;
+			int index = xd.XKControl.XKbutton.FindIndex(b => b.CID == cid);
+			if (index < 0) return;
+			XKButton xkb = xd.XKControl.XKbutton[index];
+
+			controlType = "button";
+			if (xkb.ImagePaths != null) imageLib = xkb.ImagePaths;
+			if (xkb.MacroSW != null) macroSW = xkb.MacroSW;
+			if (xkb.MacroHW_scr != null) macroHW_scr = xkb.MacroHW_scr;
+			if (xkb.MacroHW_dev != null) macroHW_dev = xkb.MacroHW_dev;
+			FillMultiKeys(xkb.MultiKey, multikeys, false);
+			FillMultiKeys(xkb.MultiKeyHW, multikeysHW, true);
+			ProgWndOpen = xkb.ProgWndOpen;
+			Pressed = KeyShownPressed(xkb);
+			Virtualbutton = xkb.Virtual;
+			Selected = xkb.Selected && (GetShowSelectMode(xd) || ActiveView != TabView.labels);
+			Restricted = xkb.Restricted;
+			Blocked = xkb.Blocked;
+			BlockedHW = xkb.BlockedHW;
+			selectedLayer = scope_active.layer.DisplayName;
+			selectedApp = scope_active.app.ProcessName;
+			rotate = xd.RotationDegree;
+			if (panellabels != null && index < panellabels[0].labelexisits.Length)
+				legendinfo = LegendFromPanel(panellabels[0], index, xd.KeyCap);
+		}
+
+		// a key is shown pressed while the device reports it down
+		private static bool KeyShownPressed(XKButton xkb)
+		{
+			return xkb.Pressed || xkb.BS == MWLib.ButtonState.Down;
+		}
+
+		// cid -> is master, for the keys of the -mN- group of a multi key
+		private void FillMultiKeys(string multikey, SortedList<int, bool> keys, bool hw)
+		{
+			if (string.IsNullOrEmpty(multikey)) return;
+			Match m = Regex.Match(multikey, "-(m[0-9]+)");
+			if (!m.Success) return;
+			string group = m.Groups[1].Value;
+			foreach (XKButton b in xd.XKControl.XKbutton)
+			{
+				string mk = hw ? b.MultiKeyHW : b.MultiKey;
+				if (string.IsNullOrEmpty(mk)) continue;
+				if (Regex.IsMatch(mk, "-" + group + "m-"))
+					keys[b.CID] = true;
+				else if (Regex.IsMatch(mk, "-" + group + "-"))
+					keys[b.CID] = false;
+			}
+		}
+
+		/// <summary>
+		/// The legend of key i of a panel, as ImageMap draws and prints it.
+		/// </summary>
+		internal static Legend LegendFromPanel(PANEL_LABELS pl, int i, int keycap)
+		{
+			Legend l = new Legend();
+			l.LabelExists = pl.labelexisits[i];
+			l.ApplyImage = pl.applyimage[i];
+			l.Square = pl.square[i];
+			l.Stretch = pl.stretch[i];
+			l.KeyName = pl.keyname[i];
+			l.KeyCapType = keycap == 2 ? (int)KeyCapType.Nev : (int)KeyCapType.Standard;
+			l.KeyWidth = pl.keywidth[i];
+			l.KeyHeight = pl.keyheight[i];
+			l.BorderColor = pl.bordercolor[i];
+			l.BkgColor = pl.bkgcolor[i];
+			l.PenWidth = pl.penwidth[i];
+			l.Coverage = pl.coverage[i];
+			l.NumLines = pl.numlines[i];
+			for (int j = 0; j < 3; j++)
+			{
+				l.Lines[j] = pl.lines[j, i];
+				l.Fonts[j] = pl.fonts[j, i];
+				l.TextColors[j] = pl.textcolors[j, i];
+				l.Alignments[j] = pl.alignments[j, i];
+			}
+			l.RawImage = pl.rawimage[i];
+			return l;
+		}
+
+		private void IMFull_RegionMouseMove(int cid, ref string tooltipbody)
+		{
+			if (xd == null) return;
+			int index = xd.XKControl.XKbutton.FindIndex(b => b.CID == cid);
+			if (index < 0) return;
+			tooltipbody = xd.XKControl.XKbutton[index].Name;
+			if (panellabels == null) return;
+			if (panellabels[0].labelexisits[index])
+			{
+				string text = string.Join(" ", new string[] { panellabels[0].lines[0, index], panellabels[0].lines[1, index], panellabels[0].lines[2, index] }.Where(t => !string.IsNullOrEmpty(t)));
+				if (text != "")
+					tooltipbody += ": " + text;
+			}
+			tooltipbody += " (" + panellabels[0].keyname[index] + ")";
+		}
+
+		#endregion
+
+		#region Large keys
+
+		/// <summary>
+		/// The keys that make a large key with cid at its top left (cid first): 1 wide (right neighbour), 2 tall (key below), 3 quad.
+		/// </summary>
+		internal List<int> FindLargeKeyMates(ushort cid, int kind)
+		{
+			List<int> mates = new List<int>() { cid };
+			XKButton b = MW.GetXKButton(xd, cid);
+			if (b == null) return mates;
+			XKButton right = NeighbourKey(b, true);
+			XKButton below = NeighbourKey(b, false);
+			if ((kind == 1 || kind == 3) && right != null) mates.Add(right.CID);
+			if ((kind == 2 || kind == 3) && below != null) mates.Add(below.CID);
+			if (kind == 3 && right != null)
+			{
+				XKButton diag = NeighbourKey(right, false);
+				if (diag != null) mates.Add(diag.CID);
+			}
+			return mates;
+		}
+
+		// nearest key to the right (same row) or below (same column), from the key coordinates
+		private XKButton NeighbourKey(XKButton b, bool toright)
+		{
+			XKButton best = null;
+			int bestdist = int.MaxValue;
+			int cx = (b.Coordinates[0] + b.Coordinates[2]) / 2;
+			int cy = (b.Coordinates[1] + b.Coordinates[3]) / 2;
+			foreach (XKButton o in xd.XKControl.XKbutton)
+			{
+				if (o == b || o.Coordinates == null || o.Coordinates.Count < 4) continue;
+				int ox = (o.Coordinates[0] + o.Coordinates[2]) / 2;
+				int oy = (o.Coordinates[1] + o.Coordinates[3]) / 2;
+				int dist;
+				if (toright)
+				{
+					if (ox <= cx || Math.Abs(oy - cy) > (b.Coordinates[3] - b.Coordinates[1]) / 2) continue;
+					dist = ox - cx;
+				}
+				else
+				{
+					if (oy <= cy || Math.Abs(ox - cx) > (b.Coordinates[2] - b.Coordinates[0]) / 2) continue;
+					dist = oy - cy;
+				}
+				if (dist < bestdist)
+				{
+					bestdist = dist;
+					best = o;
+				}
+			}
+			return best;
+		}
+
+		private void ClearMultikeyFromScript(ref XKDevice xkd, ushort cid)
+		{
+			List<string> lines = Util.SplitScrLines(xkd.ScriptSource);
+			int index = lines.FindIndex(0, new stringMatcher("Case " + cid.ToString()).Match);
+			if (index < 0) return;
+			lines[index] = Regex.Replace(lines[index], " ?-m[0-9]+m?-", "");
+			xkd.ScriptSource = MW.ScriptLinesToString(lines);
+		}
+
+		#endregion
+
+		#region Macro list
+
+		private void HandleButtonsForListView()
+		{
+			if (xd == null) return;
+			listviewfilling = true;
+			dgwList.Rows.Clear();
+			if (dgwList.Columns.Count == 0)
+			{
+				dgwList.Columns.Add("Key", "Key");
+				dgwList.Columns.Add("Mode", "Mode");
+				dgwList.Columns.Add("Layer", "Layer");
+				dgwList.Columns.Add("Application", "Application");
+				dgwList.Columns.Add("Event", "Event");
+				dgwList.Columns.Add("Macro", "Macro");
+				dgwList.Columns["Macro"].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+				dgwList.Columns["Macro"].DefaultCellStyle.WrapMode = DataGridViewTriState.True;
+			}
+			int selectedrow = -1;
+			foreach (XKButton xkb in xd.XKControl.XKbutton)
+			{
+				int rows = 0;
+				List<Macro>[] lists = new List<Macro>[] { xkb.MacroSW, xkb.MacroHW_scr };
+				for (int t = 0; t < 2; t++)
+				{
+					if (lists[t] == null) continue;
+					foreach (Macro m in lists[t])
+					{
+						if (m.MacroElements.Count == 0) continue;
+						string text = string.Join(" ", m.MacroElements.Select(me => me.Description));
+						int r = dgwList.Rows.Add(xkb.Name, t == 0 ? "Software" : "Hardware", m.Layer.DisplayName, m.App.DisplayName,
+							m.MacroState == MacroState.Released ? "Release" : "Press", text);
+						dgwList.Rows[r].Tag = (int)xkb.CID;
+						if (xkb.Selected && selectedrow == -1) selectedrow = r;
+						rows++;
+					}
+				}
+				if (rows == 0)
+				{
+					int r = dgwList.Rows.Add(xkb.Name, "", "", "", "", "");
+					dgwList.Rows[r].Tag = (int)xkb.CID;
+					if (xkb.Selected && selectedrow == -1) selectedrow = r;
+				}
+			}
+			if (pattirow > -1 && pattirow < dgwList.Rows.Count)
+				selectedrow = pattirow;
+			if (selectedrow > -1)
+				dgwList.CurrentCell = dgwList.Rows[selectedrow].Cells[0];
+			else
+				dgwList.ClearSelection();
+			listviewfilling = false;
+		}
+
+		#endregion
+	}
 }
