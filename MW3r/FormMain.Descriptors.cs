@@ -84,19 +84,19 @@ namespace MW3r
 
         private void fsw_plugin_Changed(object sender, FileSystemEventArgs e)
         {
-            Plugins = PluginServices.FindPlugins(Path.Combine(MW.STARTDIR, "Plugins"));
+            Plugins = PluginServices.FindPlugins(Path.Combine(MW.STARTDIR, MW.PLUGIN_FOLDER));
         }
         private void fsw_plugin_Created(object sender, FileSystemEventArgs e)
         {
-            Plugins = PluginServices.FindPlugins(Path.Combine(MW.STARTDIR, "Plugins"));
+            Plugins = PluginServices.FindPlugins(Path.Combine(MW.STARTDIR, MW.PLUGIN_FOLDER));
         }
         private void fsw_plugin_Deleted(object sender, FileSystemEventArgs e)
         {
-            Plugins = PluginServices.FindPlugins(Path.Combine(MW.STARTDIR, "Plugins"));
+            Plugins = PluginServices.FindPlugins(Path.Combine(MW.STARTDIR, MW.PLUGIN_FOLDER));
         }
         private void fsw_plugin_Renamed(object sender, RenamedEventArgs e)
         {
-            Plugins = PluginServices.FindPlugins(Path.Combine(MW.STARTDIR, "Plugins"));
+            Plugins = PluginServices.FindPlugins(Path.Combine(MW.STARTDIR, MW.PLUGIN_FOLDER));
         }
         /// <summary>
         /// Pulls one device descriptor value from a RailDriver.  The device
@@ -289,7 +289,7 @@ namespace MW3r
             if(xkd.PID==210)
             {
                 tPIDexception = true;
-                bool exceptpattiftemp = PIEdevices[cDevID].callNever;
+                bool callNeverBefore = PIEdevices[cDevID].callNever;
                   PIEdevices[cDevID].callNever = true;
                 Int32 ret;
 
@@ -327,7 +327,7 @@ namespace MW3r
                     }
                     descErrVal = PIEdevices[cDevID].BlockingReadData(ref buf, 100);
                 }
-                PIEdevices[cDevID].callNever = exceptpattiftemp;
+                PIEdevices[cDevID].callNever = callNeverBefore;
 
                 if (timeoutcount <= 1000 && buf[12] == 210 && buf[14] != 53)
                 {
@@ -522,7 +522,7 @@ namespace MW3r
             }
 
             int cErrVal = PIEdevices[cDevID].BlockingReadData(ref cReportRead, 100);
-            bool tfloop = false;
+            bool timedOut = false;
 
             while ((cErrVal == 0) && (cReportRead[bMask[0]] != bMask[1]) || cErrVal == 304)
             {
@@ -532,7 +532,7 @@ namespace MW3r
                 if (cRetryCnt > 3000)       // Appx 300 seconds
                 {
                     cErrVal = PIEdevices[cDevID].ReadLast(ref cReportRead);
-                    tfloop = true;
+                    timedOut = true;
                     break;
                 }
                 cErrVal = PIEdevices[cDevID].BlockingReadData(ref cReportRead, 100);
@@ -547,7 +547,7 @@ namespace MW3r
                 }
                 return PIEHIDerror = -1;
             }
-            if (tfloop == true)
+            if (timedOut == true)
             {
                 if ((cReportWrite[0] == 0) && (cReportWrite[1] == 214))
                 {
@@ -655,7 +655,7 @@ namespace MW3r
 
             if (PIEHIDerror == 408)
             {
-                testme = "1 408";
+                uidReadError = "1 408";
                 if ((cReportWrite[0] == 0) && (cReportWrite[1] == 214))
                 {
                     PIEdevices[DevID].callNever = PIERetryFlag;
@@ -665,7 +665,7 @@ namespace MW3r
             }
 
             int cErrVal = PIEdevices[DevID].BlockingReadData(ref cReportRead, 100);
-            bool tfloop = false;
+            bool timedOut = false;
 
             while ((cErrVal == 0) && (cReportRead[bMask[0]] != bMask[1]) || cErrVal == 304)
             {
@@ -675,7 +675,7 @@ namespace MW3r
                 if (cRetryCnt > 3000)       // Appx 300 seconds
                 {
                     cErrVal = PIEdevices[DevID].ReadLast(ref cReportRead);
-                    tfloop = true;
+                    timedOut = true;
                     break;
                 }
                 cErrVal = PIEdevices[DevID].BlockingReadData(ref cReportRead, 100);
@@ -683,7 +683,7 @@ namespace MW3r
 
             if (cErrVal == 307)
             {
-                testme = "2 307";
+                uidReadError = "2 307";
                 if ((cReportWrite[0] == 0) && (cReportWrite[1] == 214))
                 {
                     PIEdevices[DevID].callNever = PIERetryFlag;
@@ -691,9 +691,9 @@ namespace MW3r
                 }
                 return -1;
             }
-            if (tfloop)
+            if (timedOut)
             {
-                testme = "3 timed out";
+                uidReadError = "3 timed out";
                 if ((cReportWrite[0] == 0) && (cReportWrite[1] == 214))
                 {
                     PIEdevices[DevID].callNever = PIERetryFlag;
@@ -706,7 +706,7 @@ namespace MW3r
 
             byte SizeMSB = 0;
             byte SizeLSB = 0;
-            int UnitIDByte = -1;
+            int versionByte = -1;
 
             bool foundMsbKeymapstart = false;
             bool foundlayer2offset = false;
@@ -730,12 +730,12 @@ namespace MW3r
                     cRV = cReportRead[device.input.generalData.unitID.Byte];
                 }
 
-                if (dscElem.Name == "Version") pattifversion = cReportRead[dscElem.Byte];
+                if (dscElem.Name == "Version") firmwareVersion = cReportRead[dscElem.Byte];
                 if (dscElem.Name == "Outsize") SizeMSB = cReportRead[dscElem.Byte];
                 if (dscElem.Name == "ReportSize") SizeLSB = cReportRead[dscElem.Byte];
                 if (dscElem.Name == "EepromSizeMSB") SizeMSB = cReportRead[dscElem.Byte];
                 if (dscElem.Name == "EepromSizeLSB") SizeLSB = cReportRead[dscElem.Byte];
-                if (dscElem.Name == "Version") UnitIDByte = cReportRead[dscElem.Byte];
+                if (dscElem.Name == "Version") versionByte = cReportRead[dscElem.Byte];
 
                 int SizeNumber = SizeMSB * 256 + SizeLSB;
                 if (SizeNumber == 65535)
@@ -748,7 +748,7 @@ namespace MW3r
                     foundlayer2offset = true;
             }
 
-            if (locking > -1 && UnitIDByte >= locking)
+            if (locking > -1 && versionByte >= locking)
             {
                 if ((byte)(cReportRead[PIEdevices[DevID].ReadLength - 1] & 0xF0) == 0xF0 && cReportRead[PIEdevices[DevID].ReadLength - 1] != 0xFF)
                 {

@@ -25,7 +25,7 @@ namespace MW3r
 
         public static string GetConfigPathFromScript(string scriptPath)
         {
-            string phr = "";
+            string configPath = "";
             if (!string.IsNullOrEmpty(scriptPath))
             {
                 StreamReader sr = null;
@@ -45,7 +45,7 @@ namespace MW3r
 
                 finally
                 {
-                    while (string.IsNullOrEmpty(phr))
+                    while (string.IsNullOrEmpty(configPath))
                     {
                         string line = sr.ReadLine();
                         if (!string.IsNullOrEmpty(line))
@@ -58,7 +58,7 @@ namespace MW3r
                                     string val = xmlrelpath.Groups[1].Value;
                                     if (!string.IsNullOrEmpty(val))
                                     {
-                                        phr = Path.Combine(MW.DEVDIRPATH, val);
+                                        configPath = Path.Combine(MW.DEVDIRPATH, val);
                                     }
                                 }
                             }
@@ -81,7 +81,7 @@ namespace MW3r
                     }
                 }
             }
-            return phr;
+            return configPath;
         }
 
         public static void SetNotifyIcon(MWIcons icontype)
@@ -183,7 +183,7 @@ namespace MW3r
             }
             if (message != "")
             {
-                ignoreMe = true;
+                flashingLED = true;
                 Flasher2 flashdev = new Flasher2(device, 3001, devID, false);
                 FlashLedTimer = new Timer(FlashLEDTimerEvent2, flashdev, 500, 300);
                 string val = UIDArbitrator.ShowArbitrator(this, devUID.ToString(), message, caption,
@@ -210,7 +210,7 @@ namespace MW3r
                 }
 
                 FlashLedTimer.Dispose();
-                ignoreMe = false;
+                flashingLED = false;
             }
             else
             {
@@ -263,12 +263,12 @@ namespace MW3r
             bool progSwitchState = false;
             while (!progSwitchState)
             {
-                int sawtooth = 0;
+                int readAttempts = 0;
                 int result = 1;
-                while (result != 0 && sawtooth <= 700)
+                while (result != 0 && readAttempts <= 700)
                 {
                     result = PIEdevices[DevID].ReadLast(ref inbuf);
-                    ++sawtooth;
+                    ++readAttempts;
                 }
                 foreach (Button btn in device.input.generalData.buttons)
                 {
@@ -280,9 +280,9 @@ namespace MW3r
                 }
                 if (!progSwitchState)
                 {
-                    if (!ignoreMe)
+                    if (!flashingLED)
                     {
-                        ignoreMe = true;
+                        flashingLED = true;
                         Flasher2 flashdev = new Flasher2(device, 3001, DevID, false);
                         FlashLedTimer = new Timer(FlashLEDTimerEvent2, flashdev, 500, 300);
                     }
@@ -293,7 +293,7 @@ namespace MW3r
             }
             // the program switch is ON!
             FlashLedTimer.Dispose();
-            ignoreMe = false;
+            flashingLED = false;
             return progSwitchState;
         }
 
@@ -304,24 +304,24 @@ namespace MW3r
         // this method is called when a new device is programmed. We need to switch the LED of the device on/off really fast
         private void FlashLEDTimerEvent2(object obj)
         {
-            if (ignoreMe)
+            if (flashingLED)
             {
-                Flasher2 release = (Flasher2)obj;
-                Device device = release.device;
+                Flasher2 flasher = (Flasher2)obj;
+                Device device = flasher.device;
                 // get the unit ID 'LED' byte and change it at once
-                foreach (ControlByte cb in ((OutputReportType)device.output.SetLed).ControlBytes)
+                foreach (ControlByte cb in device.output.SetLed.ControlBytes)
                 {
-                    if (cb.Cid == release.CID)
+                    if (cb.Cid == flasher.CID)
                     {
-                        if (release.state == true)
+                        if (flasher.state == true)
                         {
-                            SetLED(device, release.devID, release.CID, false);
-                            release.state = false;
+                            SetLED(device, flasher.devID, flasher.CID, false);
+                            flasher.state = false;
                         }
                         else
                         {
-                            SetLED(device, release.devID, release.CID, true);
-                            release.state = true;
+                            SetLED(device, flasher.devID, flasher.CID, true);
+                            flasher.state = true;
                         }
                     }
                 }
@@ -588,7 +588,7 @@ namespace MW3r
             }
             #endregion Strings
             #region LED
-            foreach (ControlByte cb in ((OutputReportType)device.output.SetLed).ControlBytes)
+            foreach (ControlByte cb in device.output.SetLed.ControlBytes)
             {
                 XKLed xkled = new XKLed();
                 xkled.CID = cb.Cid;
@@ -623,7 +623,7 @@ namespace MW3r
             }
             #endregion LED
             #region DigiOut
-            foreach (ControlByte cb in ((OutputReportType)device.output.SetDigOutput).ControlBytes)
+            foreach (ControlByte cb in device.output.SetDigOutput.ControlBytes)
             {
                 XKDigiOut xkdigiout = new XKDigiOut();
                 xkdigiout.CID = cb.Cid;
@@ -659,7 +659,7 @@ namespace MW3r
             }
             #endregion DigiOut
             #region Joystick
-            foreach (ControlByte cb in ((OutputReportType)device.output.SendJoy).ControlBytes)
+            foreach (ControlByte cb in device.output.SendJoy.ControlBytes)
             {
                 if (cb.Name.Contains("Button"))
                 {
@@ -698,7 +698,7 @@ namespace MW3r
             }
             #endregion Joystick
             #region Beeper
-            foreach (ControlByte cb in ((OutputReportType)device.output.BeepKeyPress).ControlBytes)
+            foreach (ControlByte cb in device.output.BeepKeyPress.ControlBytes)
             {
                 XKBeeper xkbeep = new XKBeeper();
                 xkbeep.CID = cb.Cid;
@@ -734,7 +734,7 @@ namespace MW3r
             #region Backlight
             if (xkd.Type == (byte)DevType.Pro1 || xkd.Type == (byte)DevType.Generic)
             {
-                foreach (ControlByte cb in ((OutputReportType)device.output.SetBacklight).ControlBytes)
+                foreach (ControlByte cb in device.output.SetBacklight.ControlBytes)
                 {
                     XKBacklight xkbckl = new XKBacklight();
                     xkbckl.CID = cb.Cid;
@@ -748,7 +748,7 @@ namespace MW3r
             }
             else if (xkd.Type == (byte)DevType.MK3)
             {
-                foreach (ControlByte cb in ((OutputReportType)device.output.SetBacklightP3).ControlBytes)
+                foreach (ControlByte cb in device.output.SetBacklightP3.ControlBytes)
                 {
                     XKBacklight xkbckl = new XKBacklight();
                     xkbckl.CID = cb.Cid;
@@ -762,7 +762,7 @@ namespace MW3r
             }
             #endregion Backlight
             #region LCD
-            foreach (ControlByte cb in ((OutputReportType)device.output.WriteLCD).ControlBytes)
+            foreach (ControlByte cb in device.output.WriteLCD.ControlBytes)
             {
                 XKLCD xklcd = new XKLCD();
                 xklcd.CID = cb.Cid;
@@ -850,9 +850,8 @@ namespace MW3r
             if (compileSuccess)
             {
                 SetNotifyIcon(MWIcons.DeviceLoaded);
-                IScript myScript = (IScript)Scripting.FindInterface(cr.CompiledAssembly, "IScript");
-                xkd.ScriptInterface = myScript;
-                xkd.ScriptInterface.Initialize((Interfaces.MW3)_formMain);
+                xkd.ScriptInterface = (IScript)Scripting.FindInterface(cr.CompiledAssembly, "IScript");
+                xkd.ScriptInterface.Initialize(_formMain);
                 if (scriptLoad)
                 {
                     xkd.ScriptInterface.ScriptLoad();
@@ -888,9 +887,8 @@ namespace MW3r
             if (cr.Errors.Count == 0)
             {
                 SetNotifyIcon(MWIcons.DeviceLoaded);
-                IScript myScript = (IScript)Scripting.FindInterface(cr.CompiledAssembly, "IScript");
-                xkd.ScriptInterface = myScript;
-                xkd.ScriptInterface.Initialize((Interfaces.MW3)_formMain);
+                xkd.ScriptInterface = (IScript)Scripting.FindInterface(cr.CompiledAssembly, "IScript");
+                xkd.ScriptInterface.Initialize(_formMain);
                 xkd.ScriptInterface.ScriptLoad();
                 xkd.ScriptSource = ScrSource;
                 return null;

@@ -102,11 +102,11 @@ namespace MW3r
 
 		private static int layer2offsetmsb;
 
-		private static int pattifversion;
+		private static int firmwareVersion;
 
-		private static string testme = "";
+		private static string uidReadError = "";
 
-		private bool ignoreMe;
+		private bool flashingLED;
 
 		private int openproginterface;
 
@@ -114,7 +114,7 @@ namespace MW3r
 
 		private int savedevicewasconverted;
 
-		private int pattifirstdevice;
+		private int firstDeviceMenuIndex;
 
 		private List<string> lastdevices = new List<string>();
 

@@ -451,7 +451,7 @@ namespace MW3r
 			}
 		}
 
-		private byte[] GetDevState2(XKDevice xkd)
+		private byte[] ReadDevState(XKDevice xkd)
 		{
 			if (xkd != null)
 			{
@@ -482,9 +482,9 @@ namespace MW3r
 			byte[] report = new byte[PIEdevices[xkdev.DevID].WriteLength];
 			report[0] = 2;
 			report[1] = 191;
-			uint position = 4060u;
+			uint position = MW.PACKED_MACROS_MAX_LEN;
 			int blockSize = 28;
-			while ((long)(ulong)position % (long)blockSize != 0)
+			while (position % blockSize != 0)
 			{
 				position++;
 			}
@@ -768,7 +768,7 @@ namespace MW3r
 						PackedMacros[MyMacroTable[key].scanCode + layer * layerStride] = PackedMacros[MyMacroTable[otherKey].scanCode + otherLayer * layerStride];
 						continue;
 					}
-					if (macroLen + address > 4060)
+					if (macroLen + address > MW.PACKED_MACROS_MAX_LEN)
 					{
 						return;
 					}

@@ -507,7 +507,7 @@ namespace MW3r
             banks.Add(bank1);
             banks.Add(bank2);
 
-            if (xkd.Type == 2)
+            if (xkd.Type == (byte)DevType.MK3)
             {
                 lookupData = LookupOutputReport(xkd, banks, OutputReport.LCD2FixedIntensity);
                 foreach (var lookup in lookupData)
@@ -533,7 +533,7 @@ namespace MW3r
             commandbytes.Add(incdec);
             commandbytes.Add(wrap);
 
-            if (xkd.Type == 2)
+            if (xkd.Type == (byte)DevType.MK3)
             {
                 lookupData = LookupOutputReport(xkd, commandbytes, OutputReport.LCD2IntensityIncDec);
                 foreach (var lookup in lookupData)
@@ -554,7 +554,7 @@ namespace MW3r
             SortedList<byte, byte> lookupData = new SortedList<byte, byte>();
             byte[] reportdata = new byte[PIEdevices[xkd.DevID].WriteLength];
 
-            if (xkd.Type == 2)
+            if (xkd.Type == (byte)DevType.MK3)
             {
                 lookupData = LookupOutputReport(xkd, null, OutputReport.ToggleBacklight);
                 foreach (var lookup in lookupData)
@@ -651,11 +651,11 @@ namespace MW3r
                 if (descriptor[0] != "No Device Connected")
                 {
                     mode = (DeviceMode)Enum.Parse(typeof(DeviceMode), descriptor[5], true);
-                    int pid = Convert.ToInt16(descriptor[4]);
+                    int devID = Convert.ToInt16(descriptor[4]);
                     int uid = Convert.ToInt16(descriptor[3]);
-                    int vid = Convert.ToInt16(descriptor[2]);
+                    int pid = Convert.ToInt16(descriptor[2]);
                     string name = descriptor[1];
-                    selecteDevice = MW.GetXKDevice(FormMain.XKdevices, vid, uid, pid); 
+                    selecteDevice = MW.GetXKDevice(FormMain.XKdevices, pid, uid, devID); 
                     
                     if (DeviceLocked(selecteDevice))
                         return;
@@ -689,13 +689,13 @@ namespace MW3r
         {
             if (MyMessageBox.ShowBox("Must convert hardware mode device before editing.  Do you wish to convert device?", "MacroWorks 3.1", "", "", "&Yes", "&No") == "3")
             {
-                if (thisdevice.Type == 2)
+                if (thisdevice.Type == (byte)DevType.MK3)
                 {
                     List<string> strings = new List<string>();
                     string thispid = thisdevice.PID.ToString();
                     List<int> pids = new List<int>();
 
-                    if (thisdevice.PID == 1027 || thisdevice.PID == 1029 || thisdevice.PID == 1028)
+                    if (thisdevice.PID == (int)DevPID.P1 || thisdevice.PID == (int)DevPID.P3 || thisdevice.PID == (int)DevPID.P2)
                     {
                         if (thisdevice.FVersion < 0x25)
                         {
@@ -771,7 +771,7 @@ namespace MW3r
                             }
                         }
                         var reportdata = new byte[PIEdevices[thisdevice.DevID].WriteLength];
-                        reportdata[1] = 0xCC;
+                        reportdata[1] = (byte)MW.HWDataID.conv;
                         reportdata[2] = (byte)pidindex;
 
                         lastdevices.Clear();
@@ -795,7 +795,7 @@ namespace MW3r
                         return false;
                     }
                 }
-                else if (thisdevice.Type == 1)
+                else if (thisdevice.Type == (byte)DevType.Pro1)
                 {
                     if (MyMessageBox.ShowBox("Move program switch up, red dot showing.  After conversion wait for beeps.", "Change PID & Endpoints", "", "", "&OK", "&Cancel") == "3")
                     {
@@ -898,7 +898,7 @@ namespace MW3r
                     contextMenuStripSysTray.Items.Insert(index + 1, tsi);
                 }
 
-                pattifirstdevice = index + 1;
+                firstDeviceMenuIndex = index + 1;
 
                 if (lastdevices.Count > 0)
                 {
@@ -997,7 +997,7 @@ namespace MW3r
                 }
             }
         }
-        public static void LorvarioSetLED(XKDevice xkd, int CID, byte state)
+        public static void SetLEDBits(XKDevice xkd, int CID, byte state)
         {
             if (xkd.DevID >= 0)
             {
@@ -1043,7 +1043,7 @@ namespace MW3r
                 }
             }
         }
-        public static void LorvarioCleanupIcon()
+        public static void CleanupIcon()
         {
              _formMain.sysTrayIcon.Dispose();
         }
@@ -1105,7 +1105,7 @@ namespace MW3r
                 }
 
                 SortedList < byte, byte > cmds;
-                if (xkd.Type == 2)
+                if (xkd.Type == (byte)DevType.MK3)
                 {
                     cmds = LookupOutputReport(xkd, ledtolight, OutputReport.GreenLED);
                     cmds.Add(3, state);
@@ -1164,7 +1164,7 @@ namespace MW3r
                 }
 
                 SortedList<byte, byte> cmds;
-                if (xkd.Type == 2)
+                if (xkd.Type == (byte)DevType.MK3)
                 {
                     cmds = LookupOutputReport(xkd, ledtolight, OutputReport.RedLED);
                     cmds.Add(3, state);

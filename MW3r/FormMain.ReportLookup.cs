@@ -52,8 +52,7 @@ namespace MW3r
                         }
                         else
                         {
-                            byte tmp = (byte)(LookupOutput[Byte] + Value);
-                            LookupOutput[Byte] = tmp;
+                            LookupOutput[Byte] = (byte)(LookupOutput[Byte] + Value);
                         }
                     }
                 }
@@ -72,8 +71,7 @@ namespace MW3r
                         }
                         else
                         {
-                            byte tmp = (byte)(LookupOutput[Byte] + Value);
-                            LookupOutput[Byte] = tmp;
+                            LookupOutput[Byte] = (byte)(LookupOutput[Byte] + Value);
                         }
                     }
                 }
@@ -209,8 +207,7 @@ namespace MW3r
                         }
                         else
                         {
-                            byte tmp = (byte)(LookupOutput[Byte] + Val);
-                            LookupOutput[Byte] = tmp;
+                            LookupOutput[Byte] = (byte)(LookupOutput[Byte] + Val);
                         }
                     }
                 }
@@ -619,10 +616,10 @@ namespace MW3r
             {
                 if (Regex.IsMatch(s, "-restricted-"))
                 {
-                    int hMacroWorks3r = s.IndexOf("Case ");
-                    if (hMacroWorks3r >= 0)
+                    int caseIndex = s.IndexOf("Case ");
+                    if (caseIndex >= 0)
                     {
-                        int ctrlcode = Convert.ToInt16(s.Substring(hMacroWorks3r + 5, 4));
+                        int ctrlcode = Convert.ToInt16(s.Substring(caseIndex + 5, 4));
                         XKButton xkb = MW.GetXKButton(xkd, (ushort)ctrlcode);
                         if (xkb != null)
                         {
@@ -647,10 +644,10 @@ namespace MW3r
             {
                 if (Regex.IsMatch(s, "-blocked-"))
                 {
-                    int hMacroWorks3r = s.IndexOf("Case ");
-                    if (hMacroWorks3r >= 0)
+                    int caseIndex = s.IndexOf("Case ");
+                    if (caseIndex >= 0)
                     {
-                        int ctrlcode = Convert.ToInt16(s.Substring(hMacroWorks3r + 5, 4));
+                        int ctrlcode = Convert.ToInt16(s.Substring(caseIndex + 5, 4));
                         XKButton xkb = MW.GetXKButton(xkd, (ushort)ctrlcode);
                         if (xkb != null)
                         {
@@ -733,7 +730,7 @@ namespace MW3r
                 data = new byte[PIEdevices[xkd.DevID].ReadLength];
 
             //API 3.00 uses FeatureReport
-            if (xkd.Type == 1 || xkd.Type == 0)
+            if (xkd.Type == (byte)DevType.Pro1 || xkd.Type == (byte)DevType.Generic)
             {
                 if (xkd.DevID >= 0)
                 {
@@ -767,7 +764,7 @@ namespace MW3r
             }
 
             //API 3.30 uses Feature Query
-            if (xkd.Type == 2)
+            if (xkd.Type == (byte)DevType.MK3)
             {
                 result = GetDeviceDescriptor(xkd, "UnitID");
             }
@@ -789,14 +786,14 @@ namespace MW3r
         {
             //这是模仿PC键盘输出的Output Report （Boardwork Reflector独有的）
 
-            var Control_LED = new byte[PIEdevices[devID].WriteLength];
+            var kbReport = new byte[PIEdevices[devID].WriteLength];
             foreach (KeyValuePair<byte, byte> b in LookupOutputReport(pid, HIDcodes, modifier, OutputReport.ReflectorKB))
             {
-                Control_LED[b.Key] = b.Value;
+                kbReport[b.Key] = b.Value;
             }
 
             int rc = 404;
-            while (rc == 404) rc = PIEdevices[devID].WriteData(Control_LED);
+            while (rc == 404) rc = PIEdevices[devID].WriteData(kbReport);
         }
     }
 }

@@ -306,7 +306,7 @@ namespace MW3r
 
 		byte[] Interfaces.MW3.GetDevState(int[] DevInfo)
 		{
-			return GetDevState2(GetScriptDevice(DevInfo));
+			return ReadDevState(GetScriptDevice(DevInfo));
 		}
 
 		int Interfaces.MW3.WriteDeviceData(int[] DevInfo, byte[] Data)

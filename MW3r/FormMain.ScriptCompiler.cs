@@ -61,8 +61,7 @@ namespace MW3r
 					if (diagnostic.Severity == DiagnosticSeverity.Error)
 					{
 						FileLinePositionSpan span = diagnostic.Location.GetLineSpan();
-						CompilerError error = new CompilerError("", span.StartLinePosition.Line + 1, span.StartLinePosition.Character + 1, diagnostic.Id, diagnostic.GetMessage());
-						results.Errors.Add(error);
+						results.Errors.Add(new CompilerError("", span.StartLinePosition.Line + 1, span.StartLinePosition.Character + 1, diagnostic.Id, diagnostic.GetMessage()));
 					}
 				}
 				if (emitResult.Success)

@@ -157,7 +157,7 @@ namespace MW3r
 			fileSystemWatcher1.Filter = "launch.ini";
 			LoadIcons();
 			fsw_plugin.Path = Directory.CreateDirectory(Path.Combine(MW.STARTDIR, MW.PLUGIN_FOLDER)).FullName;
-			Plugins = PluginServices.FindPlugins(Path.Combine(MW.STARTDIR, "Plugins"));
+			Plugins = PluginServices.FindPlugins(Path.Combine(MW.STARTDIR, MW.PLUGIN_FOLDER));
 			OSKeyboardRepeatData = GetOSKeyboardRepeatData();
 			AppInfoDisplay();
 			ErrorLog.LogFilePath = MW.ERRORLOG;
@@ -242,7 +242,7 @@ namespace MW3r
 		private int[] GetOSKeyboardRepeatData()
 		{
 			int[] repeatData = new int[2];
-			int repeatInterval = (int)(1000.0 / (2.5 + (double)MWLib.WinKeyboardSettings.GetSysKeyboardRepeatRate() * 0.887));
+			int repeatInterval = (int)(1000.0 / (2.5 + MWLib.WinKeyboardSettings.GetSysKeyboardRepeatRate() * 0.887));
 			int delay = (int)(250L * (MWLib.WinKeyboardSettings.GetSysKeyboardDelay() + 1L));
 			repeatData[0] = delay;
 			repeatData[1] = repeatInterval;
@@ -287,7 +287,7 @@ namespace MW3r
 			string deviceName = MW.GetDeviceName((int)sender);
 			if (!string.IsNullOrEmpty(deviceName))
 			{
-				DeviceUpdate2(deviceName, plugged: true);
+				NotifyDevicePlugged(deviceName, plugged: true);
 				ClearDeviceNames();
 				List<int[]> knownDevices = new List<int[]>();
 				for (int i = 0; i < XKdevices.Count(); i++)
@@ -402,7 +402,7 @@ namespace MW3r
 			string deviceName = MW.GetDeviceName(productID);
 			if (!string.IsNullOrEmpty(deviceName))
 			{
-				DeviceUpdate2(deviceName, plugged: false);
+				NotifyDevicePlugged(deviceName, plugged: false);
 				for (int i = XKdevices.Count() - 1; i >= 0; i--)
 				{
 					if (XKdevices[i].PID != productID || !XKdevices[i].Online || GetUnitID(XKdevices[i]) != -1)
@@ -456,7 +456,7 @@ namespace MW3r
 			}
 		}
 
-		private void DeviceUpdate2(string devname, bool plugged)
+		private void NotifyDevicePlugged(string devname, bool plugged)
 		{
 			if (!plugged)
 			{
@@ -767,7 +767,7 @@ namespace MW3r
 						else
 						{
 							SystemSounds.Beep.Play();
-							System.Exception exp = new System.Exception("Unable to Read Unit ID :" + testme);
+							System.Exception exp = new System.Exception("Unable to Read Unit ID :" + uidReadError);
 							ErrorLog.ErrorRoutine("1", exp, true);
 							if (ControlLib.MyMessageBox.ShowBox("Device with PID: " + PID.ToString() + " not responding.  Please unplug and replug device.", "Unable to Read Unit ID", "", "", "", "&OK") == "4")
 							{
@@ -837,7 +837,7 @@ namespace MW3r
 				newDevice.DeviceFolderPath = devicePath;
 				newDevice.PID = PID;
 				newDevice.UID = unitID;
-				newDevice.FVersion = pattifversion;
+				newDevice.FVersion = firmwareVersion;
 				newDevice.DevID = DevID;
 				newDevice.Online = true;
 				newDevice.ScriptPath = scriptPath;

@@ -48,6 +48,6 @@ namespace MW3r
         [OperationContract]
         Int32 GetDeviceDescriptor(XKDevice xkd, string DescName);
         [OperationContract]
-        void LorvarioConvertMW3Scripts(MWLib.XKDevice xkd);
+        void ConvertMW3Scripts(MWLib.XKDevice xkd);
     }
 }

@@ -42,7 +42,7 @@ namespace MW3r
             return FormMain.GetDevicesFromSysTray();
         }
 
-        public void LorvarioConvertMW3Scripts(MWLib.XKDevice xkd)
+        public void ConvertMW3Scripts(MWLib.XKDevice xkd)
         {
             ScrConvert.ConvertMW30Script(ref xkd);
         }
@@ -139,27 +139,23 @@ namespace MW3r
         }
         public Int32 WriteDeviceDatas(XKDevice xkd, List<byte> Wdata)
         {
-            XKDevice device = MW.GetXKDevice(FormMain.XKdevices, xkd.PID, xkd.UID, xkd.DevID);      
-      
-            return FormMain.WriteDeviceData(device, Wdata);
+            return FormMain.WriteDeviceData(MW.GetXKDevice(FormMain.XKdevices, xkd.PID, xkd.UID, xkd.DevID), Wdata);
         }
 
         public void PSetLED(XKDevice xkd, int CID, byte state)
         {
             XKDevice device = MW.GetXKDevice(FormMain.XKdevices, xkd.PID, xkd.UID, xkd.DevID);
             if (device != null)
-                FormMain.LorvarioSetLED(device, CID, state);
+                FormMain.SetLEDBits(device, CID, state);
         }
         public void PCleanupIcon()
         {
-            FormMain.LorvarioCleanupIcon();
+            FormMain.CleanupIcon();
         }
 
         public List<int> GetDeviceDescriptors(XKDevice xkd, List<string> DescNames)
         {
-            XKDevice device = MW.GetXKDevice(FormMain.XKdevices, xkd.PID, xkd.UID, xkd.DevID);
-
-            return FormMain.GetDeviceDescriptor(device, DescNames);
+            return FormMain.GetDeviceDescriptor(MW.GetXKDevice(FormMain.XKdevices, xkd.PID, xkd.UID, xkd.DevID), DescNames);
         }
         public void GetAppSettings(ref string fontFamily, ref string ErrorLog, ref bool HWModeEnabled, ref bool WizardsEnabled, ref bool AdvEditorEnabled)
         {
@@ -173,9 +169,7 @@ namespace MW3r
         }
         public Int32 GetDeviceDescriptor(XKDevice xkd, string DescName)
         {
-            XKDevice device = MW.GetXKDevice(FormMain.XKdevices, xkd.PID, xkd.UID, xkd.DevID);
-
-            return FormMain.GetDeviceDescriptor(device, DescName);
+            return FormMain.GetDeviceDescriptor(MW.GetXKDevice(FormMain.XKdevices, xkd.PID, xkd.UID, xkd.DevID), DescName);
         }
     }
 }

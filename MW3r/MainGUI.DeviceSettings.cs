@@ -675,12 +675,12 @@ namespace MW3r
                 if (Tobj.state == 1)
                 {
                     Tobj.state = 0;
-                    FormMain.LorvarioSetLED(xdev, 3001, Convert.ToByte(0));
+                    FormMain.SetLEDBits(xdev, 3001, Convert.ToByte(0));
                 }
                 else
                 {
                     Tobj.state = 1;
-                    FormMain.LorvarioSetLED(xdev, 3001, Convert.ToByte(1));
+                    FormMain.SetLEDBits(xdev, 3001, Convert.ToByte(1));
                 }
             }
             else

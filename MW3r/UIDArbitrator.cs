@@ -312,10 +312,10 @@ namespace MW3r
     					// 1) Check to see if the device interface is a HID device interface                   
     					if (OnDeviceArrived != null)
     					{                            
-                            int devType = Marshal.ReadInt32((IntPtr)m.LParam, 4);
+                            int devType = Marshal.ReadInt32(m.LParam, 4);
     						if (devType == usb.DBT_DEVTYP_DEVICEINTERFACE)
         					{
-    							DEV_BROADCAST_DEVICEINTERFACE devInterface = (DEV_BROADCAST_DEVICEINTERFACE)Marshal.PtrToStructure((System.IntPtr)m.LParam, typeof(DEV_BROADCAST_DEVICEINTERFACE));    							
+    							DEV_BROADCAST_DEVICEINTERFACE devInterface = (DEV_BROADCAST_DEVICEINTERFACE)Marshal.PtrToStructure(m.LParam, typeof(DEV_BROADCAST_DEVICEINTERFACE));    							
     							// 2) Check to see if the interface is a HID device
     							string device_name = devInterface.dbcc_name1.ToLower();
                                 if (device_name.Contains("vid_05f3") && !(device_name.Contains("mi_01") || device_name.Contains("mi_02") || device_name.Contains("mi_03")))
@@ -331,10 +331,10 @@ namespace MW3r
      	            case 0x8004: //DBT_DEVICEREMOVECOMPLETE
      	                if (OnDeviceRemoved != null)
                             {
-                            int devType = Marshal.ReadInt32((IntPtr)m.LParam, 4);
+                            int devType = Marshal.ReadInt32(m.LParam, 4);
                             if (devType == usb.DBT_DEVTYP_DEVICEINTERFACE)
                             {
-                                DEV_BROADCAST_DEVICEINTERFACE devInterface = (DEV_BROADCAST_DEVICEINTERFACE)Marshal.PtrToStructure((System.IntPtr)m.LParam, typeof(DEV_BROADCAST_DEVICEINTERFACE));
+                                DEV_BROADCAST_DEVICEINTERFACE devInterface = (DEV_BROADCAST_DEVICEINTERFACE)Marshal.PtrToStructure(m.LParam, typeof(DEV_BROADCAST_DEVICEINTERFACE));
                                 string device_name = devInterface.dbcc_name1.ToLower();
                                 if (device_name.Contains("vid_05f3") && !(device_name.Contains("mi_01") || device_name.Contains("mi_02") || device_name.Contains("mi_03")))
                                 {

@@ -197,15 +197,15 @@ namespace MacroWorks.Tests
 		}
 
 		[Fact]
-		public void Runtime_SetLEDWritesTheIndexedLEDReportAndLorvarioSetLEDTheBitsOfAllLitLEDs()
+		public void Runtime_SetLEDWritesTheIndexedLEDReportAndSetLEDBitsTheBitsOfAllLitLEDs()
 		{
 			int[] myDevice = { 1029, -1, 3 };
 			((Interfaces.MW3)fx.Form).SetLED(myDevice, 3001, 1);
 			Assert.StartsWith("0 00 B3 06 01 00 ", Output("00 B3").Last());
 			// green stays lit: red on gives bits 6 and 7, green off then bit 7 alone
-			FormMain.LorvarioSetLED(XK24, 3002, 1);
+			FormMain.SetLEDBits(XK24, 3002, 1);
 			Assert.StartsWith("0 00 BA C0 00 ", Output("00 BA").Last());
-			FormMain.LorvarioSetLED(XK24, 3001, 0);
+			FormMain.SetLEDBits(XK24, 3001, 0);
 			Assert.StartsWith("0 00 BA 80 00 ", Output("00 BA").Last());
 		}
 	}
