@@ -19,12 +19,12 @@ namespace MW3r
 	{
 		public static LegendMaker _lm = null;
 
-		public string myscriptsdir = "";
+		public string scriptPath = "";
 		public string PID = "";
 		public string UID = "";
 		public int maxkeys = 0;
 		public int keycaptype = 0;
-		public bool firsttime = false;
+		public bool ignoreNextSizeChange = false;
 
 		private static readonly ContentAlignment[] alignments = new ContentAlignment[] { ContentAlignment.TopLeft, ContentAlignment.TopCenter, ContentAlignment.TopRight, ContentAlignment.MiddleLeft, ContentAlignment.MiddleCenter, ContentAlignment.MiddleRight, ContentAlignment.BottomLeft, ContentAlignment.BottomCenter, ContentAlignment.BottomRight };
 		private static readonly int[] borderwidths = new int[] { 0, 12, 25, 50 };
@@ -151,9 +151,9 @@ namespace MW3r
 
 		private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			if (firsttime)
+			if (ignoreNextSizeChange)
 			{
-				firsttime = false;
+				ignoreNextSizeChange = false;
 				return;
 			}
 			int i = comboBox1.SelectedIndex;
@@ -303,7 +303,7 @@ namespace MW3r
 			gui.lastselectedfont = cur.fonts[0, 0];
 			gui.lastselectedfontcolor = cur.textcolors[0, 0];
 
-			gui.WriteLegendFile(MainGUI.LegendFileOfScript(myscriptsdir));
+			gui.WriteLegendFile(MainGUI.LegendFileOfScript(scriptPath));
 			gui.ImageMapsRefresh();
 			this.DialogResult = DialogResult.OK;
 		}

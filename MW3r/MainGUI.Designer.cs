@@ -261,7 +261,7 @@ namespace MW3r {
 			// 
 			resources.ApplyResources(this.AssignScrtoolStripMenuItem, "AssignScrtoolStripMenuItem");
 			this.AssignScrtoolStripMenuItem.Name = "AssignScrtoolStripMenuItem";
-			this.AssignScrtoolStripMenuItem.Click += new System.EventHandler(this.AppytoolStripMenuItem_Click);
+			this.AssignScrtoolStripMenuItem.Click += new System.EventHandler(this.AssignScrtoolStripMenuItem_Click);
 			// 
 			// toolStripSeparator9
 			// 
@@ -689,7 +689,7 @@ namespace MW3r {
 			// 
 			this.ScrCodeToolStripMenuItem.Name = "ScrCodeToolStripMenuItem";
 			resources.ApplyResources(this.ScrCodeToolStripMenuItem, "ScrCodeToolStripMenuItem");
-			this.ScrCodeToolStripMenuItem.Click += new System.EventHandler(this.advancedToolStripMenuItem_Click);
+			this.ScrCodeToolStripMenuItem.Click += new System.EventHandler(this.ScrCodeToolStripMenuItem_Click);
 			// 
 			// toolStripSeparator8
 			// 
@@ -956,7 +956,7 @@ namespace MW3r {
 			this.numericUpDownBank2.Maximum = new decimal(new int[] { 255, 0, 0, 0 });
 			this.numericUpDownBank2.Name = "numericUpDownBank2";
 			this.numericUpDownBank2.Value = new decimal(new int[] { 255, 0, 0, 0 });
-			this.numericUpDownBank2.ValueChanged += new System.EventHandler(this.numericUpDownBank1_ValueChanged);
+			this.numericUpDownBank2.ValueChanged += new System.EventHandler(this.numericUpDownBank_ValueChanged);
 			// 
 			// numericUpDownBank1
 			// 
@@ -964,7 +964,7 @@ namespace MW3r {
 			this.numericUpDownBank1.Maximum = new decimal(new int[] { 255, 0, 0, 0 });
 			this.numericUpDownBank1.Name = "numericUpDownBank1";
 			this.numericUpDownBank1.Value = new decimal(new int[] { 255, 0, 0, 0 });
-			this.numericUpDownBank1.ValueChanged += new System.EventHandler(this.numericUpDownBank1_ValueChanged);
+			this.numericUpDownBank1.ValueChanged += new System.EventHandler(this.numericUpDownBank_ValueChanged);
 			// 
 			// labelBank2
 			// 
@@ -1382,12 +1382,12 @@ namespace MW3r {
 			this.Controls.Add(this.menuStripTop);
 			this.DoubleBuffered = true;
 			this.Name = "MainGUI";
-			this.Activated += new System.EventHandler(this.FormMain_Activated);
-			this.Deactivate += new System.EventHandler(this.FormMain_Deactivate);
-			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormMain_FormClosing);
+			this.Activated += new System.EventHandler(this.MainGUI_Activated);
+			this.Deactivate += new System.EventHandler(this.MainGUI_Deactivate);
+			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainGUI_FormClosing);
 			this.Load += new System.EventHandler(this.MainGUI_Load);
 			this.Shown += new System.EventHandler(this.MainGUI_Shown);
-			this.SizeChanged += new System.EventHandler(this.FormMain_SizeChanged);
+			this.SizeChanged += new System.EventHandler(this.MainGUI_SizeChanged);
 			this.menuStripTop.ResumeLayout(false);
 			this.menuStripTop.PerformLayout();
 			this.tabControlDevice.ResumeLayout(false);

@@ -60,7 +60,7 @@ namespace MW3r
                     xd.ScriptSource = tmpbuffer;
                     tagindex2 = tagindex2 + 1;
                 }
-                LorvarioUpdateSelectedDevice(null, true);
+                UpdateSelectedDevice(null, true);
                 UpdateScriptInfo();
             }
         }
@@ -94,7 +94,7 @@ namespace MW3r
                         string tmpbuffer = "";
                         MW.ScriptLinesToString(Lines, ref tmpbuffer);
                         xd.ScriptSource = tmpbuffer;
-                        LorvarioUpdateSelectedDevice(null, true);
+                        UpdateSelectedDevice(null, true);
                         UpdateScriptInfo();
                     }
                 }
@@ -104,7 +104,7 @@ namespace MW3r
                     string tmpbuffer = "";
                     MW.ScriptLinesToString(Lines, ref tmpbuffer);
                     xd.ScriptSource = tmpbuffer;
-                    LorvarioUpdateSelectedDevice(null, true);
+                    UpdateSelectedDevice(null, true);
                     UpdateScriptInfo();
                 }
             }
@@ -179,7 +179,7 @@ namespace MW3r
                 string tmpbuffer = "";
                 MW.ScriptLinesToString(Lines, ref tmpbuffer);
                 xd.ScriptSource = tmpbuffer;
-                LorvarioUpdateSelectedDevice(null, true);
+                UpdateSelectedDevice(null, true);
                 UpdateScriptInfo();
                 return;
             }
@@ -337,7 +337,7 @@ namespace MW3r
             }
             List<string> endPts = new List<string>();
 
-            int momier = Delete4thPID(xd.PID, xd.FVersion);
+            int excludedPid = Delete4thPID(xd.PID, xd.FVersion);
 
             List<int> havePIDs = new List<int>();
             int PtIndex = -1;
@@ -353,15 +353,15 @@ namespace MW3r
 
             foreach (Mode m in xd.Modes)
             {
-                bool fin3 = false;
+                bool isKvm = false;
                 if (m.Display.Contains("KVM"))
                 {
-                    fin3 = true;
+                    isKvm = true;
                 }
-                if (!fin3)
+                if (!isKvm)
                 {
                     havePIDs.Add(m.PID);
-                    if (m.PID != xd.PID && m.PID != momier)
+                    if (m.PID != xd.PID && m.PID != excludedPid)
                     {
                         String thisPt = m.PID.ToString();
                         foreach (Endpoint e2 in m.Endpoints)
@@ -460,7 +460,7 @@ namespace MW3r
 
         private void checkBoxBank1_CheckedChanged(object sender, EventArgs e)
         {
-            if (pattitrigger == false) //only from main gui click
+            if (updatingUnitData == false) //only from main gui click
             {
                 List<byte> bData = new List<byte>();
                 bData.Clear();
@@ -480,7 +480,7 @@ namespace MW3r
 
         private void checkBoxBank2_CheckedChanged(object sender, EventArgs e)
         {
-            if (pattitrigger == false) //only from main gui click
+            if (updatingUnitData == false) //only from main gui click
             {
                 List<byte> bData = new List<byte>();
                 bData.Clear();
@@ -498,7 +498,7 @@ namespace MW3r
             }
         }
 
-        private void numericUpDownBank1_ValueChanged(object sender, EventArgs e)
+        private void numericUpDownBank_ValueChanged(object sender, EventArgs e)
         {
             List<byte> bData = new List<byte>();
             bData.Clear();
@@ -568,7 +568,7 @@ namespace MW3r
         {
             if (BlinkDevicetoolStripMenuItem.Checked == false)
             {
-                ignoreMe = true;
+                deviceBlinking = true;
                 FlashLedTimer = new System.Threading.Timer(FlashLEDTimerEvent2, new Flasher3(xd, 3001, 0), 500, 300);
 
                 //save rgb info here.  write to device and send request for value.  read result, save.
@@ -618,11 +618,11 @@ namespace MW3r
                                 retv = PIdevices[xd.DevID].WriteData(OutBuf);
                             }
 
-                            byte[] IngBuf = null;
+                            byte[] inBuf = null;
                             int count = 0;
-                            IngBuf = new byte[80];
-                            int wresult = PIdevices[xd.DevID].BlockingReadData(ref IngBuf, 100);
-                            while ((wresult == 0 && IngBuf[2] != 0xA7) || wresult == 304)
+                            inBuf = new byte[80];
+                            int wresult = PIdevices[xd.DevID].BlockingReadData(ref inBuf, 100);
+                            while ((wresult == 0 && inBuf[2] != 0xA7) || wresult == 304)
                             {
                                 if (wresult == 304)
                                 {
@@ -633,14 +633,14 @@ namespace MW3r
                                 {
                                     break;
                                 }
-                                wresult = PIdevices[xd.DevID].BlockingReadData(ref IngBuf, 100);
+                                wresult = PIdevices[xd.DevID].BlockingReadData(ref inBuf, 100);
                             }
                             //have response r,g,b
-                            if (wresult == 0 && IngBuf[2] == 0xA7)
+                            if (wresult == 0 && inBuf[2] == 0xA7)
                             {
-                                savergbRed = (int)IngBuf[4];
-                                savergbGreen = (int)IngBuf[5];
-                                savergbBlue = (int)IngBuf[6];
+                                savergbRed = (int)inBuf[4];
+                                savergbGreen = (int)inBuf[5];
+                                savergbBlue = (int)inBuf[6];
                             }
 
                             PIdevices[xd.DevID].suppressDuplicateReports = suppressDupl;
@@ -656,7 +656,7 @@ namespace MW3r
             else
             {
                 FlashLedTimer.Dispose();
-                ignoreMe = false;
+                deviceBlinking = false;
                 //restore rgb info
                 if (savergbRed != -1)
                 {
@@ -668,7 +668,7 @@ namespace MW3r
 
         private void FlashLEDTimerEvent2(object obj)
         {
-            if (MainGUI.ignoreMe == true)
+            if (MainGUI.deviceBlinking == true)
             {
                 Flasher3 Tobj = (Flasher3)obj;
                 XKDevice xdev = Tobj.xkdevice;
@@ -958,7 +958,7 @@ namespace MW3r
 
             xd.ScriptSource = newscrsrc;
             
-            LorvarioUpdateSelectedDevice(null, true);
+            UpdateSelectedDevice(null, true);
             UpdateScriptInfo();
             ImageMapsRefresh();
         }
@@ -988,7 +988,7 @@ namespace MW3r
 
             xd.ScriptSource = newscrsrc;
 
-            LorvarioUpdateSelectedDevice(null, true);
+            UpdateSelectedDevice(null, true);
             UpdateScriptInfo();
             ImageMapsRefresh();
 

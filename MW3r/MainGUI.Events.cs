@@ -226,7 +226,7 @@ namespace MW3r
 			if (layer != null) comboBoxLayer.SelectedItem = layer;
 			if (app != null) comboBoxApp.SelectedItem = app;
 			dgwList.CurrentCell = dgwList.Rows[e.RowIndex].Cells[Math.Max(0, e.ColumnIndex)];
-			pattidclick = true;
+			openedFromMacroList = true;
 			OpenProgInterface((int)dgwList.Rows[e.RowIndex].Tag);
 		}
 
@@ -234,7 +234,7 @@ namespace MW3r
 		{
 			if (e.RowIndex < 0 || dgwList.Rows[e.RowIndex].Tag == null) return;
 			dgwList.CurrentCell = dgwList.Rows[e.RowIndex].Cells[0];
-			pattidclick = true;
+			openedFromMacroList = true;
 			OpenProgInterface((int)dgwList.Rows[e.RowIndex].Tag);
 		}
 
@@ -325,7 +325,7 @@ namespace MW3r
 				DeleteMacrosFromButtons(new List<XKButton>() { xkbCut }, "all");
 				xkbCut = null;
 			}
-			LorvarioUpdateSelectedDevice(null, true);
+			UpdateSelectedDevice(null, true);
 			UpdateScriptInfo();
 			ImageMapsRefresh();
 		}
@@ -414,7 +414,7 @@ namespace MW3r
 				lines[index] = lines[index].TrimEnd() + " -m" + group.ToString() + (cid == master.CID ? "m-" : "-");
 			}
 			xd.ScriptSource = MW.ScriptLinesToString(lines);
-			LorvarioUpdateSelectedDevice(null, true);
+			UpdateSelectedDevice(null, true);
 			SetKeySizes2();
 			UpdateScriptInfo();
 			ImageMapsRefresh();
@@ -443,7 +443,7 @@ namespace MW3r
 				}
 			}
 			largekeyremoved = 0;
-			LorvarioUpdateSelectedDevice(null, true);
+			UpdateSelectedDevice(null, true);
 			UpdateScriptInfo();
 			ImageMapsRefresh();
 		}

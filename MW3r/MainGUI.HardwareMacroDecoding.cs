@@ -517,8 +517,8 @@ namespace MW3r
                             int bl = -1;
                             int isCorner = -1;
 
-                            if (tempsingleton != null)
-                                foreach (MWLib.XKBacklight XKBL in tempsingleton.XKControl.XKbacklight)
+                            if (lastSelectedDevice != null)
+                                foreach (MWLib.XKBacklight XKBL in lastSelectedDevice.XKControl.XKbacklight)
                                 {
                                     if (XKBL.Val == blVal)
                                     {
@@ -563,8 +563,8 @@ namespace MW3r
                             int bl;
 
                             bl = -1;
-                            if (tempsingleton != null)
-                                foreach (MWLib.XKBacklight XKBL in tempsingleton.XKControl.XKbacklight)
+                            if (lastSelectedDevice != null)
+                                foreach (MWLib.XKBacklight XKBL in lastSelectedDevice.XKControl.XKbacklight)
                                 {
                                     if (XKBL.Val == blVal)
                                     {

@@ -230,7 +230,7 @@ namespace MW3r
 					selButts[i].MacroHW_scr = new List<Macro>();
 				}
 				RemoveMacroFromButton(selButts[i], macroType);
-				LorvarioUpdateSelectedDevice(selButts[i], true);
+				UpdateSelectedDevice(selButts[i], true);
 			}
 			UpdateScriptInfo();
 			ImageMapsRefresh();
@@ -279,7 +279,7 @@ namespace MW3r
 			string scriptstr = "";
 			MWLib.MW.ScriptLinesToString(scriptlines, ref scriptstr);
 			xd.ScriptSource = scriptstr;
-			LorvarioUpdateSelectedDevice(null, true);
+			UpdateSelectedDevice(null, true);
 			MWLib.MW.junk1 = "4";
 			UpdateScriptInfo();
 			ImageMapsRefresh();
@@ -308,7 +308,7 @@ namespace MW3r
 			string scriptstr = "";
 			MWLib.MW.ScriptLinesToString(scriptlines, ref scriptstr);
 			xd.ScriptSource = scriptstr;
-			LorvarioUpdateSelectedDevice(null, true);
+			UpdateSelectedDevice(null, true);
 			MWLib.MW.junk1 = "5";
 			UpdateScriptInfo();
 			ImageMapsRefresh();
@@ -334,7 +334,7 @@ namespace MW3r
 			string scriptstr = "";
 			MWLib.MW.ScriptLinesToString(scriptlines, ref scriptstr);
 			xd.ScriptSource = scriptstr;
-			LorvarioUpdateSelectedDevice(null, true);
+			UpdateSelectedDevice(null, true);
 			UpdateScriptInfo();
 			ImageMapsRefresh();
 		}
@@ -359,7 +359,7 @@ namespace MW3r
 			string scriptstr = "";
 			MWLib.MW.ScriptLinesToString(scriptlines, ref scriptstr);
 			xd.ScriptSource = scriptstr;
-			LorvarioUpdateSelectedDevice(null, true);
+			UpdateSelectedDevice(null, true);
 			UpdateScriptInfo();
 			ImageMapsRefresh();
 		}
@@ -367,7 +367,7 @@ namespace MW3r
 		private void labelDevice_Click(object sender, EventArgs e)
 		{
 		}
-		private void FormMain_SizeChanged(object sender, EventArgs e)
+		private void MainGUI_SizeChanged(object sender, EventArgs e)
 		{
 			if (xd != null)
 			{
@@ -379,7 +379,7 @@ namespace MW3r
 			}
 		}
 
-		private void FormMain_FormClosing(object sender, FormClosingEventArgs e)
+		private void MainGUI_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			if (xd != null)
 			{
@@ -419,7 +419,7 @@ namespace MW3r
 							}
 						}
 					}
-					LorvarioUpdateSelectedDevice(null, false);
+					UpdateSelectedDevice(null, false);
 					FormMain.selecteDevice = null;
 				}
 			}
@@ -434,7 +434,7 @@ namespace MW3r
 			}
 		}
 
-		private void FormMain_Activated(object sender, EventArgs e)
+		private void MainGUI_Activated(object sender, EventArgs e)
 		{
 			if (fm.WindowState != FormWindowState.Minimized)
 			{
@@ -442,7 +442,7 @@ namespace MW3r
 			}
 		}
 
-		private void FormMain_Deactivate(object sender, EventArgs e)
+		private void MainGUI_Deactivate(object sender, EventArgs e)
 		{
 			MainGUI.GUIFocused = false;
 			FormMain.IsGUIFocused = false;

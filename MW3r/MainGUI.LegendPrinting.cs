@@ -45,7 +45,7 @@ namespace MW3r
                         string script = "";
                         MWLib.MW.ScriptLinesToString(ScriptLines, ref script);
                         xd.ScriptSource = script;
-                        LorvarioUpdateSelectedDevice(null, true);
+                        UpdateSelectedDevice(null, true);
                         UpdateScriptInfo();
                     }
                 }
@@ -56,7 +56,7 @@ namespace MW3r
                     string script = "";
                     MWLib.MW.ScriptLinesToString(ScriptLines, ref script);
                     xd.ScriptSource = script;
-                    LorvarioUpdateSelectedDevice(null, true);
+                    UpdateSelectedDevice(null, true);
                     UpdateScriptInfo();
                 }
             }
@@ -430,11 +430,11 @@ namespace MW3r
                         //two-pass to populate.. expensive.  ideally we'd just store this off when the key's clicked on.
                         List<float> widths = new List<float>();
                         List<float> heights = new List<float>();
-                        int[] wai = new int[MAXKEYS];
+                        int[] sizeGroup = new int[MAXKEYS];
                         //find some widths and heights to use for sorting purposes...
                         for (int i = 0; i < MAXKEYS; i++)
                         {
-                            wai[i] = -1;
+                            sizeGroup[i] = -1;
                         }
                         double tdw = panellabels[0].keywidth[0];
                         double tdh = panellabels[0].keyheight[0];
@@ -469,7 +469,7 @@ namespace MW3r
                                 {
                                     if (printpanellayouts[0].width[i] == widths[j] && printpanellayouts[0].height[i] == heights[j])
                                     {
-                                        wai[i] = j;
+                                        sizeGroup[i] = j;
                                         foundone = true;
                                         break;
                                     }
@@ -478,7 +478,7 @@ namespace MW3r
                                 {
                                     widths.Add(printpanellayouts[0].width[i]);
                                     heights.Add(printpanellayouts[0].height[i]);
-                                    wai[i] = widths.Count() - 1;
+                                    sizeGroup[i] = widths.Count() - 1;
                                 }
                             }
                         }
@@ -501,7 +501,7 @@ namespace MW3r
                             }
                             for (int j = 0; j < MAXKEYS; j++)
                             {
-                                if (wai[j] == i && panellabels[0].labelexisits[j])
+                                if (sizeGroup[j] == i && panellabels[0].labelexisits[j])
                                 {
                                     printpanellayouts[0].left[j] = left;
                                     left = left + printpanellayouts[0].width[j] + gridwidth;

@@ -134,13 +134,13 @@ namespace MW3r
                                             panellabels[0].imagepath[keynum] = Application.StartupPath + "\\Legends\\" + Path.GetFileName(keyval);
                                         else
                                         {
-                                            string unsname = Path.GetDirectoryName(xd.ScriptPath);
-                                            unsname = unsname.Substring(0, unsname.LastIndexOf("\\"));
+                                            string scriptsParentDir = Path.GetDirectoryName(xd.ScriptPath);
+                                            scriptsParentDir = scriptsParentDir.Substring(0, scriptsParentDir.LastIndexOf("\\"));
 
                                             string locname = Path.GetDirectoryName(keyval);
                                             locname = locname.Substring(locname.LastIndexOf("\\") + 1);
 
-                                            string imgname = unsname + "\\" + locname + "\\" + Path.GetFileName(keyval);
+                                            string imgname = scriptsParentDir + "\\" + locname + "\\" + Path.GetFileName(keyval);
                                             panellabels[0].imagepath[keynum] = imgname;
 
                                         }
@@ -488,12 +488,12 @@ namespace MW3r
 
                 if (keypos != -1)
                 {
-                    int big8 = Convert.ToInt32(fontsizestr.Substring(0, keypos));
+                    int wholePart = Convert.ToInt32(fontsizestr.Substring(0, keypos));
                     fontsizestr = fontsizestr.Remove(0, keypos + 1);
-                    int l8 = Convert.ToInt32(fontsizestr);
-                    int l82 = fontsizestr.Length;
-                    double changeorder = ((double)l8) / (Math.Pow(10, l82));
-                    fontsize = big8 + (float)changeorder;
+                    int fractionDigits = Convert.ToInt32(fontsizestr);
+                    int fractionLength = fontsizestr.Length;
+                    double fraction = ((double)fractionDigits) / (Math.Pow(10, fractionLength));
+                    fontsize = wholePart + (float)fraction;
                 }
                 else
                 {
@@ -512,16 +512,16 @@ namespace MW3r
                 keyval = keyval.Remove(0, keypos + 1);
                 keypos = keyval.IndexOf(",");
 
-                int big8 = Convert.ToInt32(keyval.Substring(0, keypos));
+                int wholePart = Convert.ToInt32(keyval.Substring(0, keypos));
                 keyval = keyval.Remove(0, keypos + 1);
                 keypos = keyval.IndexOf(",");
 
-                int l8 = Convert.ToInt32(keyval.Substring(0, keypos));
-                int l82 = keyval.Substring(0, keypos).Length;
+                int fractionDigits = Convert.ToInt32(keyval.Substring(0, keypos));
+                int fractionLength = keyval.Substring(0, keypos).Length;
                 keyval = keyval.Remove(0, keypos + 1);
 
-                double changeorder = ((double)l8) / (Math.Pow(10, l82));
-                fontsize = big8 + (float)changeorder;
+                double fraction = ((double)fractionDigits) / (Math.Pow(10, fractionLength));
+                fontsize = wholePart + (float)fraction;
 
                 keypos = keyval.IndexOf(",");
                 int intstyle = Convert.ToInt32(keyval);
@@ -545,49 +545,49 @@ namespace MW3r
         void ClearOutLegends(int indx)
         {
             if (xd == null) return;
-            int onepan = 1;
+            int keyCount = 1;
             // -1 means ALL of the keys
             int start = indx;
             int stop = indx + 1;
             if (indx == -1)
             {
                 start = 0;
-                onepan = xd.XKControl.XKbutton.Count;
-                stop = onepan;
+                keyCount = xd.XKControl.XKbutton.Count;
+                stop = keyCount;
 
                 printpanellayouts = new PANEL_LAYOUTS[1];
-                printpanellayouts[0].height = new float[onepan];
-                printpanellayouts[0].width = new float[onepan];
-                printpanellayouts[0].top = new float[onepan];
-                printpanellayouts[0].left = new float[onepan];
+                printpanellayouts[0].height = new float[keyCount];
+                printpanellayouts[0].width = new float[keyCount];
+                printpanellayouts[0].top = new float[keyCount];
+                printpanellayouts[0].left = new float[keyCount];
                 printpanellayouts[0].landscape = false;
 
                 panellabels = new PANEL_LABELS[1];
 
-                panellabels[0].labelexisits = new bool[onepan];
-                panellabels[0].lines = new string[3, onepan];
-                panellabels[0].defaultcaption = new string[onepan];
-                panellabels[0].bordercolor = new Color[onepan];
-                panellabels[0].bkgcolor = new Color[onepan];
-                panellabels[0].penwidth = new int[onepan];
-                panellabels[0].fonts = new Font[3, onepan];
-                panellabels[0].textcolors = new Color[3, onepan];
-                panellabels[0].alignments = new ContentAlignment[3, onepan];
-                panellabels[0].numlines = new int[onepan];
-                panellabels[0].rawimage = new Image[onepan];
-                panellabels[0].imagepath = new string[onepan];
-                panellabels[0].stretch = new bool[onepan];
-                panellabels[0].square = new bool[onepan];
-                panellabels[0].coverage = new int[onepan];
-                panellabels[0].buttonname = new string[onepan];
-                panellabels[0].keywidth = new double[onepan];
-                panellabels[0].keyheight = new double[onepan];
-                panellabels[0].keyname = new string[onepan];
-                panellabels[0].defaultkeyname = new string[onepan];
-                panellabels[0].applyimage = new bool[onepan];
+                panellabels[0].labelexisits = new bool[keyCount];
+                panellabels[0].lines = new string[3, keyCount];
+                panellabels[0].defaultcaption = new string[keyCount];
+                panellabels[0].bordercolor = new Color[keyCount];
+                panellabels[0].bkgcolor = new Color[keyCount];
+                panellabels[0].penwidth = new int[keyCount];
+                panellabels[0].fonts = new Font[3, keyCount];
+                panellabels[0].textcolors = new Color[3, keyCount];
+                panellabels[0].alignments = new ContentAlignment[3, keyCount];
+                panellabels[0].numlines = new int[keyCount];
+                panellabels[0].rawimage = new Image[keyCount];
+                panellabels[0].imagepath = new string[keyCount];
+                panellabels[0].stretch = new bool[keyCount];
+                panellabels[0].square = new bool[keyCount];
+                panellabels[0].coverage = new int[keyCount];
+                panellabels[0].buttonname = new string[keyCount];
+                panellabels[0].keywidth = new double[keyCount];
+                panellabels[0].keyheight = new double[keyCount];
+                panellabels[0].keyname = new string[keyCount];
+                panellabels[0].defaultkeyname = new string[keyCount];
+                panellabels[0].applyimage = new bool[keyCount];
 
-                panellabels[0].multikeycids = new List<int>[onepan];
-                for (int j = 0; j < onepan; j++)
+                panellabels[0].multikeycids = new List<int>[keyCount];
+                for (int j = 0; j < keyCount; j++)
                 {
                     panellabels[0].multikeycids[j] = new List<int>();
                 }

@@ -46,7 +46,7 @@ namespace MW3r
 				lines[index] = Regex.Replace(lines[index], " ?-m[0-9]+m?-| ?-blocked-| ?-restricted-", "");
 			}
 			xd.ScriptSource = MW.ScriptLinesToString(lines);
-			LorvarioUpdateSelectedDevice(null, true);
+			UpdateSelectedDevice(null, true);
 			ReloadScript();
 		}
 
@@ -58,7 +58,7 @@ namespace MW3r
 			if (path == null) return;
 			xd.ScriptPath = path;
 			xd.ScriptSource = ScriptForDevice(MW.GetScriptSource(path));
-			LorvarioUpdateSelectedDevice(null, true);
+			UpdateSelectedDevice(null, true);
 			ReloadScript();
 		}
 
@@ -72,7 +72,7 @@ namespace MW3r
 			if (result != "3") return;
 			File.Copy(xd.ScriptPath, xd.ScriptPath + "bk", true);
 			xd.ScriptSource = ScriptForDevice(MW.GetScriptSource(path));
-			LorvarioUpdateSelectedDevice(null, true);
+			UpdateSelectedDevice(null, true);
 			ReloadScript();
 		}
 
@@ -97,7 +97,7 @@ namespace MW3r
 		}
 
 		// the current script becomes the device's script in My Scripts (used at the next start too)
-		private void AppytoolStripMenuItem_Click(object sender, EventArgs e)
+		private void AssignScrtoolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			if (xd == null) return;
 			string target = FormMain.MyScriptPath(xd.DeviceFolderPath, xd.PID, xd.UID);
@@ -188,7 +188,7 @@ namespace MW3r
 			}
 			blockersremoved = -1;
 			largekeyremoved = -1;
-			LorvarioUpdateSelectedDevice(null, false);
+			UpdateSelectedDevice(null, false);
 			SetMouseCursor(this, Cursors.Default);
 			ImageMapsRefresh();
 		}
@@ -672,7 +672,7 @@ namespace MW3r
 				}
 				ConstructScript(ref b);
 			}
-			LorvarioUpdateSelectedDevice(null, true);
+			UpdateSelectedDevice(null, true);
 			UpdateScriptInfo();
 			ImageMapsRefresh();
 		}
@@ -719,7 +719,7 @@ namespace MW3r
 		#region View and Help menus
 
 		// the script code of the device in a text window; Compile lists its errors or loads it into the editor
-		private void advancedToolStripMenuItem_Click(object sender, EventArgs e)
+		private void ScrCodeToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			if (xd == null) return;
 			using (Form f = new Form())
@@ -743,7 +743,7 @@ namespace MW3r
 					List<string[]> result = FormMain.BuildDeviceScript(ref xd, MW.ScriptLinesToString(Util.SplitScrLines(tb.Text)));
 					if (result == null)
 					{
-						LorvarioUpdateSelectedDevice(null, true);
+						UpdateSelectedDevice(null, true);
 						ReloadScript();
 						f.Close();
 						return;

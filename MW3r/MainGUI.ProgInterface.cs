@@ -29,19 +29,19 @@ namespace MW3r
 	{
 		public static void OpenProgInterface(int btnCID)
 		{
-			pattithiscell = null;
-			pattirow = -1;
+			macroListCell = null;
+			macroListRow = -1;
 
 			if ((fm.ActiveView == TabView.labels) || (fm.ActiveView == TabView.unitdata))
 				return;
 
 			if (fm.ActiveView == TabView.macrolist)
 			{
-				if (pattidclick == true)
+				if (openedFromMacroList == true)
 				{
-					pattithiscell = fm.dgwList.CurrentCell;
-					pattidclick = false;
-					pattirow = fm.dgwList.CurrentCell.RowIndex;
+					macroListCell = fm.dgwList.CurrentCell;
+					openedFromMacroList = false;
+					macroListRow = fm.dgwList.CurrentCell.RowIndex;
 				}
 				else
 				{
@@ -520,16 +520,16 @@ namespace MW3r
 				currentpanellabel[0].keyname[0] = panellabels[0].keyname[keynum];
 				currentpanellabel[0].applyimage[0] = panellabels[0].applyimage[keynum];
 
-				LegendMaker._lm.myscriptsdir = xd.ScriptPath;
+				LegendMaker._lm.scriptPath = xd.ScriptPath;
 				LegendMaker._lm.LblDeviceName.Text = comboBoxDevice.GetItemText(comboBoxDevice.SelectedItem);
 
 				LegendMaker._lm.maxkeys = xd.XKControl.XKbutton.Count;
-				LegendMaker._lm.firsttime = true;
+				LegendMaker._lm.ignoreNextSizeChange = true;
 				LegendMaker._lm.comboBox1.Items.Clear();
 
 				for (int i = 0; i < keynames.Count; i++)
 				{
-					LegendMaker._lm.firsttime = true;
+					LegendMaker._lm.ignoreNextSizeChange = true;
 					LegendMaker._lm.comboBox1.Items.Add(keynames[i]);
 				}
 				int match1 = -1;
@@ -552,7 +552,7 @@ namespace MW3r
 
 				if (match1 != -1)
 				{
-					LegendMaker._lm.firsttime = true;
+					LegendMaker._lm.ignoreNextSizeChange = true;
 					LegendMaker._lm.comboBox1.SelectedIndex = match1;
 				}
 				else
@@ -560,9 +560,9 @@ namespace MW3r
 					keynames.Add("Custom " + testval.ToString());
 					keywidths.Add(panellabels[0].keywidth[keynum].ToString(CultureInfo.InvariantCulture));
 					keyheights.Add(panellabels[0].keyheight[keynum].ToString(CultureInfo.InvariantCulture));
-					LegendMaker._lm.firsttime = true;
+					LegendMaker._lm.ignoreNextSizeChange = true;
 					LegendMaker._lm.comboBox1.Items.Add("Custom " + testval.ToString());
-					LegendMaker._lm.firsttime = true;
+					LegendMaker._lm.ignoreNextSizeChange = true;
 					LegendMaker._lm.comboBox1.SelectedIndex = LegendMaker._lm.comboBox1.Items.Count - 1;
 					testval++;
 				}
@@ -621,7 +621,7 @@ namespace MW3r
 				XKButton otheribtn = xd.XKControl.XKbutton[keynum];
 				fm.ConstructScript(ref otheribtn);
 
-				LorvarioUpdateSelectedDevice(otheribtn, true);
+				UpdateSelectedDevice(otheribtn, true);
 				fm.UpdateScriptInfo();
 				fm.ImageMapsRefresh();
 			}

@@ -830,8 +830,8 @@ namespace MW3r
             if (xkbt != null)
             {
 
-                MWLib.Macro target_sw = MWLib.MW.GetMacroForScope(xkbt, MainGUI.guimode, MainGUI.scope_active.app, MainGUI.scope_active.layer, MWLib.MacroState.Pressed);
-                MWLib.Macro target_hw = MWLib.MW.GetMacroForScope(xkbt, MainGUI.guimode, MainGUI.scope_active.app, MainGUI.scope_active.layer, MWLib.MacroState.Released);
+                MWLib.Macro targetPress = MWLib.MW.GetMacroForScope(xkbt, MainGUI.guimode, MainGUI.scope_active.app, MainGUI.scope_active.layer, MWLib.MacroState.Pressed);
+                MWLib.Macro targetRelease = MWLib.MW.GetMacroForScope(xkbt, MainGUI.guimode, MainGUI.scope_active.app, MainGUI.scope_active.layer, MWLib.MacroState.Released);
                 List<int> stuckKeys = new List<int>();
 
                 bool[] masterKeySet = null;
@@ -957,7 +957,7 @@ namespace MW3r
 
 
 
-                if (target_sw == null && pi.Mac_press != null)
+                if (targetPress == null && pi.Mac_press != null)
                 {
                     //add target 
                     if ((MainGUI.guimode == MWLib.GUIMode.soft_layering || MainGUI.guimode == MWLib.GUIMode.soft_std))
@@ -972,10 +972,10 @@ namespace MW3r
 
 
                 }
-                else if (target_sw != null)
+                else if (targetPress != null)
                 {
 
-                    int target_sm_mindex = MWLib.MW.GetMacroIndexForScope(xkbt, MainGUI.guimode, MainGUI.scope_active.app, MainGUI.scope_active.layer, MWLib.MacroState.Pressed);
+                    int pressIndex = MWLib.MW.GetMacroIndexForScope(xkbt, MainGUI.guimode, MainGUI.scope_active.app, MainGUI.scope_active.layer, MWLib.MacroState.Pressed);
 
 
                     if (pi.Mac_press != null)
@@ -984,12 +984,12 @@ namespace MW3r
                         if ((MainGUI.guimode == MWLib.GUIMode.soft_layering || MainGUI.guimode == MWLib.GUIMode.soft_std))
 
                         {
-                            xkbt.MacroSW[target_sm_mindex] = pi.Mac_press;
+                            xkbt.MacroSW[pressIndex] = pi.Mac_press;
                         }
                         else if ((MainGUI.guimode == MWLib.GUIMode.hard_layering || MainGUI.guimode == MWLib.GUIMode.hard_std))
                         {
 
-                            xkbt.MacroHW_scr[target_sm_mindex] = pi.Mac_press;
+                            xkbt.MacroHW_scr[pressIndex] = pi.Mac_press;
                         }
 
 
@@ -1001,16 +1001,16 @@ namespace MW3r
                         //delete because it is null
                         if ((MainGUI.guimode == MWLib.GUIMode.soft_layering || MainGUI.guimode == MWLib.GUIMode.soft_std))
                         {
-                            xkbt.MacroSW.RemoveAt(target_sm_mindex);
+                            xkbt.MacroSW.RemoveAt(pressIndex);
                         }
                         else if ((MainGUI.guimode == MWLib.GUIMode.hard_layering || MainGUI.guimode == MWLib.GUIMode.hard_std))
                         {
 
-                            xkbt.MacroHW_scr.RemoveAt(target_sm_mindex);
+                            xkbt.MacroHW_scr.RemoveAt(pressIndex);
                         }
                     }
                 }
-                if (target_hw == null && pi.Mac_release != null)
+                if (targetRelease == null && pi.Mac_release != null)
                 {
                     //add target 
                     if ((MainGUI.guimode == MWLib.GUIMode.soft_layering || MainGUI.guimode == MWLib.GUIMode.soft_std))
@@ -1025,22 +1025,22 @@ namespace MW3r
 
 
                 }
-                else if (target_hw != null)
+                else if (targetRelease != null)
                 {
 
-                    int target_hw_mindex = MWLib.MW.GetMacroIndexForScope(xkbt, MainGUI.guimode, MainGUI.scope_active.app, MainGUI.scope_active.layer, MWLib.MacroState.Released);
+                    int releaseIndex = MWLib.MW.GetMacroIndexForScope(xkbt, MainGUI.guimode, MainGUI.scope_active.app, MainGUI.scope_active.layer, MWLib.MacroState.Released);
 
                     if (pi.Mac_release != null)
                     {
                         //change setting
                         if ((MainGUI.guimode == MWLib.GUIMode.soft_layering || MainGUI.guimode == MWLib.GUIMode.soft_std))
                         {
-                            xkbt.MacroSW[target_hw_mindex] = pi.Mac_release;
+                            xkbt.MacroSW[releaseIndex] = pi.Mac_release;
                         }
                         else if ((MainGUI.guimode == MWLib.GUIMode.hard_layering || MainGUI.guimode == MWLib.GUIMode.hard_std))
                         {
 
-                            xkbt.MacroHW_scr[target_hw_mindex] = pi.Mac_release;
+                            xkbt.MacroHW_scr[releaseIndex] = pi.Mac_release;
                         }
 
                     }
@@ -1049,12 +1049,12 @@ namespace MW3r
                         //delete because it is null
                         if ((MainGUI.guimode == MWLib.GUIMode.soft_layering || MainGUI.guimode == MWLib.GUIMode.soft_std))
                         {
-                            xkbt.MacroSW.RemoveAt(target_hw_mindex);
+                            xkbt.MacroSW.RemoveAt(releaseIndex);
                         }
                         else if ((MainGUI.guimode == MWLib.GUIMode.hard_layering || MainGUI.guimode == MWLib.GUIMode.hard_std))
                         {
 
-                            xkbt.MacroHW_scr.RemoveAt(target_hw_mindex);
+                            xkbt.MacroHW_scr.RemoveAt(releaseIndex);
                         }
                     }
                 }
@@ -1108,7 +1108,7 @@ namespace MW3r
 
 
                 fm.ConstructScript(ref xkbt);
-                LorvarioUpdateSelectedDevice(xkbt, true);
+                UpdateSelectedDevice(xkbt, true);
                 fm.UpdateScriptInfo();
                 fm.ImageMapsRefresh();
             }

@@ -55,7 +55,7 @@ namespace MW3r
         static int ComboBoxAppWidth = 155;
         static XKButton xkbCut = null, xkbCopy = null;
         private static int parentProcessID = -1;
-        public static bool ignoreMe = false;
+        public static bool deviceBlinking = false;
         public static bool resized = false;
         public static int junky = 0;
         public static bool firsttime = false;

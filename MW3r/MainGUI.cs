@@ -23,14 +23,14 @@ namespace MW3r
 		private static extern int RegisterWindowMessage(string lpString);
 
 		public static XKDevice xd = null;
-		XKDevice tempsingleton = null;
+		XKDevice lastSelectedDevice = null;
 		static bool programming = false;
 		static Point MacroWindLastLoc = new Point(0, 0);
 		static Size MacroWindLastSize = new Size(0, 0);
-		static DataGridViewCell pattithiscell = null;
-		static int pattirow = -1;
-		static bool pattidclick = false;
-		bool pattitrigger = false;
+		static DataGridViewCell macroListCell = null;
+		static int macroListRow = -1;
+		static bool openedFromMacroList = false;
+		bool updatingUnitData = false;
 		static System.Threading.Timer FlashLedTimer = null;
 		private Control c;
 		public bool TooLong = false;
@@ -153,7 +153,7 @@ namespace MW3r
 		/// <summary>
 		/// Hands the edited device back to the runtime: recompiles and saves the script when it changed, and rereads the key flags from the script.
 		/// </summary>
-		private static void LorvarioUpdateSelectedDevice(XKButton xkb, bool scriptUpdated)
+		private static void UpdateSelectedDevice(XKButton xkb, bool scriptUpdated)
 		{
 			if (xd != null)
 				pipe.UpdateSelectedDevice(xd, scriptUpdated);
@@ -173,7 +173,7 @@ namespace MW3r
 			FormMain.IsGUIFocused = false;
 			if (FlashLedTimer != null)
 			{
-				ignoreMe = false;
+				deviceBlinking = false;
 				FlashLedTimer.Dispose();
 				FlashLedTimer = null;
 			}
@@ -248,13 +248,13 @@ namespace MW3r
 			labelEndPointDesc.Text = "Endpoints of PID " + xd.PID.ToString() + ":";
 
 			groupBoxBacklight.Enabled = xd.XKControl.XKbacklight.Count > 0;
-			pattitrigger = true;
+			updatingUnitData = true;
 			foreach (XKBacklight bl in xd.XKControl.XKbacklight)
 			{
 				if (bl.CID == 10000) checkBoxBank1.Checked = bl.LS == LedState.On;
 				if (bl.CID == 10001) checkBoxBank2.Checked = bl.LS == LedState.On;
 			}
-			pattitrigger = false;
+			updatingUnitData = false;
 		}
 
 		#endregion
@@ -269,7 +269,7 @@ namespace MW3r
 			if (xd != null && xd != xkd)
 				xd.GUIOpen = false;
 			xd = xkd;
-			tempsingleton = xkd;
+			lastSelectedDevice = xkd;
 			FormMain.selecteDevice = xkd;
 			if (xd == null)
 			{
@@ -739,7 +739,7 @@ namespace MW3r
 					}
 				}
 				xd.ScriptSource = MW.ScriptLinesToString(lines);
-				LorvarioUpdateSelectedDevice(null, true);
+				UpdateSelectedDevice(null, true);
 			}
 
 			if (backuphwmacros)
@@ -1140,8 +1140,8 @@ namespace MW3r
 					if (xkb.Selected && selectedrow == -1) selectedrow = r;
 				}
 			}
-			if (pattirow > -1 && pattirow < dgwList.Rows.Count)
-				selectedrow = pattirow;
+			if (macroListRow > -1 && macroListRow < dgwList.Rows.Count)
+				selectedrow = macroListRow;
 			if (selectedrow > -1)
 				dgwList.CurrentCell = dgwList.Rows[selectedrow].Cells[0];
 			else
