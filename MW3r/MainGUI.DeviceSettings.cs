@@ -112,22 +112,22 @@ namespace MW3r
 
         private void LayoutViewToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            tabControlDevice.SelectTab(0);
+            tabControlDevice.SelectTab((int)TabView.layout);
         }
 
         private void LabelsViewToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            tabControlDevice.SelectTab(1);
+            tabControlDevice.SelectTab((int)TabView.labels);
         }
 
         private void MacroListViewToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            tabControlDevice.SelectTab(2);
+            tabControlDevice.SelectTab((int)TabView.macrolist);
         }
 
         private void UnitDataToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            tabControlDevice.SelectTab(3);
+            tabControlDevice.SelectTab((int)TabView.unitdata);
         } 
 
         // View > Show Selection: On (toolStripMenuItem2) or Off (toolStripMenuItem3)
@@ -234,7 +234,7 @@ namespace MW3r
             }
 
             string cx = "This action will reinitialize MW3.1.  This action may result in a new script if one does not exist for the chosen Unit ID.  Select desired Unit ID from the list of those available and wait for New device plugged message.";
-            if (xd.Type == 1 || xd.Type == 0)
+            if (xd.Type == (byte)HardwareType.NeverKeys || xd.Type == (byte)HardwareType.Keypad)
             {   
                  cx = "This action requires MW3.1 to be restarted.  This action may result in a new script if one does not exist for the chosen Unit ID.  Select desired Unit ID from the list of those available.";
             }
@@ -245,19 +245,19 @@ namespace MW3r
             {
                 List<byte> bData = new List<byte>();
                 bData.Clear();
-                if (xd.Type == 2)
+                if (xd.Type == (byte)HardwareType.Keywall)
                 {
                     bData.Add(0xBD);
                     bData.Add(Convert.ToByte(passIDstr)); 
                 }
-                else if(xd.Type == 1)
+                else if(xd.Type == (byte)HardwareType.NeverKeys)
                 {
                     bData.Add(0xBD);
                     bData.Add(Convert.ToByte(passIDstr));
                     string cx2 = "Move program switch up, red dot showing.";
                     MyMessageBox.ShowBox(cx2, "Change Unit ID", "", "", "", "&Continue");
                 }
-                else if (xd.Type == 0)
+                else if (xd.Type == (byte)HardwareType.Keypad)
                 {
                     bData.Add(0x89);
                     bData.Add(0x89);
@@ -270,7 +270,7 @@ namespace MW3r
                 }
 
                 WriteDeviceDatas(xd, bData);
-                if (xd.Type == 2)
+                if (xd.Type == (byte)HardwareType.Keywall)
                 {
                     bData.Clear();
                     bData.Add(0xEE);
@@ -343,7 +343,7 @@ namespace MW3r
             int PtIndex = -1;
             int j = 0;
 
-            if (xd.PID == 1027 || xd.PID == 1029)
+            if (xd.PID == (int)DevPID.P1 || xd.PID == (int)DevPID.P3)
             {
                 if (xd.FVersion < 37 && xd.Modes.Count > 4)
                 {
@@ -396,9 +396,9 @@ namespace MW3r
                 List<byte> bData = new List<byte>();
                 bData.Clear();
 
-                if (xd.Type == 2)
+                if (xd.Type == (byte)HardwareType.Keywall)
                 {
-                    bData.Add(0xCC);
+                    bData.Add((byte)MW.HWDataID.conv);
                     int pid = Convert.ToInt32(passIDstr.Substring(0, passIDstr.IndexOf('|') - 1));
                     for (int i = 0; i < havePIDs.Count; i++)
                     {
@@ -409,24 +409,24 @@ namespace MW3r
                         }
                     }
                 }
-                else if (xd.Type == 1)
+                else if (xd.Type == (byte)HardwareType.NeverKeys)
                 {
                     string cx2 = "Move program switch up, red dot showing."; 
                     string pswitchresult = MyMessageBox.ShowBox(cx2, "Change PID & Endpoints", "", "", "&OK", "&Cancel");
                     if (pswitchresult == "3")
                     {
-                        bData.Add(0xBE);
+                        bData.Add((byte)MW.HWDataID.hwbet);
                     }
                     else
                     {
                         return;
                     }
                 }
-                else if (xd.Type == 0)
+                else if (xd.Type == (byte)HardwareType.Keypad)
                 {
                     if (xd.PID == 210)
                     {
-                        bData.Add(0xCC);
+                        bData.Add((byte)MW.HWDataID.conv);
                         int pid = Convert.ToInt32(passIDstr.Substring(0, passIDstr.IndexOf('|') - 1));
                         for (int i = 0; i < havePIDs.Count; i++)
                         {
@@ -537,7 +537,7 @@ namespace MW3r
         {
             if (xd != null)
             {
-                if (xd.Type == 2)
+                if (xd.Type == (byte)HardwareType.Keywall)
                 {
                     byte[] OutBuf = null;
                     OutBuf = new byte[PIdevices[xd.DevID].WriteLength];
@@ -593,7 +593,7 @@ namespace MW3r
                         }
                     }
 
-                    if (xd.Type == 2)
+                    if (xd.Type == (byte)HardwareType.Keywall)
                     {
                         if (has2)
                         {
@@ -696,7 +696,7 @@ namespace MW3r
         {
             if (xd != null)
             {
-                if (xd.Type != 0)
+                if (xd.Type != (byte)HardwareType.Keypad)
                 {
                     bool foundmp = false;
                     bool foundbk = false; 
@@ -738,7 +738,7 @@ namespace MW3r
                             }
                         }
 
-                        if (xd.Type == 2)
+                        if (xd.Type == (byte)HardwareType.Keywall)
                         {
                             if (xd.XKControl.XKbutton[i].Blocked != xd.XKControl.XKbutton[i].BlockedHW)
                             {

@@ -439,7 +439,7 @@ namespace MW3r
 					ClearMultikeyFromScript(ref xd, b.CID);
 					int index = xd.XKControl.XKbutton.IndexOf(b);
 					if (panellabels != null && !panellabels[0].labelexisits[index])
-						SetKeySize(xd.KeyCap == 2 ? "NevWear Single" : "Standard Single", index);
+						SetKeySize(xd.KeyCap == (int)KeyCapType.Nev ? "NevWear Single" : "Standard Single", index);
 				}
 			}
 			largekeyremoved = 0;

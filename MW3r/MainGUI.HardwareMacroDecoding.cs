@@ -167,8 +167,8 @@ namespace MW3r
                             if (bytePayload[pointer + 1] == "06")
                             {
                                 HWMacroString = new StringBuilder();
-                                HWMacroString.Append("Set Green LED[" + bytePayload[pointer + 2].ToString() + "]");
-                                HWMacroExecString = "HW.SetGreenLED(" + bytePayload[pointer + 2].ToString() + ")";
+                                HWMacroString.Append("Set Green LED[" + bytePayload[pointer + 2] + "]");
+                                HWMacroExecString = "HW.SetGreenLED(" + bytePayload[pointer + 2] + ")";
                                 isExtKey = true;
 
                                 AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
@@ -180,8 +180,8 @@ namespace MW3r
                             else if (bytePayload[pointer + 1] == "07")
                             {
                                 HWMacroString = new StringBuilder();
-                                HWMacroString.Append("Set Red LED[" + bytePayload[pointer + 2].ToString() + "]");
-                                HWMacroExecString = "HW.SetRedLED(" + bytePayload[pointer + 2].ToString() + ")";
+                                HWMacroString.Append("Set Red LED[" + bytePayload[pointer + 2] + "]");
+                                HWMacroExecString = "HW.SetRedLED(" + bytePayload[pointer + 2] + ")";
                                 isExtKey = true;
 
                                 AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
@@ -206,8 +206,7 @@ namespace MW3r
                                     isEmptyLCD = false;
                                 }
                                 Char c = Convert.ToChar(Util.HexToBin(bytePayload[j + 3]));
-                                string cc = c.ToString();
-                                text = text + cc;
+                                text = text + c.ToString();
                             }
 
                             byte LCDLine = Util.HexToBin(bytePayload[pointer + 1]);
@@ -683,8 +682,7 @@ namespace MW3r
                         {
                             HWMacroString = new StringBuilder();
 
-                            string hwcmd = "RawHWMacro(\"" + z + "\")";
-                            HWMacroString.Append(hwcmd);
+                            HWMacroString.Append("RawHWMacro(\"" + z + "\")");
                             HWMacroExecString = "HW.RawHWMacro(\"" + z + "\")";
 
                             AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
@@ -944,8 +942,7 @@ namespace MW3r
                                     string hwcmd = "F4 " + commands[i + 1];
                                     HWMacroString = new StringBuilder();
 
-                                    string hwcmd2 = "RawHWMacro(\"" + hwcmd + "\")";
-                                    HWMacroString.Append(hwcmd2);
+                                    HWMacroString.Append("RawHWMacro(\"" + hwcmd + "\")");
                                     HWMacroExecString = "HW.RawHWMacro(\"" + hwcmd + "\")";
                                     AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
                                     i++;
@@ -956,8 +953,7 @@ namespace MW3r
                                 string hwcmd = "F4 " + commands[i + 1];
                                 HWMacroString = new StringBuilder();
 
-                                string hwcmd2 = "RawHWMacro(\"" + hwcmd + "\")";
-                                HWMacroString.Append(hwcmd2);
+                                HWMacroString.Append("RawHWMacro(\"" + hwcmd + "\")");
                                 HWMacroExecString = "HW.RawHWMacro(\"" + hwcmd + "\")";
                                 AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
                                 i++;
@@ -974,8 +970,7 @@ namespace MW3r
                             string hwcmd = "F5 " + commands[i + 1];
                             HWMacroString = new StringBuilder();
 
-                            string hwcmd2 = "RawHWMacro(\"" + hwcmd + "\")";
-                            HWMacroString.Append(hwcmd2);
+                            HWMacroString.Append("RawHWMacro(\"" + hwcmd + "\")");
                             HWMacroExecString = "HW.RawHWMacro(\"" + hwcmd + "\")";
                             AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
                             i++;
@@ -990,8 +985,7 @@ namespace MW3r
                             string hwcmd = "F6 " + commands[i + 1];
                             HWMacroString = new StringBuilder();
 
-                            string hwcmd2 = "RawHWMacro(\"" + hwcmd + "\")";
-                            HWMacroString.Append(hwcmd2);
+                            HWMacroString.Append("RawHWMacro(\"" + hwcmd + "\")");
                             HWMacroExecString = "HW.RawHWMacro(\"" + hwcmd + "\")";
                             AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
                             i++;
@@ -1243,8 +1237,7 @@ namespace MW3r
                             Macros.Clear();
                             HW_KeyCode = null;
 
-                            string hwcmd = "RawHWMacro(\"" + z + "\")";
-                            HWMacroString.Append(hwcmd);
+                            HWMacroString.Append("RawHWMacro(\"" + z + "\")");
                             HWMacroExecString = "HW.RawHWMacro(\"" + z + "\")";
                             AddtoMacros(ref HWMacroString, ref HW_KeyCode, ref HWMacroExecString, forScript, ref Macros);
                             break;

@@ -73,12 +73,12 @@ namespace MW3r
 			}
 			IM.ClearGraphics();
 			IMFull.ClearGraphics();
-			iHeightNew = (double)IM.Height;
-			iWidthNew = (double)IM.Width;
+			iHeightNew = IM.Height;
+			iWidthNew = IM.Width;
 			imageheight = IM.Image.Size.Width;
 			imagewidth = IM.Image.Size.Height;
-			heightRatio = (double)(iHeightNew / imagewidth);
-			widthRatio = (double)(iWidthNew / imageheight);
+			heightRatio = iHeightNew / imagewidth;
+			widthRatio = iWidthNew / imageheight;
 			startYImage = 0;
 			startXImage = 0;
 			double ratio = 0;

@@ -438,8 +438,8 @@ namespace MW3r
                         }
                         double tdw = panellabels[0].keywidth[0];
                         double tdh = panellabels[0].keyheight[0];
-                        double mydw = Convert.ToDouble(tdw, System.Globalization.CultureInfo.InvariantCulture) * 0.0393700787 * zoom;
-                        double mydh = Convert.ToDouble(tdh, System.Globalization.CultureInfo.InvariantCulture) * 0.0393700787 * zoom;
+                        double mydw = tdw * 0.0393700787 * zoom;
+                        double mydh = tdh * 0.0393700787 * zoom;
 
                         printpanellayouts[0].width[0] = (float)mydw;
                         printpanellayouts[0].height[0] = (float)mydh;
@@ -458,8 +458,8 @@ namespace MW3r
                                 tdh = panellabels[0].keyheight[i];
 
                                 // write it out in inches.
-                                mydw = Convert.ToDouble(tdw, System.Globalization.CultureInfo.InvariantCulture) * 0.0393700787 * zoom;
-                                mydh = Convert.ToDouble(tdh, System.Globalization.CultureInfo.InvariantCulture) * 0.0393700787 * zoom;
+                                mydw = tdw * 0.0393700787 * zoom;
+                                mydh = tdh * 0.0393700787 * zoom;
 
                                 printpanellayouts[0].width[i] = (float)mydw;
                                 printpanellayouts[0].height[i] = (float)mydh;
@@ -539,8 +539,8 @@ namespace MW3r
                             tdh = panellabels[0].keyheight[i];
 
                             // write it out in inches.
-                            mydw = Convert.ToDouble(tdw, System.Globalization.CultureInfo.InvariantCulture) * 0.0393700787 * zoom;
-                            mydh = Convert.ToDouble(tdh, System.Globalization.CultureInfo.InvariantCulture) * 0.0393700787 * zoom;
+                            mydw = tdw * 0.0393700787 * zoom;
+                            mydh = tdh * 0.0393700787 * zoom;
 
                             printpanellayouts[0].width[i] = (float)mydw;
                             printpanellayouts[0].height[i] = (float)mydh;

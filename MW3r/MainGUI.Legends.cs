@@ -232,7 +232,7 @@ namespace MW3r
                         Match match = Regex.Match(xd.XKControl.XKbutton[i].MultiKey, pattern);
                         string mykeysize = "Standard Single";
 
-                        if (xd.KeyCap == 2)
+                        if (xd.KeyCap == (int)ControlLib.KeyCapType.Nev)
                             mykeysize = "NevWear Single";
                       
                         if (match.Success == true)
@@ -266,7 +266,7 @@ namespace MW3r
                             if (keymatches.Count == 4)
                             {
                                 mykeysize = "Standard Quad";
-                                if (xd.KeyCap == 2)
+                                if (xd.KeyCap == (int)ControlLib.KeyCapType.Nev)
                                     mykeysize = "NevWear Quad";
                             }
 
@@ -275,14 +275,14 @@ namespace MW3r
                                 if (Math.Abs(keymatches[1] - keymatches[0]) == 1)
                                 {
                                     mykeysize = "Standard Tall";
-                                    if (xd.KeyCap == 2)
+                                    if (xd.KeyCap == (int)ControlLib.KeyCapType.Nev)
                                         mykeysize = "NevWear Tall";
                                         
                                 }
                                 else
                                 {
                                     mykeysize = "Standard Wide";
-                                    if (xd.KeyCap == 2)
+                                    if (xd.KeyCap == (int)ControlLib.KeyCapType.Nev)
                                         mykeysize = "NevWear Wide";
                                 }
                             }
@@ -446,11 +446,9 @@ namespace MW3r
 
         Color ColorFromRGB(string rgb)
         {
-            Color result;
             if (rgb == "")
             {
-                result = Color.Transparent;
-                return result;
+                return Color.Transparent;
             }
             int num = rgb.IndexOf(",");
             int red = Convert.ToInt32(rgb.Substring(0, num));
@@ -459,8 +457,7 @@ namespace MW3r
             int green = Convert.ToInt32(rgb.Substring(0, num));
             rgb = rgb.Remove(0, num + 1);
             int blue = Convert.ToInt32(rgb);
-            result = Color.FromArgb(red, green, blue);
-            return result;
+            return Color.FromArgb(red, green, blue);
         }
         Font FontFromString(string keyval)
         {
@@ -492,7 +489,7 @@ namespace MW3r
                     fontsizestr = fontsizestr.Remove(0, keypos + 1);
                     int fractionDigits = Convert.ToInt32(fontsizestr);
                     int fractionLength = fontsizestr.Length;
-                    double fraction = ((double)fractionDigits) / (Math.Pow(10, fractionLength));
+                    double fraction = fractionDigits / Math.Pow(10, fractionLength);
                     fontsize = wholePart + (float)fraction;
                 }
                 else
@@ -520,7 +517,7 @@ namespace MW3r
                 int fractionLength = keyval.Substring(0, keypos).Length;
                 keyval = keyval.Remove(0, keypos + 1);
 
-                double fraction = ((double)fractionDigits) / (Math.Pow(10, fractionLength));
+                double fraction = fractionDigits / Math.Pow(10, fractionLength);
                 fontsize = wholePart + (float)fraction;
 
                 keypos = keyval.IndexOf(",");
@@ -661,7 +658,7 @@ namespace MW3r
                 panellabels[0].keywidth[i] = Convert.ToDouble(keywidths[0], System.Globalization.CultureInfo.InvariantCulture);
                 panellabels[0].keyheight[i] = Convert.ToDouble(keyheights[0], System.Globalization.CultureInfo.InvariantCulture);
                 panellabels[0].keyname[i] = keynames[0];
-                if (xd.KeyCap == 2)
+                if (xd.KeyCap == (int)ControlLib.KeyCapType.Nev)
                     panellabels[0].defaultkeyname[i] = "NevWear Single";
                 else
                     panellabels[0].defaultkeyname[i] = "Standard Single";
@@ -713,7 +710,7 @@ namespace MW3r
                 currentpanellabel[0].keywidth[i] = Convert.ToDouble(keywidths[0], System.Globalization.CultureInfo.InvariantCulture);
                 currentpanellabel[0].keyheight[i] = Convert.ToDouble(keyheights[0], System.Globalization.CultureInfo.InvariantCulture);
                 currentpanellabel[0].keyname[i] = keynames[0];
-                if (xd.KeyCap == 2)
+                if (xd.KeyCap == (int)ControlLib.KeyCapType.Nev)
                     currentpanellabel[0].defaultkeyname[i] = "NevWear Single";
                 else
                     currentpanellabel[0].defaultkeyname[i] = "Standard Single";

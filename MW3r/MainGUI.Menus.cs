@@ -179,7 +179,7 @@ namespace MW3r
 				return;
 			}
 			SetMouseCursor(this, Cursors.WaitCursor);
-			pipe.WriteDeviceBuffer(xd, xd.Type == 2 ? DeviceFirmware.pi3 : DeviceFirmware.mw2);
+			pipe.WriteDeviceBuffer(xd, xd.Type == (byte)HardwareType.Keywall ? DeviceFirmware.pi3 : DeviceFirmware.mw2);
 			foreach (XKButton b in xd.XKControl.XKbutton)
 			{
 				b.MacroHW_dev = b.MacroHW_scr == null ? new List<Macro>() : b.MacroHW_scr.Select(m => ObjectCopier.Clone<Macro>(m)).ToList();
@@ -305,7 +305,7 @@ namespace MW3r
 		{
 			double kw = precutsheets == 3 ? 14 : 33;
 			double kh = precutsheets == 2 ? 13 : 32;
-			if (xd.KeyCap == 2)
+			if (xd.KeyCap == (int)KeyCapType.Nev)
 			{
 				kw = precutsheets == 3 ? 12.7 : 31.75;
 				kh = precutsheets == 2 ? 12.7 : 31.75;
@@ -613,13 +613,13 @@ namespace MW3r
 				List<List<Macro>> saved = device.XKControl.XKbutton.Select(b => b.MacroHW_scr).ToList();
 				foreach (XKButton b in device.XKControl.XKbutton)
 					b.MacroHW_scr = new List<Macro>();
-				pipe.WriteDeviceBuffer(device, xd.Type == 2 ? DeviceFirmware.pi3 : DeviceFirmware.mw2);
+				pipe.WriteDeviceBuffer(device, xd.Type == (byte)HardwareType.Keywall ? DeviceFirmware.pi3 : DeviceFirmware.mw2);
 				for (int i = 0; i < saved.Count; i++)
 					device.XKControl.XKbutton[i].MacroHW_scr = saved[i];
 			}
 			List<byte> bData = new List<byte>() { 0xBD, 0x00 };
 			WriteDeviceDatas(xd, bData);
-			if (xd.Type == 2)
+			if (xd.Type == (byte)HardwareType.Keywall)
 			{
 				WriteDeviceDatas(xd, new List<byte>() { 0xEE });
 			}
@@ -683,14 +683,14 @@ namespace MW3r
 			if (xd == null || programming) return;
 			List<int> havePIDs = xd.Modes.OrderBy(m => m.Display.Contains("KVM")).ThenBy(m => m.PID).Select(m => m.PID).ToList();
 			Mode kvm = xd.Modes.FirstOrDefault(m => m.Display.Contains("KVM"));
-			if (kvm == null || xd.Type != 2)
+			if (kvm == null || xd.Type != (byte)HardwareType.Keywall)
 			{
 				MyMessageBox.ShowBox(xd.DeviceName + " has no KVM mode.", "Change to KVM", "", "", "", "&OK");
 				return;
 			}
 			string result = MyMessageBox.ShowBox("This action will reinitialize MW3.1.  The device will change to " + kvm.Display + " (PID " + kvm.PID.ToString() + ").", "Change to KVM", "", "", "&OK", "&Cancel");
 			if (result != "3") return;
-			List<byte> bData = new List<byte>() { 0xCC, (byte)havePIDs.IndexOf(kvm.PID) };
+			List<byte> bData = new List<byte>() { (byte)MW.HWDataID.conv, (byte)havePIDs.IndexOf(kvm.PID) };
 			xd.DeviceWasConverted = 0;
 			WriteDeviceDatas(xd, bData);
 			xd = null;

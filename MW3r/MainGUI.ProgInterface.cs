@@ -370,7 +370,7 @@ namespace MW3r
 						}
 						if (keysets == 3)
 						{
-							if (xd.KeyCap == 2)
+							if (xd.KeyCap == (int)KeyCapType.Nev)
 							{
 								panellabels[0].keywidth[keynum] = Convert.ToDouble(keywidths[7], CultureInfo.InvariantCulture);
 								panellabels[0].keyheight[keynum] = Convert.ToDouble(keyheights[7], CultureInfo.InvariantCulture);
@@ -402,7 +402,7 @@ namespace MW3r
 							int masterpos = Math.Abs(keynum - masterkeynum);
 							if (masterpos == 1)
 							{
-								if (xd.KeyCap == 2)
+								if (xd.KeyCap == (int)KeyCapType.Nev)
 								{
 									panellabels[0].keywidth[keynum] = Convert.ToDouble(keywidths[6], CultureInfo.InvariantCulture);
 									panellabels[0].keyheight[keynum] = Convert.ToDouble(keyheights[6], CultureInfo.InvariantCulture);
@@ -431,7 +431,7 @@ namespace MW3r
 							}
                             else
                             {
-								if (xd.KeyCap == 2)
+								if (xd.KeyCap == (int)KeyCapType.Nev)
 								{
 									panellabels[0].keywidth[keynum] = Convert.ToDouble(keywidths[5], CultureInfo.InvariantCulture);
 									panellabels[0].keyheight[keynum] = Convert.ToDouble(keyheights[5], CultureInfo.InvariantCulture);
@@ -463,7 +463,7 @@ namespace MW3r
 					}
 					else
 					{
-						if (xd.KeyCap == 2)
+						if (xd.KeyCap == (int)KeyCapType.Nev)
 						{
 							panellabels[0].keywidth[keynum] = Convert.ToDouble(keywidths[4], CultureInfo.InvariantCulture);
 							panellabels[0].keyheight[keynum] = Convert.ToDouble(keyheights[4], CultureInfo.InvariantCulture);

@@ -698,7 +698,7 @@ namespace MW3r
                                 }
                             }
 
-                            if (xd.Type == 2)
+                            if (xd.Type == (byte)HardwareType.Keywall)
                             {
                                 var strippedHex = srcHex.Substring(strlencnt, (srcHex.Length - strlencnt));
                                 if (strippedHex.Length > 1)
@@ -795,15 +795,15 @@ namespace MW3r
             if (me.isKeycaptureMacro)
             {
 
-                if (xd.Type == 2) MWLib.MW.BuildMacroHex(me, ref hex);
-                else if (xd.Type == 1) MWLib.MW.BuildMacroHexMWII(me, ref hex);
+                if (xd.Type == (byte)HardwareType.Keywall) MWLib.MW.BuildMacroHex(me, ref hex);
+                else if (xd.Type == (byte)HardwareType.NeverKeys) MWLib.MW.BuildMacroHexMWII(me, ref hex);
                 return;
             }
             else
             {
-                if (xd.Type == 2) MWLib.MW.HWMacroToHex(core, null, ref hex, start, stop, xd);
+                if (xd.Type == (byte)HardwareType.Keywall) MWLib.MW.HWMacroToHex(core, null, ref hex, start, stop, xd);
 
-                else if (xd.Type == 1) MWLib.MW.HWMacroToHexMWII(core, null, ref hex, start, stop, xd);
+                else if (xd.Type == (byte)HardwareType.NeverKeys) MWLib.MW.HWMacroToHexMWII(core, null, ref hex, start, stop, xd);
             }
         }
         private static void MacroSavedEventHandler(object sender, EventArgs e)
@@ -916,9 +916,7 @@ namespace MW3r
                     string stuckString = "";
                     for (int i = 0; i < stuckKeys.Count; ++i)
                     {
-                        int val = stuckKeys[i];
-                        String KeyString = MWLib.MW.scantochar[val];
-                        stuckString = stuckString + KeyString + ", ";
+                        stuckString = stuckString + MWLib.MW.scantochar[stuckKeys[i]] + ", ";
                     }
                     int INDEXC = stuckString.LastIndexOf(",");
                     if (INDEXC != -1)

@@ -248,16 +248,14 @@ namespace MW3r
 
         private void LL_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            LinkLabel linkLabel = new LinkLabel();
-            linkLabel = (LinkLabel)sender;
+            LinkLabel linkLabel = (LinkLabel)sender;
             linkLabel.Links[linkLabel.Links.IndexOf(e.Link)].Visited = true;
             Process.Start(Path.GetDirectoryName(e.Link.LinkData.ToString()));
         }
 
         private void radioButton_CheckedChanged(object sender, EventArgs e)
         {
-            RadioButton radioButton = new RadioButton();
-            radioButton = (RadioButton)sender;
+            RadioButton radioButton = (RadioButton)sender;
             this.buttonOK.Enabled = true;
             this.selectedRCpath = radioButton.Tag.ToString();
         }

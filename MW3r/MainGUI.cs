@@ -771,7 +771,7 @@ namespace MW3r
 			}
 			if (programmable.Count == 0) return result;
 
-			if (xd.Type == 2)
+			if (xd.Type == (byte)HardwareType.Keywall)
 			{
 				int keymapstart = 0, layer2offset = 0;
 				byte[] buffer = FormMain.ReadDeviceBuffer_pi3(xd.DevID, ref keymapstart, ref layer2offset);
@@ -794,7 +794,7 @@ namespace MW3r
 					}
 				}
 			}
-			else if (xd.Type == 1)
+			else if (xd.Type == (byte)HardwareType.NeverKeys)
 			{
 				byte[] buffer = FormMain.ReadDeviceBuffer_mw2(xd.DevID);
 				if (buffer == null) return null;
@@ -994,7 +994,7 @@ namespace MW3r
 			l.Square = pl.square[i];
 			l.Stretch = pl.stretch[i];
 			l.KeyName = pl.keyname[i];
-			l.KeyCapType = keycap == 2 ? (int)KeyCapType.Nev : (int)KeyCapType.Standard;
+			l.KeyCapType = keycap == (int)KeyCapType.Nev ? (int)KeyCapType.Nev : (int)KeyCapType.Standard;
 			l.KeyWidth = pl.keywidth[i];
 			l.KeyHeight = pl.keyheight[i];
 			l.BorderColor = pl.bordercolor[i];
