@@ -60,7 +60,7 @@ namespace MW3r
                     xd.ScriptSource = tmpbuffer;
                     tagindex2 = tagindex2 + 1;
                 }
-                LorvarioUpdateSelectedDevice(null, true);
+                UpdateSelectedDevice(null, true);
                 UpdateScriptInfo();
             }
         }
@@ -94,7 +94,7 @@ namespace MW3r
                         string tmpbuffer = "";
                         MW.ScriptLinesToString(Lines, ref tmpbuffer);
                         xd.ScriptSource = tmpbuffer;
-                        LorvarioUpdateSelectedDevice(null, true);
+                        UpdateSelectedDevice(null, true);
                         UpdateScriptInfo();
                     }
                 }
@@ -104,7 +104,7 @@ namespace MW3r
                     string tmpbuffer = "";
                     MW.ScriptLinesToString(Lines, ref tmpbuffer);
                     xd.ScriptSource = tmpbuffer;
-                    LorvarioUpdateSelectedDevice(null, true);
+                    UpdateSelectedDevice(null, true);
                     UpdateScriptInfo();
                 }
             }
@@ -112,22 +112,22 @@ namespace MW3r
 
         private void LayoutViewToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            tabControlDevice.SelectTab(0);
+            tabControlDevice.SelectTab((int)TabView.layout);
         }
 
         private void LabelsViewToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            tabControlDevice.SelectTab(1);
+            tabControlDevice.SelectTab((int)TabView.labels);
         }
 
         private void MacroListViewToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            tabControlDevice.SelectTab(2);
+            tabControlDevice.SelectTab((int)TabView.macrolist);
         }
 
         private void UnitDataToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            tabControlDevice.SelectTab(3);
+            tabControlDevice.SelectTab((int)TabView.unitdata);
         } 
 
         // View > Show Selection: On (toolStripMenuItem2) or Off (toolStripMenuItem3)
@@ -179,7 +179,7 @@ namespace MW3r
                 string tmpbuffer = "";
                 MW.ScriptLinesToString(Lines, ref tmpbuffer);
                 xd.ScriptSource = tmpbuffer;
-                LorvarioUpdateSelectedDevice(null, true);
+                UpdateSelectedDevice(null, true);
                 UpdateScriptInfo();
                 return;
             }
@@ -234,7 +234,7 @@ namespace MW3r
             }
 
             string cx = "This action will reinitialize MW3.1.  This action may result in a new script if one does not exist for the chosen Unit ID.  Select desired Unit ID from the list of those available and wait for New device plugged message.";
-            if (xd.Type == 1 || xd.Type == 0)
+            if (xd.Type == (byte)HardwareType.NeverKeys || xd.Type == (byte)HardwareType.Keypad)
             {   
                  cx = "This action requires MW3.1 to be restarted.  This action may result in a new script if one does not exist for the chosen Unit ID.  Select desired Unit ID from the list of those available.";
             }
@@ -245,19 +245,19 @@ namespace MW3r
             {
                 List<byte> bData = new List<byte>();
                 bData.Clear();
-                if (xd.Type == 2)
+                if (xd.Type == (byte)HardwareType.Keywall)
                 {
                     bData.Add(0xBD);
                     bData.Add(Convert.ToByte(passIDstr)); 
                 }
-                else if(xd.Type == 1)
+                else if(xd.Type == (byte)HardwareType.NeverKeys)
                 {
                     bData.Add(0xBD);
                     bData.Add(Convert.ToByte(passIDstr));
                     string cx2 = "Move program switch up, red dot showing.";
                     MyMessageBox.ShowBox(cx2, "Change Unit ID", "", "", "", "&Continue");
                 }
-                else if (xd.Type == 0)
+                else if (xd.Type == (byte)HardwareType.Keypad)
                 {
                     bData.Add(0x89);
                     bData.Add(0x89);
@@ -270,7 +270,7 @@ namespace MW3r
                 }
 
                 WriteDeviceDatas(xd, bData);
-                if (xd.Type == 2)
+                if (xd.Type == (byte)HardwareType.Keywall)
                 {
                     bData.Clear();
                     bData.Add(0xEE);
@@ -337,13 +337,13 @@ namespace MW3r
             }
             List<string> endPts = new List<string>();
 
-            int momier = Delete4thPID(xd.PID, xd.FVersion);
+            int excludedPid = Delete4thPID(xd.PID, xd.FVersion);
 
             List<int> havePIDs = new List<int>();
             int PtIndex = -1;
             int j = 0;
 
-            if (xd.PID == 1027 || xd.PID == 1029)
+            if (xd.PID == (int)DevPID.P1 || xd.PID == (int)DevPID.P3)
             {
                 if (xd.FVersion < 37 && xd.Modes.Count > 4)
                 {
@@ -353,15 +353,15 @@ namespace MW3r
 
             foreach (Mode m in xd.Modes)
             {
-                bool fin3 = false;
+                bool isKvm = false;
                 if (m.Display.Contains("KVM"))
                 {
-                    fin3 = true;
+                    isKvm = true;
                 }
-                if (!fin3)
+                if (!isKvm)
                 {
                     havePIDs.Add(m.PID);
-                    if (m.PID != xd.PID && m.PID != momier)
+                    if (m.PID != xd.PID && m.PID != excludedPid)
                     {
                         String thisPt = m.PID.ToString();
                         foreach (Endpoint e2 in m.Endpoints)
@@ -396,9 +396,9 @@ namespace MW3r
                 List<byte> bData = new List<byte>();
                 bData.Clear();
 
-                if (xd.Type == 2)
+                if (xd.Type == (byte)HardwareType.Keywall)
                 {
-                    bData.Add(0xCC);
+                    bData.Add((byte)MW.HWDataID.conv);
                     int pid = Convert.ToInt32(passIDstr.Substring(0, passIDstr.IndexOf('|') - 1));
                     for (int i = 0; i < havePIDs.Count; i++)
                     {
@@ -409,24 +409,24 @@ namespace MW3r
                         }
                     }
                 }
-                else if (xd.Type == 1)
+                else if (xd.Type == (byte)HardwareType.NeverKeys)
                 {
                     string cx2 = "Move program switch up, red dot showing."; 
                     string pswitchresult = MyMessageBox.ShowBox(cx2, "Change PID & Endpoints", "", "", "&OK", "&Cancel");
                     if (pswitchresult == "3")
                     {
-                        bData.Add(0xBE);
+                        bData.Add((byte)MW.HWDataID.hwbet);
                     }
                     else
                     {
                         return;
                     }
                 }
-                else if (xd.Type == 0)
+                else if (xd.Type == (byte)HardwareType.Keypad)
                 {
                     if (xd.PID == 210)
                     {
-                        bData.Add(0xCC);
+                        bData.Add((byte)MW.HWDataID.conv);
                         int pid = Convert.ToInt32(passIDstr.Substring(0, passIDstr.IndexOf('|') - 1));
                         for (int i = 0; i < havePIDs.Count; i++)
                         {
@@ -460,7 +460,7 @@ namespace MW3r
 
         private void checkBoxBank1_CheckedChanged(object sender, EventArgs e)
         {
-            if (pattitrigger == false) //only from main gui click
+            if (updatingUnitData == false) //only from main gui click
             {
                 List<byte> bData = new List<byte>();
                 bData.Clear();
@@ -480,7 +480,7 @@ namespace MW3r
 
         private void checkBoxBank2_CheckedChanged(object sender, EventArgs e)
         {
-            if (pattitrigger == false) //only from main gui click
+            if (updatingUnitData == false) //only from main gui click
             {
                 List<byte> bData = new List<byte>();
                 bData.Clear();
@@ -498,7 +498,7 @@ namespace MW3r
             }
         }
 
-        private void numericUpDownBank1_ValueChanged(object sender, EventArgs e)
+        private void numericUpDownBank_ValueChanged(object sender, EventArgs e)
         {
             List<byte> bData = new List<byte>();
             bData.Clear();
@@ -537,7 +537,7 @@ namespace MW3r
         {
             if (xd != null)
             {
-                if (xd.Type == 2)
+                if (xd.Type == (byte)HardwareType.Keywall)
                 {
                     byte[] OutBuf = null;
                     OutBuf = new byte[PIdevices[xd.DevID].WriteLength];
@@ -568,7 +568,7 @@ namespace MW3r
         {
             if (BlinkDevicetoolStripMenuItem.Checked == false)
             {
-                ignoreMe = true;
+                deviceBlinking = true;
                 FlashLedTimer = new System.Threading.Timer(FlashLEDTimerEvent2, new Flasher3(xd, 3001, 0), 500, 300);
 
                 //save rgb info here.  write to device and send request for value.  read result, save.
@@ -593,7 +593,7 @@ namespace MW3r
                         }
                     }
 
-                    if (xd.Type == 2)
+                    if (xd.Type == (byte)HardwareType.Keywall)
                     {
                         if (has2)
                         {
@@ -618,11 +618,11 @@ namespace MW3r
                                 retv = PIdevices[xd.DevID].WriteData(OutBuf);
                             }
 
-                            byte[] IngBuf = null;
+                            byte[] inBuf = null;
                             int count = 0;
-                            IngBuf = new byte[80];
-                            int wresult = PIdevices[xd.DevID].BlockingReadData(ref IngBuf, 100);
-                            while ((wresult == 0 && IngBuf[2] != 0xA7) || wresult == 304)
+                            inBuf = new byte[80];
+                            int wresult = PIdevices[xd.DevID].BlockingReadData(ref inBuf, 100);
+                            while ((wresult == 0 && inBuf[2] != 0xA7) || wresult == 304)
                             {
                                 if (wresult == 304)
                                 {
@@ -633,14 +633,14 @@ namespace MW3r
                                 {
                                     break;
                                 }
-                                wresult = PIdevices[xd.DevID].BlockingReadData(ref IngBuf, 100);
+                                wresult = PIdevices[xd.DevID].BlockingReadData(ref inBuf, 100);
                             }
                             //have response r,g,b
-                            if (wresult == 0 && IngBuf[2] == 0xA7)
+                            if (wresult == 0 && inBuf[2] == 0xA7)
                             {
-                                savergbRed = (int)IngBuf[4];
-                                savergbGreen = (int)IngBuf[5];
-                                savergbBlue = (int)IngBuf[6];
+                                savergbRed = (int)inBuf[4];
+                                savergbGreen = (int)inBuf[5];
+                                savergbBlue = (int)inBuf[6];
                             }
 
                             PIdevices[xd.DevID].suppressDuplicateReports = suppressDupl;
@@ -656,7 +656,7 @@ namespace MW3r
             else
             {
                 FlashLedTimer.Dispose();
-                ignoreMe = false;
+                deviceBlinking = false;
                 //restore rgb info
                 if (savergbRed != -1)
                 {
@@ -668,7 +668,7 @@ namespace MW3r
 
         private void FlashLEDTimerEvent2(object obj)
         {
-            if (MainGUI.ignoreMe == true)
+            if (MainGUI.deviceBlinking == true)
             {
                 Flasher3 Tobj = (Flasher3)obj;
                 XKDevice xdev = Tobj.xkdevice;
@@ -696,7 +696,7 @@ namespace MW3r
         {
             if (xd != null)
             {
-                if (xd.Type != 0)
+                if (xd.Type != (byte)HardwareType.Keypad)
                 {
                     bool foundmp = false;
                     bool foundbk = false; 
@@ -738,7 +738,7 @@ namespace MW3r
                             }
                         }
 
-                        if (xd.Type == 2)
+                        if (xd.Type == (byte)HardwareType.Keywall)
                         {
                             if (xd.XKControl.XKbutton[i].Blocked != xd.XKControl.XKbutton[i].BlockedHW)
                             {
@@ -958,7 +958,7 @@ namespace MW3r
 
             xd.ScriptSource = newscrsrc;
             
-            LorvarioUpdateSelectedDevice(null, true);
+            UpdateSelectedDevice(null, true);
             UpdateScriptInfo();
             ImageMapsRefresh();
         }
@@ -988,7 +988,7 @@ namespace MW3r
 
             xd.ScriptSource = newscrsrc;
 
-            LorvarioUpdateSelectedDevice(null, true);
+            UpdateSelectedDevice(null, true);
             UpdateScriptInfo();
             ImageMapsRefresh();
 

@@ -46,7 +46,7 @@ namespace MW3r
 				lines[index] = Regex.Replace(lines[index], " ?-m[0-9]+m?-| ?-blocked-| ?-restricted-", "");
 			}
 			xd.ScriptSource = MW.ScriptLinesToString(lines);
-			LorvarioUpdateSelectedDevice(null, true);
+			UpdateSelectedDevice(null, true);
 			ReloadScript();
 		}
 
@@ -58,7 +58,7 @@ namespace MW3r
 			if (path == null) return;
 			xd.ScriptPath = path;
 			xd.ScriptSource = ScriptForDevice(MW.GetScriptSource(path));
-			LorvarioUpdateSelectedDevice(null, true);
+			UpdateSelectedDevice(null, true);
 			ReloadScript();
 		}
 
@@ -72,7 +72,7 @@ namespace MW3r
 			if (result != "3") return;
 			File.Copy(xd.ScriptPath, xd.ScriptPath + "bk", true);
 			xd.ScriptSource = ScriptForDevice(MW.GetScriptSource(path));
-			LorvarioUpdateSelectedDevice(null, true);
+			UpdateSelectedDevice(null, true);
 			ReloadScript();
 		}
 
@@ -97,7 +97,7 @@ namespace MW3r
 		}
 
 		// the current script becomes the device's script in My Scripts (used at the next start too)
-		private void AppytoolStripMenuItem_Click(object sender, EventArgs e)
+		private void AssignScrtoolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			if (xd == null) return;
 			string target = FormMain.MyScriptPath(xd.DeviceFolderPath, xd.PID, xd.UID);
@@ -179,7 +179,7 @@ namespace MW3r
 				return;
 			}
 			SetMouseCursor(this, Cursors.WaitCursor);
-			pipe.WriteDeviceBuffer(xd, xd.Type == 2 ? DeviceFirmware.pi3 : DeviceFirmware.mw2);
+			pipe.WriteDeviceBuffer(xd, xd.Type == (byte)HardwareType.Keywall ? DeviceFirmware.pi3 : DeviceFirmware.mw2);
 			foreach (XKButton b in xd.XKControl.XKbutton)
 			{
 				b.MacroHW_dev = b.MacroHW_scr == null ? new List<Macro>() : b.MacroHW_scr.Select(m => ObjectCopier.Clone<Macro>(m)).ToList();
@@ -188,7 +188,7 @@ namespace MW3r
 			}
 			blockersremoved = -1;
 			largekeyremoved = -1;
-			LorvarioUpdateSelectedDevice(null, false);
+			UpdateSelectedDevice(null, false);
 			SetMouseCursor(this, Cursors.Default);
 			ImageMapsRefresh();
 		}
@@ -305,7 +305,7 @@ namespace MW3r
 		{
 			double kw = precutsheets == 3 ? 14 : 33;
 			double kh = precutsheets == 2 ? 13 : 32;
-			if (xd.KeyCap == 2)
+			if (xd.KeyCap == (int)KeyCapType.Nev)
 			{
 				kw = precutsheets == 3 ? 12.7 : 31.75;
 				kh = precutsheets == 2 ? 12.7 : 31.75;
@@ -613,13 +613,13 @@ namespace MW3r
 				List<List<Macro>> saved = device.XKControl.XKbutton.Select(b => b.MacroHW_scr).ToList();
 				foreach (XKButton b in device.XKControl.XKbutton)
 					b.MacroHW_scr = new List<Macro>();
-				pipe.WriteDeviceBuffer(device, xd.Type == 2 ? DeviceFirmware.pi3 : DeviceFirmware.mw2);
+				pipe.WriteDeviceBuffer(device, xd.Type == (byte)HardwareType.Keywall ? DeviceFirmware.pi3 : DeviceFirmware.mw2);
 				for (int i = 0; i < saved.Count; i++)
 					device.XKControl.XKbutton[i].MacroHW_scr = saved[i];
 			}
 			List<byte> bData = new List<byte>() { 0xBD, 0x00 };
 			WriteDeviceDatas(xd, bData);
-			if (xd.Type == 2)
+			if (xd.Type == (byte)HardwareType.Keywall)
 			{
 				WriteDeviceDatas(xd, new List<byte>() { 0xEE });
 			}
@@ -672,7 +672,7 @@ namespace MW3r
 				}
 				ConstructScript(ref b);
 			}
-			LorvarioUpdateSelectedDevice(null, true);
+			UpdateSelectedDevice(null, true);
 			UpdateScriptInfo();
 			ImageMapsRefresh();
 		}
@@ -683,14 +683,14 @@ namespace MW3r
 			if (xd == null || programming) return;
 			List<int> havePIDs = xd.Modes.OrderBy(m => m.Display.Contains("KVM")).ThenBy(m => m.PID).Select(m => m.PID).ToList();
 			Mode kvm = xd.Modes.FirstOrDefault(m => m.Display.Contains("KVM"));
-			if (kvm == null || xd.Type != 2)
+			if (kvm == null || xd.Type != (byte)HardwareType.Keywall)
 			{
 				MyMessageBox.ShowBox(xd.DeviceName + " has no KVM mode.", "Change to KVM", "", "", "", "&OK");
 				return;
 			}
 			string result = MyMessageBox.ShowBox("This action will reinitialize MW3.1.  The device will change to " + kvm.Display + " (PID " + kvm.PID.ToString() + ").", "Change to KVM", "", "", "&OK", "&Cancel");
 			if (result != "3") return;
-			List<byte> bData = new List<byte>() { 0xCC, (byte)havePIDs.IndexOf(kvm.PID) };
+			List<byte> bData = new List<byte>() { (byte)MW.HWDataID.conv, (byte)havePIDs.IndexOf(kvm.PID) };
 			xd.DeviceWasConverted = 0;
 			WriteDeviceDatas(xd, bData);
 			xd = null;
@@ -719,7 +719,7 @@ namespace MW3r
 		#region View and Help menus
 
 		// the script code of the device in a text window; Compile lists its errors or loads it into the editor
-		private void advancedToolStripMenuItem_Click(object sender, EventArgs e)
+		private void ScrCodeToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			if (xd == null) return;
 			using (Form f = new Form())
@@ -743,7 +743,7 @@ namespace MW3r
 					List<string[]> result = FormMain.BuildDeviceScript(ref xd, MW.ScriptLinesToString(Util.SplitScrLines(tb.Text)));
 					if (result == null)
 					{
-						LorvarioUpdateSelectedDevice(null, true);
+						UpdateSelectedDevice(null, true);
 						ReloadScript();
 						f.Close();
 						return;

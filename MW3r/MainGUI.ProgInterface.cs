@@ -29,19 +29,19 @@ namespace MW3r
 	{
 		public static void OpenProgInterface(int btnCID)
 		{
-			pattithiscell = null;
-			pattirow = -1;
+			macroListCell = null;
+			macroListRow = -1;
 
 			if ((fm.ActiveView == TabView.labels) || (fm.ActiveView == TabView.unitdata))
 				return;
 
 			if (fm.ActiveView == TabView.macrolist)
 			{
-				if (pattidclick == true)
+				if (openedFromMacroList == true)
 				{
-					pattithiscell = fm.dgwList.CurrentCell;
-					pattidclick = false;
-					pattirow = fm.dgwList.CurrentCell.RowIndex;
+					macroListCell = fm.dgwList.CurrentCell;
+					openedFromMacroList = false;
+					macroListRow = fm.dgwList.CurrentCell.RowIndex;
 				}
 				else
 				{
@@ -370,7 +370,7 @@ namespace MW3r
 						}
 						if (keysets == 3)
 						{
-							if (xd.KeyCap == 2)
+							if (xd.KeyCap == (int)KeyCapType.Nev)
 							{
 								panellabels[0].keywidth[keynum] = Convert.ToDouble(keywidths[7], CultureInfo.InvariantCulture);
 								panellabels[0].keyheight[keynum] = Convert.ToDouble(keyheights[7], CultureInfo.InvariantCulture);
@@ -402,7 +402,7 @@ namespace MW3r
 							int masterpos = Math.Abs(keynum - masterkeynum);
 							if (masterpos == 1)
 							{
-								if (xd.KeyCap == 2)
+								if (xd.KeyCap == (int)KeyCapType.Nev)
 								{
 									panellabels[0].keywidth[keynum] = Convert.ToDouble(keywidths[6], CultureInfo.InvariantCulture);
 									panellabels[0].keyheight[keynum] = Convert.ToDouble(keyheights[6], CultureInfo.InvariantCulture);
@@ -431,7 +431,7 @@ namespace MW3r
 							}
                             else
                             {
-								if (xd.KeyCap == 2)
+								if (xd.KeyCap == (int)KeyCapType.Nev)
 								{
 									panellabels[0].keywidth[keynum] = Convert.ToDouble(keywidths[5], CultureInfo.InvariantCulture);
 									panellabels[0].keyheight[keynum] = Convert.ToDouble(keyheights[5], CultureInfo.InvariantCulture);
@@ -463,7 +463,7 @@ namespace MW3r
 					}
 					else
 					{
-						if (xd.KeyCap == 2)
+						if (xd.KeyCap == (int)KeyCapType.Nev)
 						{
 							panellabels[0].keywidth[keynum] = Convert.ToDouble(keywidths[4], CultureInfo.InvariantCulture);
 							panellabels[0].keyheight[keynum] = Convert.ToDouble(keyheights[4], CultureInfo.InvariantCulture);
@@ -520,16 +520,16 @@ namespace MW3r
 				currentpanellabel[0].keyname[0] = panellabels[0].keyname[keynum];
 				currentpanellabel[0].applyimage[0] = panellabels[0].applyimage[keynum];
 
-				LegendMaker._lm.myscriptsdir = xd.ScriptPath;
+				LegendMaker._lm.scriptPath = xd.ScriptPath;
 				LegendMaker._lm.LblDeviceName.Text = comboBoxDevice.GetItemText(comboBoxDevice.SelectedItem);
 
 				LegendMaker._lm.maxkeys = xd.XKControl.XKbutton.Count;
-				LegendMaker._lm.firsttime = true;
+				LegendMaker._lm.ignoreNextSizeChange = true;
 				LegendMaker._lm.comboBox1.Items.Clear();
 
 				for (int i = 0; i < keynames.Count; i++)
 				{
-					LegendMaker._lm.firsttime = true;
+					LegendMaker._lm.ignoreNextSizeChange = true;
 					LegendMaker._lm.comboBox1.Items.Add(keynames[i]);
 				}
 				int match1 = -1;
@@ -552,7 +552,7 @@ namespace MW3r
 
 				if (match1 != -1)
 				{
-					LegendMaker._lm.firsttime = true;
+					LegendMaker._lm.ignoreNextSizeChange = true;
 					LegendMaker._lm.comboBox1.SelectedIndex = match1;
 				}
 				else
@@ -560,9 +560,9 @@ namespace MW3r
 					keynames.Add("Custom " + testval.ToString());
 					keywidths.Add(panellabels[0].keywidth[keynum].ToString(CultureInfo.InvariantCulture));
 					keyheights.Add(panellabels[0].keyheight[keynum].ToString(CultureInfo.InvariantCulture));
-					LegendMaker._lm.firsttime = true;
+					LegendMaker._lm.ignoreNextSizeChange = true;
 					LegendMaker._lm.comboBox1.Items.Add("Custom " + testval.ToString());
-					LegendMaker._lm.firsttime = true;
+					LegendMaker._lm.ignoreNextSizeChange = true;
 					LegendMaker._lm.comboBox1.SelectedIndex = LegendMaker._lm.comboBox1.Items.Count - 1;
 					testval++;
 				}
@@ -621,7 +621,7 @@ namespace MW3r
 				XKButton otheribtn = xd.XKControl.XKbutton[keynum];
 				fm.ConstructScript(ref otheribtn);
 
-				LorvarioUpdateSelectedDevice(otheribtn, true);
+				UpdateSelectedDevice(otheribtn, true);
 				fm.UpdateScriptInfo();
 				fm.ImageMapsRefresh();
 			}

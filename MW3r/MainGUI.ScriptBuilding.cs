@@ -698,7 +698,7 @@ namespace MW3r
                                 }
                             }
 
-                            if (xd.Type == 2)
+                            if (xd.Type == (byte)HardwareType.Keywall)
                             {
                                 var strippedHex = srcHex.Substring(strlencnt, (srcHex.Length - strlencnt));
                                 if (strippedHex.Length > 1)
@@ -795,15 +795,15 @@ namespace MW3r
             if (me.isKeycaptureMacro)
             {
 
-                if (xd.Type == 2) MWLib.MW.BuildMacroHex(me, ref hex);
-                else if (xd.Type == 1) MWLib.MW.BuildMacroHexMWII(me, ref hex);
+                if (xd.Type == (byte)HardwareType.Keywall) MWLib.MW.BuildMacroHex(me, ref hex);
+                else if (xd.Type == (byte)HardwareType.NeverKeys) MWLib.MW.BuildMacroHexMWII(me, ref hex);
                 return;
             }
             else
             {
-                if (xd.Type == 2) MWLib.MW.HWMacroToHex(core, null, ref hex, start, stop, xd);
+                if (xd.Type == (byte)HardwareType.Keywall) MWLib.MW.HWMacroToHex(core, null, ref hex, start, stop, xd);
 
-                else if (xd.Type == 1) MWLib.MW.HWMacroToHexMWII(core, null, ref hex, start, stop, xd);
+                else if (xd.Type == (byte)HardwareType.NeverKeys) MWLib.MW.HWMacroToHexMWII(core, null, ref hex, start, stop, xd);
             }
         }
         private static void MacroSavedEventHandler(object sender, EventArgs e)
@@ -830,8 +830,8 @@ namespace MW3r
             if (xkbt != null)
             {
 
-                MWLib.Macro target_sw = MWLib.MW.GetMacroForScope(xkbt, MainGUI.guimode, MainGUI.scope_active.app, MainGUI.scope_active.layer, MWLib.MacroState.Pressed);
-                MWLib.Macro target_hw = MWLib.MW.GetMacroForScope(xkbt, MainGUI.guimode, MainGUI.scope_active.app, MainGUI.scope_active.layer, MWLib.MacroState.Released);
+                MWLib.Macro targetPress = MWLib.MW.GetMacroForScope(xkbt, MainGUI.guimode, MainGUI.scope_active.app, MainGUI.scope_active.layer, MWLib.MacroState.Pressed);
+                MWLib.Macro targetRelease = MWLib.MW.GetMacroForScope(xkbt, MainGUI.guimode, MainGUI.scope_active.app, MainGUI.scope_active.layer, MWLib.MacroState.Released);
                 List<int> stuckKeys = new List<int>();
 
                 bool[] masterKeySet = null;
@@ -916,9 +916,7 @@ namespace MW3r
                     string stuckString = "";
                     for (int i = 0; i < stuckKeys.Count; ++i)
                     {
-                        int val = stuckKeys[i];
-                        String KeyString = MWLib.MW.scantochar[val];
-                        stuckString = stuckString + KeyString + ", ";
+                        stuckString = stuckString + MWLib.MW.scantochar[stuckKeys[i]] + ", ";
                     }
                     int INDEXC = stuckString.LastIndexOf(",");
                     if (INDEXC != -1)
@@ -957,7 +955,7 @@ namespace MW3r
 
 
 
-                if (target_sw == null && pi.Mac_press != null)
+                if (targetPress == null && pi.Mac_press != null)
                 {
                     //add target 
                     if ((MainGUI.guimode == MWLib.GUIMode.soft_layering || MainGUI.guimode == MWLib.GUIMode.soft_std))
@@ -972,10 +970,10 @@ namespace MW3r
 
 
                 }
-                else if (target_sw != null)
+                else if (targetPress != null)
                 {
 
-                    int target_sm_mindex = MWLib.MW.GetMacroIndexForScope(xkbt, MainGUI.guimode, MainGUI.scope_active.app, MainGUI.scope_active.layer, MWLib.MacroState.Pressed);
+                    int pressIndex = MWLib.MW.GetMacroIndexForScope(xkbt, MainGUI.guimode, MainGUI.scope_active.app, MainGUI.scope_active.layer, MWLib.MacroState.Pressed);
 
 
                     if (pi.Mac_press != null)
@@ -984,12 +982,12 @@ namespace MW3r
                         if ((MainGUI.guimode == MWLib.GUIMode.soft_layering || MainGUI.guimode == MWLib.GUIMode.soft_std))
 
                         {
-                            xkbt.MacroSW[target_sm_mindex] = pi.Mac_press;
+                            xkbt.MacroSW[pressIndex] = pi.Mac_press;
                         }
                         else if ((MainGUI.guimode == MWLib.GUIMode.hard_layering || MainGUI.guimode == MWLib.GUIMode.hard_std))
                         {
 
-                            xkbt.MacroHW_scr[target_sm_mindex] = pi.Mac_press;
+                            xkbt.MacroHW_scr[pressIndex] = pi.Mac_press;
                         }
 
 
@@ -1001,16 +999,16 @@ namespace MW3r
                         //delete because it is null
                         if ((MainGUI.guimode == MWLib.GUIMode.soft_layering || MainGUI.guimode == MWLib.GUIMode.soft_std))
                         {
-                            xkbt.MacroSW.RemoveAt(target_sm_mindex);
+                            xkbt.MacroSW.RemoveAt(pressIndex);
                         }
                         else if ((MainGUI.guimode == MWLib.GUIMode.hard_layering || MainGUI.guimode == MWLib.GUIMode.hard_std))
                         {
 
-                            xkbt.MacroHW_scr.RemoveAt(target_sm_mindex);
+                            xkbt.MacroHW_scr.RemoveAt(pressIndex);
                         }
                     }
                 }
-                if (target_hw == null && pi.Mac_release != null)
+                if (targetRelease == null && pi.Mac_release != null)
                 {
                     //add target 
                     if ((MainGUI.guimode == MWLib.GUIMode.soft_layering || MainGUI.guimode == MWLib.GUIMode.soft_std))
@@ -1025,22 +1023,22 @@ namespace MW3r
 
 
                 }
-                else if (target_hw != null)
+                else if (targetRelease != null)
                 {
 
-                    int target_hw_mindex = MWLib.MW.GetMacroIndexForScope(xkbt, MainGUI.guimode, MainGUI.scope_active.app, MainGUI.scope_active.layer, MWLib.MacroState.Released);
+                    int releaseIndex = MWLib.MW.GetMacroIndexForScope(xkbt, MainGUI.guimode, MainGUI.scope_active.app, MainGUI.scope_active.layer, MWLib.MacroState.Released);
 
                     if (pi.Mac_release != null)
                     {
                         //change setting
                         if ((MainGUI.guimode == MWLib.GUIMode.soft_layering || MainGUI.guimode == MWLib.GUIMode.soft_std))
                         {
-                            xkbt.MacroSW[target_hw_mindex] = pi.Mac_release;
+                            xkbt.MacroSW[releaseIndex] = pi.Mac_release;
                         }
                         else if ((MainGUI.guimode == MWLib.GUIMode.hard_layering || MainGUI.guimode == MWLib.GUIMode.hard_std))
                         {
 
-                            xkbt.MacroHW_scr[target_hw_mindex] = pi.Mac_release;
+                            xkbt.MacroHW_scr[releaseIndex] = pi.Mac_release;
                         }
 
                     }
@@ -1049,12 +1047,12 @@ namespace MW3r
                         //delete because it is null
                         if ((MainGUI.guimode == MWLib.GUIMode.soft_layering || MainGUI.guimode == MWLib.GUIMode.soft_std))
                         {
-                            xkbt.MacroSW.RemoveAt(target_hw_mindex);
+                            xkbt.MacroSW.RemoveAt(releaseIndex);
                         }
                         else if ((MainGUI.guimode == MWLib.GUIMode.hard_layering || MainGUI.guimode == MWLib.GUIMode.hard_std))
                         {
 
-                            xkbt.MacroHW_scr.RemoveAt(target_hw_mindex);
+                            xkbt.MacroHW_scr.RemoveAt(releaseIndex);
                         }
                     }
                 }
@@ -1108,7 +1106,7 @@ namespace MW3r
 
 
                 fm.ConstructScript(ref xkbt);
-                LorvarioUpdateSelectedDevice(xkbt, true);
+                UpdateSelectedDevice(xkbt, true);
                 fm.UpdateScriptInfo();
                 fm.ImageMapsRefresh();
             }

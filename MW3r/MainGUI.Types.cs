@@ -55,7 +55,7 @@ namespace MW3r
         static int ComboBoxAppWidth = 155;
         static XKButton xkbCut = null, xkbCopy = null;
         private static int parentProcessID = -1;
-        public static bool ignoreMe = false;
+        public static bool deviceBlinking = false;
         public static bool resized = false;
         public static int junky = 0;
         public static bool firsttime = false;
@@ -248,16 +248,14 @@ namespace MW3r
 
         private void LL_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            LinkLabel linkLabel = new LinkLabel();
-            linkLabel = (LinkLabel)sender;
+            LinkLabel linkLabel = (LinkLabel)sender;
             linkLabel.Links[linkLabel.Links.IndexOf(e.Link)].Visited = true;
             Process.Start(Path.GetDirectoryName(e.Link.LinkData.ToString()));
         }
 
         private void radioButton_CheckedChanged(object sender, EventArgs e)
         {
-            RadioButton radioButton = new RadioButton();
-            radioButton = (RadioButton)sender;
+            RadioButton radioButton = (RadioButton)sender;
             this.buttonOK.Enabled = true;
             this.selectedRCpath = radioButton.Tag.ToString();
         }
